@@ -1,0 +1,94 @@
+using System;
+using System.Windows.Media;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace AdvancedChromaConfigurator
+{
+    public static class RZSHAREDPALETTE
+    {
+        public static List<Color> COLORS = new List<Color>();
+        public static SolidColorBrush NullPatternValue = (SolidColorBrush)new BrushConverter().ConvertFrom((object)"#FF2D2D2D");
+        public static Color NullColorValue = (Color)ColorConverter.ConvertFromString("#FF2D2D2D");
+        private static EventHandler _valueChanged = null;
+        private static System.Windows.Media.LinearGradientBrush _CustomGradientBrush = null;
+        private static bool _IsCustomBrushAvailable = false;
+
+        static RZSHAREDPALETTE()
+        {            
+            RZSHAREDPALETTE.COLORS.Add(Colors.Red);
+            RZSHAREDPALETTE.COLORS.Add(Colors.Orange);
+            RZSHAREDPALETTE.COLORS.Add(Colors.Yellow);
+            RZSHAREDPALETTE.COLORS.Add(Colors.Lime);
+            RZSHAREDPALETTE.COLORS.Add(Colors.Cyan);
+            RZSHAREDPALETTE.COLORS.Add(Colors.Blue);
+            RZSHAREDPALETTE.COLORS.Add(Colors.Purple);
+            RZSHAREDPALETTE.COLORS.Add(Colors.Magenta);
+            
+        }
+        
+        public static void SetColor(int index, Color value) {
+            if(index >= 0 && index < RZSHAREDPALETTE.COLORS.Count())
+                RZSHAREDPALETTE.COLORS[index] = value;
+
+            if(RZSHAREDPALETTE._valueChanged == null)
+                return;
+            RZSHAREDPALETTE._valueChanged((object)null, new EventArgs());
+        }
+
+        public static void ReplaceLast(Color value) {
+            RZSHAREDPALETTE.COLORS.RemoveAt(0);
+            RZSHAREDPALETTE.COLORS.Add(value);
+            if (RZSHAREDPALETTE._valueChanged == null)
+                return;
+            RZSHAREDPALETTE._valueChanged((object)null, new EventArgs());
+        }
+
+        public static event EventHandler OnValueChanged
+        {
+            add {
+                EventHandler eventHandler1 = RZSHAREDPALETTE._valueChanged;
+                EventHandler eventHandler2;
+                do {
+                    eventHandler2 = eventHandler1;
+                    EventHandler eventHandler3 = (EventHandler)System.Delegate.Combine((System.Delegate)eventHandler2, (System.Delegate)value);
+                    eventHandler1 = System.Threading.Interlocked.CompareExchange<EventHandler>(ref RZSHAREDPALETTE._valueChanged, eventHandler3, eventHandler2);
+                } while (eventHandler1 != eventHandler2);
+            }
+            remove {
+                EventHandler eventHandler1 = RZSHAREDPALETTE._valueChanged;
+                EventHandler eventHandler2;
+                do {
+                    eventHandler2 = eventHandler1;
+                    EventHandler eventHandler3 = (EventHandler)System.Delegate.Remove((System.Delegate)eventHandler2, (System.Delegate)value);
+                    eventHandler1 = System.Threading.Interlocked.CompareExchange<EventHandler>(ref RZSHAREDPALETTE._valueChanged, eventHandler3, eventHandler2);
+                } while (eventHandler1 != eventHandler2);
+            }
+        }
+        
+        public static bool IsCustomBrushAvailable {
+            get {
+                return _IsCustomBrushAvailable;
+            }
+
+            set {
+                _IsCustomBrushAvailable = value;
+            }
+        }
+
+        public static LinearGradientBrush CustomGradientBrush {
+            get {
+                if (_CustomGradientBrush == null)
+                    _CustomGradientBrush = new LinearGradientBrush();
+
+                return _CustomGradientBrush;
+            }
+            set {
+                if (_IsCustomBrushAvailable == false && value != null)
+                    _IsCustomBrushAvailable = true;
+
+                _CustomGradientBrush = value;
+            }
+        }
+    }
+}

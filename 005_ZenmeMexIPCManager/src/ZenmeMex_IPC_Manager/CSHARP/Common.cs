@@ -1,0 +1,10 @@
+namespace Ixtelin.Stats.IPCManager
+{
+    /// <summary> 
+    /// Holds common members
+    /// </summary>
+    public static class Common
+    {
+        public static readonly string RZSYNAPSE = "RzSynapse";
+    }
+}

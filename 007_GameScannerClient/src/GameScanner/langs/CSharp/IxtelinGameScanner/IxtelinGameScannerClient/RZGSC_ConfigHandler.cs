@@ -1,0 +1,55 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.IO;
+using Ixtelin.ServiceClientBase;
+using Ixtelin.ServiceCommon;
+using Ixtelin.GameScannerCommon;
+using static Ixtelin.GameScannerCommon.Common;
+
+namespace Ixtelin.GameScannerClient
+{
+    internal class RZGSC_ConfigHandler : GS_HandlerBase<GameScannerErrorCode>
+    {
+        public RZGSC_ConfigHandler(ClientPipeSocket socket)
+            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.RzGSPacket_Client, RzGSPacketCmdID.RzGSC_ConfigCmd)
+        { 
+        }
+
+        public GameScannerErrorCode Execute(String mglPath)
+        {
+            var data = new byte[0];
+            using (var stream = new MemoryStream())
+            {
+                using (var writer = new BinaryWriter(stream))
+                {
+                    // write mglPath
+                    var mgl = System.Text.Encoding.Unicode.GetBytes(mglPath);
+                    var nameLength = (uint)mgl.Length;
+                    // Write to memory buffer
+                    writer.Write((byte)(RzGSPacketType.RzGSPacket_Client));
+                    writer.Write((ushort)(RzGSPacketCmdID.RzGSC_ConfigCmd));
+                    writer.Write((uint)(nameLength));
+                    writer.Write(mgl);
+                }
+
+                // Send data request
+                data = stream.ToArray();
+
+            }
+
+            // Send request and wait for a response
+            return Send(data);
+        }
+
+        protected override GameScannerErrorCode Deserialize(byte[] data)
+        {
+            var recvPktType = data[0];
+            var cmdID = BitConverter.ToUInt16(data, 1);
+            var length = BitConverter.ToUInt32(data, 3);
+
+            var fsKey = BitConverter.ToInt32(data, 7);
+            return (GameScannerErrorCode)fsKey;
+        }
+    }
+}

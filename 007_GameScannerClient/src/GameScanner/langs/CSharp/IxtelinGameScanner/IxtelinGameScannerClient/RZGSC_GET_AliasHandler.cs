@@ -1,0 +1,73 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.IO;
+using Ixtelin.ServiceClientBase;
+using Ixtelin.ServiceCommon;
+using Ixtelin.GameScannerCommon;
+using static Ixtelin.GameScannerCommon.Common;
+
+namespace Ixtelin.GameScannerClient
+{
+    /// <summary>
+    /// RZGSC_GET_Alias session handler
+    /// </summary>
+    public class RZGSC_GET_AliasHandler : GS_HandlerBase<String>
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="socket">client socket</param>
+        public RZGSC_GET_AliasHandler(ClientPipeSocket socket)
+            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.RzGSPacket_Client, RzGSPacketCmdID.RzGSC_GET_Alias)
+        {
+           
+        }
+
+        /// <summary>
+        /// Send request and wait for a response
+        /// </summary>
+        /// <returns></returns>
+        public String Execute(GameInfo gameInfo)
+        {
+            var data = new byte[0];
+            using (var stream = new MemoryStream())
+            {
+                using (var writer = new BinaryWriter(stream))
+                {
+                    var guidRaw = Common.SerializeObject2Bytes(typeof(GameInfo), gameInfo);
+                    var length = (uint)guidRaw.Length;
+
+                    // Write to memory buffer
+                    writer.Write((byte)(RzGSPacketType.RzGSPacket_Client));
+                    writer.Write((ushort)(RzGSPacketCmdID.RzGSC_GET_Alias));
+                    writer.Write((uint)length);
+                    writer.Write(guidRaw);
+                }
+                // Send data request
+                data = stream.ToArray();
+
+            }
+
+            // Send request and wait for a response
+            return Send(data);
+        }
+
+        protected override String Deserialize(byte[] data)
+        {
+            var recvPktType = data[0];
+            var cmdID = BitConverter.ToUInt16(data, 1);
+            var length = BitConverter.ToUInt32(data, 3);
+
+            var retValue = "";
+            if (length > 0)
+            {
+                // Take out name (Unicode)
+                byte[] rawData = new byte[length];
+                Array.Copy(data, 7, rawData, 0, length);
+                retValue = System.Text.Encoding.Unicode.GetString(rawData);
+            }
+            return retValue;
+        }
+    }
+}

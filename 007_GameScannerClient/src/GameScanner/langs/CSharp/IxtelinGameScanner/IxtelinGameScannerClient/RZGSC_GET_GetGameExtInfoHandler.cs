@@ -1,0 +1,77 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.IO;
+using Ixtelin.ServiceClientBase;
+using Ixtelin.ServiceCommon;
+using Ixtelin.GameScannerCommon;
+using static Ixtelin.GameScannerCommon.Common;
+
+namespace Ixtelin.GameScannerClient
+{
+    /// <summary>
+    /// RZGSC_GET_GetGameExtInfo session handler
+    /// </summary>
+    public class RZGSC_GET_GetGameExtInfoHandler : GS_HandlerBase<GameExtendedInfo>
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="socket">client socket</param>
+        public RZGSC_GET_GetGameExtInfoHandler(ClientPipeSocket socket)
+            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.RzGSPacket_Client, RzGSPacketCmdID.RzGSC_GET_GetGameExtInfo)
+        { 
+        }
+
+        /// <summary>
+        /// Send request and wait for a response
+        /// </summary>
+        /// <returns></returns>
+        public GameExtendedInfo Execute(Guid guid, String gameID)
+        {
+            var data = new byte[0];
+            using (var stream = new MemoryStream())
+            {          
+                using (var writer = new BinaryWriter(stream))
+                {
+                    var guidRaw = Common.SerializeObject2Bytes(typeof(Guid), guid);
+                    var length = (uint)guidRaw.Length;
+                    var gameIDRaw = System.Text.Encoding.Unicode.GetBytes(gameID);
+                    var gameIDLength = (uint)gameIDRaw.Length;
+
+                    // Write to memory buffer
+                    writer.Write((byte)(RzGSPacketType.RzGSPacket_Client));
+                    writer.Write((ushort)(RzGSPacketCmdID.RzGSC_GET_GetGameExtInfo));
+                    writer.Write((uint)length);
+                    writer.Write(guidRaw);
+                    writer.Write(gameIDLength);
+                    writer.Write(gameIDRaw);
+                }
+                // Send data request
+                data = stream.ToArray();
+
+            }
+
+            // Send request and wait for a response
+            return Send(data);
+        }
+
+        protected override GameExtendedInfo Deserialize(byte[] data)
+        {
+            var recvPktType = data[0];
+            var cmdID = BitConverter.ToUInt16(data, 1);
+            var length = BitConverter.ToUInt32(data, 3);
+
+            var returnInfo = new GameExtendedInfo();
+            if (length > 0)
+            {
+                // Take out payload
+                byte[] rawData = new byte[length];
+                Array.Copy(data, 7, rawData, 0, length);
+
+                returnInfo = (GameExtendedInfo)Common.DeserializeBytes2Object(typeof(GameExtendedInfo), rawData);
+            }
+            return returnInfo;
+        }
+    }
+}

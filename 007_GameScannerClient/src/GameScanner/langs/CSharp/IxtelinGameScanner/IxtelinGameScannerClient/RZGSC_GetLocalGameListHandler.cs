@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.IO;
+using Ixtelin.ServiceClientBase;
+using Ixtelin.ServiceCommon;
+using Ixtelin.GameScannerCommon;
+using static Ixtelin.GameScannerCommon.Common;
+
+namespace Ixtelin.GameScannerClient
+{
+    /// <summary>
+    /// RZGSC_GetLocalGameList session handler
+    /// </summary>
+    internal class RZGSC_GetLocalGameListHandler : GS_HandlerBase<List<GameSignature>>
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="socket">client socket</param>
+        public RZGSC_GetLocalGameListHandler(ClientPipeSocket socket)
+            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.RzGSPacket_Client, RzGSPacketCmdID.RzGSC_GetLocalGameListCmd)
+        { 
+        }
+
+        /// <summary>
+        /// Send request and wait for a response
+        /// </summary>
+        /// <returns></returns>
+        public List<GameSignature> Execute()
+        {
+            var data = new byte[0];
+            using (var stream = new MemoryStream())
+            {          
+                using (var writer = new BinaryWriter(stream))
+                {
+                    var length = (uint)0;
+                    // Write to memory buffer
+                    writer.Write((byte)(RzGSPacketType.RzGSPacket_Client));
+                    writer.Write((ushort)(RzGSPacketCmdID.RzGSC_GetLocalGameListCmd));
+                    writer.Write((uint)length);
+                }
+                // Send data request
+                data = stream.ToArray();
+
+            }
+
+            // Send request and wait for a response
+            return Send(data);
+        }
+
+        protected override List<GameSignature> Deserialize(byte[] data)
+        {
+            var recvPktType = data[0];
+            var cmdID = BitConverter.ToUInt16(data, 1);
+            var length = BitConverter.ToUInt32(data, 3);
+
+            var gameUIDRecBuf = new List<GameSignature>();
+            if (length > 0)
+            {
+                // Take out payload
+                byte[] rawData = new byte[length];
+                Array.Copy(data, 7, rawData, 0, length);
+                gameUIDRecBuf = (List<GameSignature>)Common.DeserializeBytes2Object(typeof(List<GameSignature>), rawData);
+            }
+            return gameUIDRecBuf;
+        }
+    }
+}

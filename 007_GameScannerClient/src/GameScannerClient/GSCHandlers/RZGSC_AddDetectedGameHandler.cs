@@ -1,0 +1,66 @@
+using System;
+using System.Linq;
+using System.Text;
+using Ixtelin.ServiceClientBase;
+using Ixtelin.ServiceCommon;
+using Ixtelin.GameScannerCommon.Common;
+using Ixtelin.GameScannerCommon;
+using System.IO;
+
+namespace Ixtelin.GameScannerClient
+{
+    /// <summary>
+    /// Sends add detected game request to target socket.
+    /// </summary>
+    public class RZGSC_AddDetectedGameHandler : GS_HandlerBase<GameScannerErrorCode>
+    {
+        /// <summary>
+        /// Initializes a new instance of the RZGSC_AddDetectedGameHandler class.
+        /// </summary>
+        /// <param name="socket">Socket for communication with the service.</param>
+        public RZGSC_AddDetectedGameHandler(ClientPipeSocket socket)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, RzGSPacketCmdID.AddDetectedGame)
+        {
+        }
+
+        /// <summary>
+        /// Executes RZGSC_AddDetectedGameHandler.
+        /// </summary>
+        /// <param name="exePath">File path of the file to add.</param>
+        /// <returns>Error code.</returns>
+        public GameScannerErrorCode Execute(string exePath)
+        {
+            byte[] sendBytes;
+            using (MemoryStream ms = new MemoryStream())
+            {
+                using (BinaryWriter bw = new BinaryWriter(ms))
+                {
+                    byte[] exePathBytes = Encoding.Unicode.GetBytes(exePath);
+                    UInt32 exePathLen = (UInt32)exePathBytes.Length;
+                   
+                    bw.Write((byte)RzGSPacketType.Request);                // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.AddDetectedGame);     // Write Commnad Id
+
+                    bw.Write(exePathLen);                                  // Write length                    
+                    bw.Write(exePathBytes);                                // Write exe file Path
+                }
+                sendBytes = ms.ToArray();
+            }
+            return this.Send(sendBytes);
+        }
+
+        /// <summary>
+        /// Deserialize packet from input received data.
+        /// </summary>
+        /// <param name="data">Input received data.</param>
+        /// <returns>Error code.</returns>
+        protected override GameScannerErrorCode Deserialize(byte[] data)
+        {
+            RzGSPacketType pkType = (RzGSPacketType)data[0];
+            RzGSPacketCmdID cmdID = (RzGSPacketCmdID)BitConverter.ToUInt16(data, 1);
+            UInt32 dataLen = BitConverter.ToUInt32(data, 3);
+            int errCode = BitConverter.ToInt32(data, 7);
+            return (GameScannerErrorCode)errCode;
+        }
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Linq;
+using Ixtelin.ServiceClientBase;
+using Ixtelin.ServiceCommon;
+using Ixtelin.GameScannerCommon.Common;
+using Ixtelin.GameScannerCommon;
+using System.IO;
+
+namespace Ixtelin.GameScannerClient
+{
+    /// <summary>
+    /// Sends request to remove game in user game list.
+    /// </summary>
+    public class RZGSC_RemoveGameInUserGameListHandler : GS_HandlerBase<GameScannerErrorCode>
+    {
+        /// <summary>
+        /// Initializes a new instance of the RZGSC_RemoveGameInUserGameListHandler class.
+        /// </summary>
+        /// <param name="socket">Socket for communication with the service.</param>
+        public RZGSC_RemoveGameInUserGameListHandler(ClientPipeSocket socket)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, 
+            RzGSPacketCmdID.RemoveGameInUserGameList)
+        {
+        }
+
+        /// <summary>
+        /// Executes RZGSC_RemoveGameInUserGameListHandler.
+        /// </summary>
+        /// <param name="signature">signature of the game to remove.</param>
+        /// <returns>Error code.</returns>
+        public GameScannerErrorCode Execute(GameSignature signature)
+        {
+            byte[] sendBytes;
+            using (MemoryStream ms = new MemoryStream())
+            {
+                using (BinaryWriter bw = new BinaryWriter(ms))
+                {
+                    byte[] signatureBytes = Common.SerializeObject2Bytes(typeof(GameSignature), signature);
+                    UInt32 signatureLen = (UInt32)signatureBytes.Length;    
+                    
+                    bw.Write((byte)RzGSPacketType.Request);                // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.RemoveGameInUserGameList);  // Write Commnad Id
+                   
+                    bw.Write(signatureLen);                                // Write signature length                    
+                    bw.Write(signatureBytes);                              // Write signature
+                }
+                sendBytes = ms.ToArray();
+            }
+            return this.Send(sendBytes);
+        }
+
+        /// <summary>
+        /// Deserialize packet from input received data.
+        /// </summary>
+        /// <param name="data">Input received data.</param>
+        /// <returns>Error code.</returns>
+        protected override GameScannerErrorCode Deserialize(byte[] data)
+        {
+            RzGSPacketType pkType = (RzGSPacketType)data[0];
+            RzGSPacketCmdID cmdID = (RzGSPacketCmdID)BitConverter.ToUInt16(data, 1);
+            UInt32 dataLen = BitConverter.ToUInt32(data, 3);
+            int errCode = BitConverter.ToInt32(data, 7);
+            return (GameScannerErrorCode)errCode;
+        }
+    }
+}

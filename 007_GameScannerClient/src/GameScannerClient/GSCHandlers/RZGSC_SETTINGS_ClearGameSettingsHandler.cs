@@ -1,0 +1,60 @@
+using System;
+using System.Linq;
+using Ixtelin.ServiceClientBase;
+using Ixtelin.ServiceCommon;
+using Ixtelin.GameScannerCommon.Common;
+using Ixtelin.GameScannerCommon;
+using System.IO;
+
+namespace Ixtelin.GameScannerClient
+{
+    /// <summary>
+    /// Sends request to clear game settings.
+    /// </summary>
+    public class RZGSC_SETTINGS_ClearGameSettingsHandler : GS_HandlerBase<GameScannerErrorCode>
+    {
+        /// <summary>
+        /// Initializes a new instance of the RZGSC_SETTINGS_ClearGameSettingsHandler class.
+        /// </summary>
+        /// <param name="socket">Socket for communication with the service.</param>
+        public RZGSC_SETTINGS_ClearGameSettingsHandler(ClientPipeSocket socket)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, RzGSPacketCmdID.ClearGameSettings)
+        {
+        }
+
+        /// <summary>
+        /// Executes RZGSC_SETTINGS_ClearGameSettingsHandler.
+        /// </summary>
+        /// <returns>Error code.</returns>
+        public GameScannerErrorCode Execute()
+        {
+            byte[] sendBytes;
+            using (MemoryStream ms = new MemoryStream())
+            {
+                using (BinaryWriter bw = new BinaryWriter(ms))
+                {
+                    UInt32 pktLen = 0;
+                    bw.Write((byte)RzGSPacketType.Request);                // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.ClearGameSettings);   // Write Commnad Id
+                    bw.Write(pktLen);                                      // Write length
+                }
+                sendBytes = ms.ToArray();
+            }
+            return this.Send(sendBytes);
+        }
+
+        /// <summary>
+        /// Deserialize packet from input received data.
+        /// </summary>
+        /// <param name="data">Input received data.</param>
+        /// <returns>Error code.</returns>
+        protected override GameScannerErrorCode Deserialize(byte[] data)
+        {
+            RzGSPacketType pkType = (RzGSPacketType)data[0];
+            RzGSPacketCmdID cmdID = (RzGSPacketCmdID)BitConverter.ToUInt16(data, 1);
+            UInt32 dataLen = BitConverter.ToUInt32(data, 3);
+            int errCode = BitConverter.ToInt32(data, 7);
+            return (GameScannerErrorCode)errCode;
+        }
+    }
+}

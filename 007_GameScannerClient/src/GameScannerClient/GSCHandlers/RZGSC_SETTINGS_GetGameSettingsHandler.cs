@@ -1,0 +1,72 @@
+using System;
+using System.Linq;
+using Ixtelin.ServiceClientBase;
+using Ixtelin.ServiceCommon;
+using Ixtelin.GameScannerCommon;
+using Ixtelin.GameScannerCommon.Common;
+using System.IO;
+
+namespace Ixtelin.GameScannerClient
+{
+    /// <summary>
+    /// Sends a request to get game settings
+    /// </summary>
+    public class RZGSC_SETTINGS_GetGameSettingsHandler : GS_HandlerBase<GameSettings>
+    {
+        /// <summary>
+        /// Initializes a new instance of the RZGSC_SETTINGS_GetGameSettingsHandler class.
+        /// </summary>
+        /// <param name="socket">Socket for communication with the service.</param>
+        public RZGSC_SETTINGS_GetGameSettingsHandler(ClientPipeSocket socket)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, RzGSPacketCmdID.GetGameSettings)
+        {
+        }
+
+        /// <summary>
+        /// Executes RZGSC_SETTINGS_GetGameSettingsHandler.
+        /// </summary>
+        /// <param name="gameInfo">gameInfo.</param>
+        /// <returns>Game settings.</returns>
+        public GameSettings Execute(GameInfo gameInfo)
+        {
+            byte[] sendBytes;
+            using (MemoryStream ms = new MemoryStream())
+            {
+                using (BinaryWriter bw = new BinaryWriter(ms))
+                {
+                    
+                    byte[] gameInfoBytes = Common.SerializeObject2Bytes(typeof(GameInfo), gameInfo);
+                    UInt32 gameInfoLen = (UInt32)gameInfoBytes.Length;    
+                    
+                    bw.Write((byte)RzGSPacketType.Request);                // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.GetGameSettings);     // Write Command Id
+                    bw.Write(gameInfoLen);                                 // Write length
+                    bw.Write(gameInfoBytes);                               // Write GameInfo
+
+                }
+                sendBytes = ms.ToArray();
+            }
+            return this.Send(sendBytes);
+        }
+
+        /// <summary>
+        /// Deserialize packet from input received data.
+        /// </summary>
+        /// <param name="data">Input received data.</param>
+        /// <returns>Game settings.</returns>
+        protected override GameSettings Deserialize(byte[] data)
+        {
+            RzGSPacketType pkType = (RzGSPacketType)data[0];
+            RzGSPacketCmdID cmdID = (RzGSPacketCmdID)BitConverter.ToUInt16(data, 1);
+            UInt32 dataLen = BitConverter.ToUInt32(data, 3);
+            GameSettings settings = null;
+            if (dataLen > 0)
+            {
+                byte[] serializedGameSettings = new byte[dataLen];
+                Array.Copy(data, 7, serializedGameSettings, 0, dataLen);
+                settings = (GameSettings)Common.DeserializeBytes2Object(typeof(GameSettings), serializedGameSettings);
+            }
+            return settings;
+        }
+    }
+}

@@ -1,0 +1,72 @@
+using System;
+using System.Linq;
+using Ixtelin.ServiceClientBase;
+using Ixtelin.ServiceCommon;
+using Ixtelin.GameScannerCommon.Common;
+using Ixtelin.GameScannerCommon;
+using System.IO;
+
+namespace Ixtelin.GameScannerClient
+{
+    /// <summary>
+    /// Sends a request to set User Last interacte time
+    /// </summary>
+    public class RZGSC_SET_UserLastInteractTimeHandler : GS_HandlerBase<GameScannerErrorCode>
+    {
+        /// <summary>
+        /// Initializes a new instance of the RZGSC_SET_UserLastInteractTimeHandler class.
+        /// </summary>
+        /// <param name="socket">Socket for communication with the service.</param>
+        public RZGSC_SET_UserLastInteractTimeHandler(ClientPipeSocket socket)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, RzGSPacketCmdID.SET_UserLastInteractTime)
+        {
+        }
+
+        /// <summary>
+        /// Executes RZGSC_SET_UserLastInteractTimeHandler.
+        /// </summary>
+        /// <param name="gameInfo">Game info</param>
+        /// <param name="dateTime">DateTime</param>
+        /// <returns>Error code.</returns>
+        public GameScannerErrorCode Execute(GameInfo gameInfo, DateTime dateTime)
+        {
+            byte[] sendBytes;
+            using (MemoryStream ms = new MemoryStream())
+            {
+                using (BinaryWriter bw = new BinaryWriter(ms))
+                {
+                    byte[] gameInfoBytes = Common.SerializeObject2Bytes(typeof(GameInfo), gameInfo);
+                    UInt32 gameInfoLen = (UInt32)gameInfoBytes.Length;    
+
+                    byte[] dateTimeBytes = Common.SerializeObject2Bytes(typeof(DateTime), dateTime);
+                    UInt32 dateTimeLen = (UInt32)dateTimeBytes.Length;
+
+                    bw.Write((byte)RzGSPacketType.Request);                // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.SET_UserLastInteractTime);  // Write Commnad Id
+                   
+                    bw.Write(gameInfoLen);                             // Write length                    
+                    bw.Write(gameInfoBytes);                           // Write GameInfo
+
+                    bw.Write(dateTimeLen);                             // Write length                    
+                    bw.Write(dateTimeBytes);                           // Write DateTime
+                }
+                sendBytes = ms.ToArray();
+            }
+            return this.Send(sendBytes);
+        }
+
+        /// <summary>
+        /// Deserialize packet from input received data.
+        /// </summary>
+        /// <param name="data">Input received data.</param>
+        /// <returns>Error code.</returns>
+        protected override GameScannerErrorCode Deserialize(byte[] data)
+        {
+            RzGSPacketType pkType = (RzGSPacketType)data[0];
+            RzGSPacketCmdID cmdID = (RzGSPacketCmdID)BitConverter.ToUInt16(data, 1);
+            UInt32 dataLen = BitConverter.ToUInt32(data, 3);
+            int errCode = BitConverter.ToInt32(data, 7);
+            return (GameScannerErrorCode)errCode;
+        }
+    }
+}

@@ -1,0 +1,65 @@
+using System;
+using System.Linq;
+using System.Text;
+using Ixtelin.ServiceClientBase;
+using Ixtelin.ServiceCommon;
+using Ixtelin.GameScannerCommon;
+using Ixtelin.GameScannerCommon.Common;
+using System.IO;
+
+namespace Ixtelin.GameScannerClient
+{
+    /// <summary>
+    /// Sends request to get expanded path.
+    /// </summary>
+    public class RZGSC_UtilGetExpandedPathHandler : GS_HandlerBase<String>
+    {
+        /// <summary>
+        /// Initializes a new instance of the RZGSC_UtilGetExpandedPathHandler class.
+        /// </summary>
+        /// <param name="socket">Socket for communication with the service.</param>
+        public RZGSC_UtilGetExpandedPathHandler(ClientPipeSocket socket)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, RzGSPacketCmdID.UtilGetExpandedPath)
+        {
+        }
+
+        /// <summary>
+        /// Executes RZGSC_UtilGetExpandedPathHandler.
+        /// </summary>
+        /// <param name="originalPath">Original file path</param>
+        /// <returns>Expanded path.</returns>
+        public string Execute(string originalPath)
+        {
+            byte[] sendBytes;
+            using (MemoryStream ms = new MemoryStream())
+            {
+                using (BinaryWriter bw = new BinaryWriter(ms))
+                {
+                    byte[] orinalPathBytes = Encoding.Unicode.GetBytes(originalPath);
+                    UInt32 orinalPathLen = (UInt32)orinalPathBytes.Length;                    
+                    
+                    bw.Write((byte)RzGSPacketType.Request);                            // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.UtilGetExpandedPath);             // Write Commnad Id
+                    bw.Write(orinalPathLen);                                           // Write length
+                    bw.Write(orinalPathBytes);                                         // Write file path
+                }
+                sendBytes = ms.ToArray();
+            }
+            return this.Send(sendBytes);
+        }
+
+        /// <summary>
+        /// Deserialize packet from input received data.
+        /// </summary>
+        /// <param name="data">Input received data.</param>
+        /// <returns>Expanded path.</returns>
+        protected override string Deserialize(byte[] data)
+        {
+            RzGSPacketType pkType = (RzGSPacketType)data[0];
+            RzGSPacketCmdID cmdID = (RzGSPacketCmdID)BitConverter.ToUInt16(data, 1);
+            int dataLen = BitConverter.ToInt32(data, 3);
+            string filePath = Encoding.Unicode.GetString(data, 7, dataLen);
+            return filePath;
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using Ixtelin.ServiceClientBase;
+using Ixtelin.ServiceCommon;
+using Ixtelin.GameScannerCommon;
+using System.Collections.Generic;
+using Ixtelin.GameScannerCommon.Common;
+
+namespace Ixtelin.GameScannerClient
+{
+    public class RZGSC_GetCurrentRunningGameHandler : GS_HandlerBase<List<GameSignature>>
+    {
+        public RZGSC_GetCurrentRunningGameHandler(ClientPipeSocket socket)
+            : base(socket, RzServiceType.RZ_GAMESCANNER, RzGSPacketType.REQUEST, RzGSPacketCmdID.GET_CURRENT_RUNNING_GAME)
+        {
+
+        }
+
+        public List<GameSignature> Execute()
+        {
+            byte[] data;
+            using (MemoryStream outStream = new MemoryStream())
+            {
+                using (BinaryWriter writer = new BinaryWriter(outStream))
+                {
+                    uint valueLen = 0;
+                    writer.Write((byte)RzGSPacketType.REQUEST);
+                    writer.Write((ushort)RzGSPacketCmdID.GET_CURRENT_RUNNING_GAME);
+                    writer.Write(valueLen);
+                }
+                data = outStream.ToArray();
+            }
+            return (Send(data));
+        }
+
+        protected override List<GameSignature> Deserialize(byte[] data)
+        {
+            byte packetType = data[0];
+            ushort cmdID = System.BitConverter.ToUInt16(data, 1);
+            uint valueLen = System.BitConverter.ToUInt32(data, 3);
+            List<GameSignature> resultData = new List<GameSignature>();
+            if (valueLen > 0)
+            {
+                byte[] value = new byte[valueLen];
+                System.Array.Copy(data, 7, value, 0, valueLen);
+                resultData = (List<GameSignature>) Common.DeserializeBytes2Object(typeof(List<GameSignature>), value);
+            }
+
+            return resultData;
+        }
+
+        
+    }
+}

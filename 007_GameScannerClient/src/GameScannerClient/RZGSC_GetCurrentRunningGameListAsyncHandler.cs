@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using Ixtelin.ServiceClientBase;
+using Ixtelin.ServiceCommon;
+using Ixtelin.GameScannerCommon;
+using Ixtelin.GameScannerCommon.Common;
+
+namespace Ixtelin.GameScannerClient
+{
+    internal class RZGSC_GetCurrentRunningGameListAsyncHandler : GS_HandlerBase<GameScannerErrorCode>
+    {
+        public RZGSC_GetCurrentRunningGameListAsyncHandler(ClientPipeSocket socket)
+            : base(socket, RzServiceType.RZ_GAMESCANNER, RzGSPacketType.REQUEST, RzGSPacketCmdID.GET_CURRENT_RUNNING_GAME_LIST)
+        {
+
+        }
+
+        public GameScannerErrorCode Execute()
+        {
+            byte[] data;
+            using (MemoryStream outStream = new MemoryStream())
+            {
+                using (BinaryWriter writer = new BinaryWriter(outStream))
+                {
+                    uint valueLen = 0;
+                    writer.Write((byte)RzGSPacketType.REQUEST);
+                    writer.Write((ushort)RzGSPacketCmdID.GET_CURRENT_RUNNING_GAME_LIST);
+                    writer.Write(valueLen);
+                }
+                data = outStream.ToArray();
+            }
+            return (Send(data));
+        }
+
+        protected override GameScannerErrorCode Deserialize(byte[] data)
+        {
+            byte packetType = data[0];
+            ushort cmdID = System.BitConverter.ToUInt16(data, 1);
+            uint valueLen = System.BitConverter.ToUInt32(data, 3);
+            int resultValue = System.BitConverter.ToInt32(data, 7);
+            return (GameScannerErrorCode)resultValue;
+        }
+
+        
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Text;
+using Ixtelin.ServiceCommon;
+using Ixtelin.ServiceClientBase;
+using Ixtelin.GameScannerCommon;
+using Ixtelin.GameScannerCommon.Common;
+
+namespace Ixtelin.GameScannerClient
+{
+    internal class RZGSC_GetXmlFilenameHandler : GS_HandlerBase<string>
+    {
+        public RZGSC_GetXmlFilenameHandler(ClientPipeSocket socket)
+            : base(socket, RzServiceType.RZ_GAMESCANNER, RzGSPacketType.REQUEST, RzGSPacketCmdID.GET_GAME_LIST)
+        {
+
+        }
+
+        public string Execute(GameListType type, bool fullPath)
+        {   
+            byte[] data;
+            using (MemoryStream outStream = new MemoryStream())
+            {
+                using (BinaryWriter writer = new BinaryWriter(outStream))
+                {
+                    byte[] bType = BitConverter.GetBytes((int)type);
+                    uint valueLengthOfGameType = (uint)bType.Length; 
+
+                    byte[] bFullPath = BitConverter.GetBytes(fullPath);
+                    uint valueLengthOfFullPath = (uint)bFullPath.Length;
+
+                    writer.Write((byte)RzGSPacketType.REQUEST);
+                    writer.Write((ushort)RzGSPacketCmdID.GET_XMLFILENAME);
+
+                    writer.Write(valueLengthOfGameType);
+                    writer.Write(bType);
+                    
+                    writer.Write(valueLengthOfFullPath);
+                    writer.Write(bFullPath);
+                    
+                }
+                data = outStream.ToArray();
+            }
+            return (Send(data));
+        }
+
+        protected override string Deserialize(byte[] data)
+        {
+            byte packetType = data[0];
+            ushort cmdID = System.BitConverter.ToUInt16(data, 1);
+            int valueLen = System.BitConverter.ToInt32(data, 3);
+            string path = Encoding.Unicode.GetString(data, 7, valueLen); 
+            return path;
+        }
+
+        
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using System.Linq;
+
+using Ixtelin.ServiceClientBase;
+using Ixtelin.ServiceCommon;
+using Ixtelin.GameScannerCommon.Common;
+using Ixtelin.GameScannerCommon;
+
+namespace Ixtelin.GameScannerClient
+{
+    public class RZGSC_GET_UserLastInteractTimeHandler : GS_HandlerBase<DateTime>
+    {
+        public RZGSC_GET_UserLastInteractTimeHandler(ClientPipeSocket socket)
+            : base(socket, RzServiceType.RzSysService, RzGSPacketType.emRZGSCMD_REQUEST, RzGSPacketCmdID.emRZGSCMD_GET_User_LastInteractTime)
+        { 
+        }
+
+        public DateTime Execute(GameInfo gameInfo)
+        {
+            byte[] bytes = null;
+
+            using (MemoryStream ms = new System.IO.MemoryStream())
+            {
+                using (BinaryWriter writer = new BinaryWriter(ms))
+                {
+                    byte[] data0 = Ixtelin.GameScannerCommon.Common.SerializeObject2Bytes(typeof(GameInfo), gameInfo);
+                    uint nDataLengthInBytes = (uint)data0.Length;
+
+                    writer.Write((byte)RzGSPacketType.emRZGSCMD_REQUEST);
+                    writer.Write((UInt16)RzGSPacketCmdID.emRZGSCMD_GET_User_LastInteractTime);
+                    writer.Write((UInt32)nDataLengthInBytes);
+                    writer.Write(data0);                    
+                }
+
+                bytes = ms.ToArray();
+            }
+
+            return Send(bytes);
+        }
+
+        protected override DateTime Deserialize(byte[] data)
+        {
+            byte serviceType = data[0];
+            UInt16 packetCmdId = BitConverter.ToUInt16(data, 1);
+            uint nbytes = BitConverter.ToUInt32(data, 3);
+
+            DateTime resultPacket = new DateTime();
+            if (nbytes > 0)
+            {
+                byte[] result = new byte[nbytes];
+                System.Array.Copy(data, 7, result, 0, nbytes);
+                resultPacket = (DateTime)Ixtelin.GameScannerCommon.Common.DeserializeBytes2Object(typeof(DateTime), result);
+            }
+
+            return resultPacket;
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+using Ixtelin.ServiceClientBase;
+using Ixtelin.ServiceCommon;
+using Ixtelin.GameScannerCommon.Common;
+using Ixtelin.GameScannerCommon;
+
+namespace Ixtelin.GameScannerClient
+{
+    public class RZGSC_GetMasterGameListExtVersionHandler : GS_HandlerBase<string>
+    {
+        public RZGSC_GetMasterGameListExtVersionHandler(ClientPipeSocket socket)
+            : base(socket, RzServiceType.RzSysService, RzGSPacketType.emRZGSCMD_REQUEST, RzGSPacketCmdID.emRZGSCMD_GetMasterGameListExtVersion)
+        { 
+        }
+
+        public string Execute()
+        {
+            byte[] bytes = null;
+
+            using (MemoryStream ms = new System.IO.MemoryStream())
+            {
+                using (BinaryWriter writer = new BinaryWriter(ms))
+                {
+                    uint nDataLengthInBytes = (uint)0;
+
+                    writer.Write((byte)RzGSPacketType.emRZGSCMD_REQUEST);
+                    writer.Write((UInt16)RzGSPacketCmdID.emRZGSCMD_GetMasterGameListExtVersion);
+                    writer.Write((UInt32)nDataLengthInBytes);
+                }
+
+                bytes = ms.ToArray();
+            }
+
+            return Send(bytes);
+        }
+
+        protected override string Deserialize(byte[] data)
+        {
+            byte serviceType = data[0];
+            UInt16 packetCmdId = BitConverter.ToUInt16(data, 1);            
+            int resultLength = BitConverter.ToInt32(data, 3);
+
+            string resultPacket = System.Text.Encoding.Unicode.GetString(data, 7, resultLength);
+
+            return resultPacket;
+        }
+    }
+}

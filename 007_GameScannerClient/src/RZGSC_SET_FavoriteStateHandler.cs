@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+using Ixtelin.ServiceClientBase;
+using Ixtelin.ServiceCommon;
+using Ixtelin.GameScannerCommon.Common;
+using Ixtelin.GameScannerCommon;
+
+namespace Ixtelin.GameScannerClient
+{
+    public class RZGSC_SET_FavoriteStateHandler : GS_HandlerBase<GameScannerErrorCode>
+    {
+        public RZGSC_SET_FavoriteStateHandler(ClientPipeSocket socket)
+            : base(socket, RzServiceType.RzSysService, RzGSPacketType.emRZGSCMD_REQUEST, RzGSPacketCmdID.emRZGSCMD_SET_FavoriteState)
+        { 
+        }
+
+        public GameScannerErrorCode Execute(GameInfo gameInfo, bool newState)
+        {
+            byte[] bytes = null;
+
+            using (MemoryStream ms = new System.IO.MemoryStream())
+            {
+                using (BinaryWriter writer = new BinaryWriter(ms))
+                {
+                    byte[] data0 = Ixtelin.GameScannerCommon.Common.SerializeObject2Bytes(typeof(GameInfo), gameInfo);
+                    uint nDataLengthInBytes = (uint)data0.Length;
+
+                    byte[] data1 = BitConverter.GetBytes(newState);
+                    uint nData1LengthInBytes = (uint)data1.Length;
+
+                    writer.Write((byte)RzGSPacketType.emRZGSCMD_REQUEST);
+                    writer.Write((UInt16)RzGSPacketCmdID.emRZGSCMD_SET_FavoriteState);
+                    writer.Write((UInt32)nDataLengthInBytes);
+                    writer.Write(data0);
+                    writer.Write((UInt32)nData1LengthInBytes);
+                    writer.Write(data1);                    
+                }
+
+                bytes = ms.ToArray();
+            }
+
+            return Send(bytes);
+        }
+
+        protected override GameScannerErrorCode Deserialize(byte[] data)
+        {
+            byte serviceType = data[0];
+            UInt16 packetCmdId = BitConverter.ToUInt16(data, 1);
+            uint nbytes = BitConverter.ToUInt32(data, 3);
+            
+            int resultPacket = BitConverter.ToInt32(data, 7);
+
+            return (GameScannerErrorCode)resultPacket;
+        }
+    }
+}

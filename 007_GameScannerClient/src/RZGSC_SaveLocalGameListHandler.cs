@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+using Ixtelin.ServiceClientBase;
+using Ixtelin.ServiceCommon;
+using Ixtelin.GameScannerCommon.Common;
+using Ixtelin.GameScannerCommon;
+
+namespace Ixtelin.GameScannerClient
+{
+    public class RZGSC_SaveLocalGameListHandler : GS_HandlerBase<GameScannerErrorCode>
+    {
+        public RZGSC_SaveLocalGameListHandler(ClientPipeSocket socket)
+            : base(socket, RzServiceType.RzSysService, RzGSPacketType.emRZGSCMD_REQUEST, RzGSPacketCmdID.emRZGSCMD_SaveLocalGameList)
+        { 
+        }
+
+        public GameScannerErrorCode Execute(string fileName)
+        {
+            byte[] bytes = null;
+
+            using (MemoryStream ms = new System.IO.MemoryStream())
+            {
+                using (BinaryWriter writer = new BinaryWriter(ms))
+                {
+                    byte[] data0 = Encoding.Unicode.GetBytes(fileName);
+                    uint nDataLengthInBytes = (uint)data0.Length;
+
+                    writer.Write((byte)RzGSPacketType.emRZGSCMD_REQUEST);
+                    writer.Write((UInt16)RzGSPacketCmdID.emRZGSCMD_SaveLocalGameList);
+                    writer.Write((UInt32)nDataLengthInBytes);
+                    writer.Write(data0);                    
+                }
+
+                bytes = ms.ToArray();
+            }
+
+            return Send(bytes);
+        }
+
+        protected override GameScannerErrorCode Deserialize(byte[] data)
+        {
+            byte serviceType = data[0];
+            UInt16 packetCmdId = BitConverter.ToUInt16(data, 1);
+            uint nbytes = BitConverter.ToUInt32(data, 3);
+
+            int resultPacket = BitConverter.ToInt32(data, 7);
+            return (GameScannerErrorCode)resultPacket;
+        }
+    }
+}

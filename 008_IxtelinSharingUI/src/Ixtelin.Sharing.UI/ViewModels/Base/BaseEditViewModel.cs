@@ -1,0 +1,7 @@
+namespace Ixtelin.Sharing.UI
+{
+    public interface ICancellableTask
+    {
+        void Cancel();
+    }
+}

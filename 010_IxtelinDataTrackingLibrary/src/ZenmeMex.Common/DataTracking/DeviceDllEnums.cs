@@ -1,0 +1,9 @@
+namespace Ixtelin.DataTracking.Common
+{
+    class DeviceDllEnums
+    {
+        public DeviceDllEnums()
+        {
+        }
+    }
+}

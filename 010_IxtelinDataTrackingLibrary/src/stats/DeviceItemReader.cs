@@ -1,0 +1,17 @@
+using Ixtelin.DataTracking.Common.Utils;
+using Ixtelin.DataTracking.Logs;
+
+namespace Ixtelin.DataTracking.Common
+{
+    public class DeviceItemReader
+    {
+        public DeviceItemReader()
+        {
+        }
+
+        ~DeviceItemReader()
+        {
+
+        }
+    }
+}

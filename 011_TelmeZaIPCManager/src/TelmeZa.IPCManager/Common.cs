@@ -1,0 +1,7 @@
+namespace Ixtelin.Chroma.IPCManager
+{
+    public static class Common
+    {
+        public readonly static string RZSYNAPSE = "RzSynapse";
+    }
+}

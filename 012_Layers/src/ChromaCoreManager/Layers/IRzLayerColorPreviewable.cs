@@ -1,0 +1,7 @@
+namespace Ixtelin.ChromaCoreManager.Layers {
+    using Ixtelin.ChromaCoreManager.Common;
+
+    public interface IRzLayerColorPreviewable {
+        RzRgbItem GetColorPreview();
+    }
+}

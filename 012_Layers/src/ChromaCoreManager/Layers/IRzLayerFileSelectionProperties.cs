@@ -1,0 +1,5 @@
+namespace Ixtelin.ChromaCoreManager.Layers {
+    public interface IRzLayerFileSelectionProperties {
+        bool IsShowSelectionOnLoad { get; set; }
+    }
+}
