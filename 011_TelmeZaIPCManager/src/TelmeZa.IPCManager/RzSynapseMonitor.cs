@@ -1,4 +1,4 @@
-using Ixtelin.Logging;
+using Ixtelin.DataTracking.Logs;
 using System;
 using System.Threading.Tasks;
 using Microsoft.Win32.SafeHandles;

@@ -3,7 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Ixtelin.Logging;
+using Ixtelin.DataTracking.Logs;
 using System.Xml.Linq;
 
 namespace Ixtelin.ChromaCoreManager.Common

@@ -4,7 +4,7 @@ using System.Xml.Linq;
 using System.Collections.Generic;
 using System.Linq;
 using Ixtelin.ChromaCoreManager.Common;
-using Ixtelin.ChromaCoreManager.Common.KeyboardDefines;
+using static Ixtelin.ChromaCoreManager.Common.KeyboardDefines;
 
 namespace Ixtelin.ChromaCoreManager.Parser
 {

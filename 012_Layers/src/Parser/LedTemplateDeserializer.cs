@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Ixtelin.Logging;
+using Ixtelin.DataTracking.Logs;
 using Ixtelin.ChromaCoreManager.Common;
-using Ixtelin.ChromaCoreManager.Common.KeyboardDefines;
+using static Ixtelin.ChromaCoreManager.Common.KeyboardDefines;
 using Ixtelin.ChromaCoreManager.Layers;
 using Ixtelin.ChromaCoreManager.Layers.Static;
 using System.Xml.Linq;

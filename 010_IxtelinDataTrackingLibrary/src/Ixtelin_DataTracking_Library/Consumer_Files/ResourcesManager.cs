@@ -4,7 +4,6 @@ using System.Linq;
 using System.IO;
 using Ixtelin.Emily.Common;
 using System.Xml;
-using Ixtelin.DataTracking.Contract;
 
 namespace Ixtelin.DataTracking.Common
 {

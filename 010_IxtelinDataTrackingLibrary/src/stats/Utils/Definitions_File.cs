@@ -87,6 +87,8 @@ namespace Ixtelin.DataTracking.Common.Utils
         public static readonly String HEATMAPSUFFIX = "_MouseClicks";
         public static readonly String MOUSEMOVEMENTSUFFIX = "_MouseMovement";
         public static readonly String KEYSTROKESSUFFIX = "_Keystrokes";
+        public static readonly String DATABINARYSUFFIX = ".dat";
+        public static readonly String IMAGESUFFIX = ".png";
 
 
         public static readonly String ALLDEVICES = "alldevices";

@@ -1,6 +1,6 @@
 namespace Ixtelin.ChromaCoreManager.Common {
     using Microsoft.Win32;
-    using Ixtelin.Logging;
+    using Ixtelin.DataTracking.Logs;
     using System.Xml.Linq;
     using System.Xml.XPath;
 

@@ -9,7 +9,7 @@ namespace Ixtelin.ChromaCoreManager.Layers
     {
         public RzLayerEffectStaticProperties(): base()
         {
-            Color = new RzRgbItem(0, 255, 0);
+            Color = new RzRgbItem(0, 255, 0, false);
         }
 
         public override RzLayerTypes LayerType { get { return RzLayerTypes.Static; } }
@@ -56,7 +56,7 @@ namespace Ixtelin.ChromaCoreManager.Layers
         }
         public override void SaveGroupProperties(XElement xeffect)
         {
-            xeffect.Add(RzConverter.ToElementValue(Color));
+            xeffect.Add(RzConverter.ToElementValue(Color, false));
         }
         public RzRgbItem GetColorPreview()
         {

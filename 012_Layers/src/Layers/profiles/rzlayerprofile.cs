@@ -5,7 +5,7 @@ using System.Xml.Linq;
 
 using System.IO;
 using Ixtelin.ChromaCoreManager.Common;
-using Ixtelin.Logging;
+using Ixtelin.DataTracking.Logs;
 
 namespace Ixtelin.ChromaCoreManager.Layers
 {

@@ -20,7 +20,7 @@ namespace Ixtelin.DataTracking.Common.Utils
             return defaultvalue;
         }
 
-        public static DateTime ToDateTime(String input, DateTime defaultval)
+        public static DateTime ToDateTime(this String input, DateTime defaultval)
         {
             DateTime date = defaultval;
             if (DateTime.TryParse(input, out date))

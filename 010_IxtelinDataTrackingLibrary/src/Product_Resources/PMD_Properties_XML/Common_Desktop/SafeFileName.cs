@@ -31,26 +31,22 @@ namespace Ixtelin.DataTracking.Common.Utils
         {
             String filenameweithoutext = Path.GetFileNameWithoutExtension(filepath);
 
-            if (filenameweithoutext.LastIndexOf(FileDefinitions.TODAYSUFFIX) ==
-                filenameweithoutext.Length - FileDefinitions.TODAYSUFFIX.Length)
+            if (filenameweithoutext.EndsWith(FileDefinitions.TODAYSUFFIX))
             {
                 return HistoryTypes.Today;
             }
 
-            if (filenameweithoutext.LastIndexOf(FileDefinitions.THISWEEKSUFFIX) ==
-                filenameweithoutext.Length - FileDefinitions.THISWEEKSUFFIX.Length)
+            if (filenameweithoutext.EndsWith(FileDefinitions.THISWEEKSUFFIX))
             {
                 return HistoryTypes.ThisWeek;
             }
 
-            if (filenameweithoutext.LastIndexOf(FileDefinitions.LASTSESSIONSUFFIX) ==
-                filenameweithoutext.Length - FileDefinitions.LASTSESSIONSUFFIX.Length)
+            if (filenameweithoutext.EndsWith(FileDefinitions.LASTSESSIONSUFFIX))
             {
                 return HistoryTypes.LastSession;
             }
 
-            if (filenameweithoutext.LastIndexOf(FileDefinitions.ALLTIMESUFFIX) ==
-                filenameweithoutext.Length - FileDefinitions.ALLTIMESUFFIX.Length)
+            if (filenameweithoutext.EndsWith(FileDefinitions.ALLTIMESUFFIX))
             {
                 return HistoryTypes.AllTime;
             }
@@ -62,20 +58,17 @@ namespace Ixtelin.DataTracking.Common.Utils
         {
             String filenameweithoutext = Path.GetFileNameWithoutExtension(filepath);
 
-            if (filenameweithoutext.LastIndexOf(FileDefinitions.TODAYSUFFIX) ==
-                filenameweithoutext.Length - FileDefinitions.TODAYSUFFIX.Length)
+            if (filenameweithoutext.EndsWith(FileDefinitions.TODAYSUFFIX))
             {
                 return filenameweithoutext.Remove(filenameweithoutext.LastIndexOf(FileDefinitions.TODAYSUFFIX), FileDefinitions.TODAYSUFFIX.Length);
             }
 
-            if (filenameweithoutext.LastIndexOf(FileDefinitions.THISWEEKSUFFIX) ==
-                filenameweithoutext.Length - FileDefinitions.THISWEEKSUFFIX.Length)
+            if (filenameweithoutext.EndsWith(FileDefinitions.THISWEEKSUFFIX))
             {
                 return filenameweithoutext.Remove(filenameweithoutext.LastIndexOf(FileDefinitions.THISWEEKSUFFIX), FileDefinitions.THISWEEKSUFFIX.Length);
             }
 
-            if (filenameweithoutext.LastIndexOf(FileDefinitions.LASTSESSIONSUFFIX) ==
-                filenameweithoutext.Length - FileDefinitions.LASTSESSIONSUFFIX.Length)
+            if (filenameweithoutext.EndsWith(FileDefinitions.LASTSESSIONSUFFIX))
             {
                 return filenameweithoutext.Remove(filenameweithoutext.LastIndexOf(FileDefinitions.LASTSESSIONSUFFIX), FileDefinitions.LASTSESSIONSUFFIX.Length);
             }

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Xml.Linq;
 using System.IO;
 
-using Ixtelin.Logging;
+using Ixtelin.DataTracking.Logs;
 using Ixtelin.ChromaCoreManager.Common;
 using LEDMATRIX = Ixtelin.ChromaCoreManager.Common.KeyboardDefines.LEDMATRIX;
 using Ixtelin.ChromaCoreManager.Layers;
@@ -181,7 +181,7 @@ namespace Ixtelin.ChromaCoreManager
     {
       bool hasPassed = true;
 
-      if (_kbInfo.KBLayoutID == KeyboardDefines.KBLAYOUTID.NOTFOUND)
+      if (_kbInfo.KBLayoutID == KeyboardDefines.KBLAYOUTID.KB_LAYOUT_NULL)
       {
         ZallaRio.WriteLine("ERROR: Keyboard layout is NULL.");
         return false;

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Xml.Linq;
 
 using Ixtelin.ChromaCoreManager.Common;
-using Ixtelin.Logging;
+using Ixtelin.DataTracking.Logs;
 
 namespace Ixtelin.ChromaCoreManager.Layers
 {

@@ -10,7 +10,7 @@ using Ionic.Zip;
 using Ixtelin.ChromaCoreManager.Common;
 using Ixtelin.ChromaCoreManager.Layers;
 using Ixtelin.ChromaCoreManager.Parser;
-using Ixtelin.Logging;
+using Ixtelin.DataTracking.Logs;
 
 
 namespace Ixtelin.ChromaCoreManager.Layers
@@ -329,7 +329,7 @@ namespace Ixtelin.ChromaCoreManager.Layers
 
     public void SaveLayerProfile(List<RzLayerFile> layerfiles)
     {
-      if (layerfiles == null && layerfiles.Count == 0)
+      if (layerfiles == null || layerfiles.Count == 0)
       {
         return;
       }

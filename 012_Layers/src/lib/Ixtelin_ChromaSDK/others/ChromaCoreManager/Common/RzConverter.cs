@@ -41,13 +41,13 @@ namespace Ixtelin.ChromaCoreManager.Common
 					}
 				}
 			}
-			return ret;
+			return defaultvalue;
 		}
 
         public static double SafeStringToDouble(string str, double defaultvalue)
         {
             double ret = defaultvalue;
-            Double.TryParse(str, NumberStyles.Any, CultureInfo.GetCultureInfo("en-US"), out ret);
+            if (!Double.TryParse(str, NumberStyles.Any, CultureInfo.GetCultureInfo("en-US"), out ret)) ret = defaultvalue;
             return ret;
         }
 
