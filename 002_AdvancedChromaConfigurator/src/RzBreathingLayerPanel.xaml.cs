@@ -155,7 +155,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
 				return;
 			}
 			RzEndTypes endtype = RzUiHelper.GetEndType(selectorEnd);
-			selectorTimes.IsEnabled = (endtype == RzEndTypes.Times);
+			selectorTimes.IsEnabled = (endtype == RzEndTypes.END_AFTER);
 			if (selectorTimes.IsEnabled && selectorTimes.IsNullPropertyValue) {
 				selectorTimes.IsNullPropertyValue = false;
 			}
@@ -341,11 +341,11 @@ namespace AdvancedChromaConfigurator.LayerPanels
 		{
 			if (selectorKeyPress.IsChecked == true)
 			{
-				return RzTriggerTypes.KeyPress;
+				return RzTriggerTypes.Keypress;
 			}
 			if (selectorAutomatic.IsChecked == true)
 			{
-				return RzTriggerTypes.Automatic;
+				return RzTriggerTypes.Auto;
 			}
 			return RzTriggerTypes.None;
 		}
@@ -354,7 +354,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
 		{
 			if (selectorKeyPress.IsChecked == true)
 			{
-				ComboBoxItem trigger = RzUiHelper.GetEndTypeItem(selectorEnd, RzEndTypes.Trigger);
+				ComboBoxItem trigger = RzUiHelper.GetEndTypeItem(selectorEnd, RzEndTypes.KEYPRESS);
 				if (trigger != null)
 				{
 					trigger.Visibility = Visibility.Visible;
@@ -362,13 +362,13 @@ namespace AdvancedChromaConfigurator.LayerPanels
 			}
 			else
 			{
-				ComboBoxItem trigger = RzUiHelper.GetEndTypeItem(selectorEnd, RzEndTypes.Trigger);
+				ComboBoxItem trigger = RzUiHelper.GetEndTypeItem(selectorEnd, RzEndTypes.KEYPRESS);
 				if (trigger != null)
 				{
 					trigger.Visibility = Visibility.Collapsed;
 					if (trigger.IsSelected)
 					{
-						RzUiHelper.SetEndType(selectorEnd, RzEndTypes.Times);
+						RzUiHelper.SetEndType(selectorEnd, RzEndTypes.END_AFTER);
 					}
 				}
 			}
@@ -433,7 +433,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
 							}
 							if (consolidatedresult.End.EndType != group.End.EndType)
 							{
-								consolidatedresult.End = new EndProperty(RzEndTypes.None, 0);
+								consolidatedresult.End = new EndProperty(RzEndTypes.NONE, 0);
 							}
 							else if (consolidatedresult.End.DoubleValue != group.End.DoubleValue)
 							{
@@ -525,7 +525,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
 
 			if (prop.Start != RzTriggerTypes.None)
 			{
-				selectorKeyPress.IsChecked = (prop.Start == RzTriggerTypes.KeyPress);
+				selectorKeyPress.IsChecked = (prop.Start == RzTriggerTypes.Keypress);
 				selectorAutomatic.IsChecked = (selectorKeyPress.IsChecked != true);
 			}
 			else
@@ -534,7 +534,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
 				selectorAutomatic.IsChecked = false;
 			}
 
-			if (prop.End.EndType != RzEndTypes.None)
+			if (prop.End.EndType != RzEndTypes.NONE)
 			{
 				RzUiHelper.SetEndType(selectorEnd, prop.End.EndType);
 			}
@@ -544,7 +544,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
 			}
 			UpdateEndTypeOptions();
 
-			if (prop.End.EndType != RzEndTypes.None)
+			if (prop.End.EndType != RzEndTypes.NONE)
 			{
 				RzUiHelper.SetEndType(selectorEnd, prop.End.EndType);
 				selectorTimes.Value = prop.End.DoubleValue;
@@ -553,7 +553,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
 			{
 				selectorTimes.IsNullPropertyValue = true;
 			}
-			selectorTimes.IsEnabled = (prop.End.EndType == RzEndTypes.Times);
+			selectorTimes.IsEnabled = (prop.End.EndType == RzEndTypes.END_AFTER);
 			if (prop.End.DoubleValue > 0)
 			{
 				selectorTimes.Value = prop.End.DoubleValue;

@@ -20,7 +20,7 @@ namespace AdvancedChromaConfigurator
 
         protected override void OnStartup(StartupEventArgs e)
         {
-            Ixtelin.Logging.ZallaRio.WriteLine("=: Application start :==============================================");
+            Ixtelin.DataTracking.Logs.ZallaRio.WriteLine("=: Application start :==============================================");
 
             try
             {
@@ -31,7 +31,7 @@ namespace AdvancedChromaConfigurator
 
                 if (!createdNew)
                 {
-                    Ixtelin.Logging.ZallaRio.WriteLine("instance found bring to top");
+                    Ixtelin.DataTracking.Logs.ZallaRio.WriteLine("instance found bring to top");
                     IntPtr hWnd = FindWindow(null, "Advanced Chroma Configurator");
                     if (hWnd != IntPtr.Zero)
                     {
@@ -43,13 +43,13 @@ namespace AdvancedChromaConfigurator
             }
             catch (Exception ex)
             {
-                Ixtelin.Logging.ZallaRio.WriteLine("ERROR: Exception at" + System.Reflection.MethodInfo.GetCurrentMethod().Name + ex.Message);
+                Ixtelin.DataTracking.Logs.ZallaRio.WriteLine("ERROR: Exception at" + System.Reflection.MethodInfo.GetCurrentMethod().Name + ex.Message);
             }
 
             var version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
-            Ixtelin.Logging.ZallaRio.WriteLine(String.Format("Application Version {0}.{1}.{2}.{3}", version.Major, version.Minor, version.Build, version.Revision));
+            Ixtelin.DataTracking.Logs.ZallaRio.WriteLine(String.Format("Application Version {0}.{1}.{2}.{3}", version.Major, version.Minor, version.Build, version.Revision));
             var logicManagerVersion = System.Reflection.Assembly.GetAssembly(typeof(Ixtelin.ChromaCoreManager.RzChromaCoreManager)).GetName().Version;
-            Ixtelin.Logging.ZallaRio.WriteLine(String.Format("ChromaCoreManager Version {0}.{1}.{2}.{3}", logicManagerVersion.Major, logicManagerVersion.Minor, logicManagerVersion.Build, logicManagerVersion.Revision));
+            Ixtelin.DataTracking.Logs.ZallaRio.WriteLine(String.Format("ChromaCoreManager Version {0}.{1}.{2}.{3}", logicManagerVersion.Major, logicManagerVersion.Minor, logicManagerVersion.Build, logicManagerVersion.Revision));
 
             var startupWindow = new MainWindow();
             startupWindow.Show();
@@ -61,13 +61,13 @@ namespace AdvancedChromaConfigurator
         {
             base.OnExit(e);
 
-            Ixtelin.Logging.ZallaRio.WriteLine("=: Application stop  :==============================================");
+            Ixtelin.DataTracking.Logs.ZallaRio.WriteLine("=: Application stop  :==============================================");
         }
 
         private void App_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs args)
         {
-            Ixtelin.Logging.ZallaRio.WriteLine("ERROR: FATAL exception: " + args.Exception.Message);
-            Ixtelin.Logging.ZallaRio.WriteLine("ERROR: FATAL exception: " + args.Exception.StackTrace);
+            Ixtelin.DataTracking.Logs.ZallaRio.WriteLine("ERROR: FATAL exception: " + args.Exception.Message);
+            Ixtelin.DataTracking.Logs.ZallaRio.WriteLine("ERROR: FATAL exception: " + args.Exception.StackTrace);
             args.Handled = true;
             Environment.Exit(0);
         }

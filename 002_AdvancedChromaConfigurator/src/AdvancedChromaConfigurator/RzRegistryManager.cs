@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Ixtelin.Logging;
+using Ixtelin.DataTracking.Logs;
 using Microsoft.Win32;
 using Ixtelin.ChromaCoreManager.Common;
 

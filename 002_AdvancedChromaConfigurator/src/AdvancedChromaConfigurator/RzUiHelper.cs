@@ -313,7 +313,7 @@ namespace AdvancedChromaConfigurator
             cmb.Items.Clear();
             foreach (Ixtelin.ChromaCoreManager.Common.RzEndTypes item in Enum.GetValues(typeof(Ixtelin.ChromaCoreManager.Common.RzEndTypes)))
             {
-                if (item != RzEndTypes.none)
+                if (item != RzEndTypes.NONE)
                 {
                     ComboBoxItem cbi = new ComboBoxItem();
                     cbi.Content = ToTranslatedString(item);
@@ -334,12 +334,12 @@ namespace AdvancedChromaConfigurator
                 }
 
             }
-            return RzEndTypes.none;
+            return RzEndTypes.NONE;
         }
 
         public static ComboBoxItem GetEndTypeItem(ComboBox cmb, Ixtelin.ChromaCoreManager.Common.RzEndTypes endtype)
         {
-            if (cmb == null || cmb.Items.Count == 0 || endtype == RzEndTypes.none)
+            if (cmb == null || cmb.Items.Count == 0 || endtype == RzEndTypes.NONE)
                 return null;
 
             foreach (ComboBoxItem cbi in cmb.Items)

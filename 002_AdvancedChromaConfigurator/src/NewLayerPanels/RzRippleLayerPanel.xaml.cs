@@ -32,10 +32,10 @@ namespace AdvancedChromaConfigurator.LayerPanels
 
             RzUiHelper.PopulateWithEndTypes(this.selectorEnd);
 
-            ComboBoxItem item = RzUiHelper.GetEndTypeItem(this.selectorEnd, RzEndTypes.FirstFrame);
+            ComboBoxItem item = RzUiHelper.GetEndTypeItem(this.selectorEnd, RzEndTypes.KEYPRESS);
             item.Visibility = System.Windows.Visibility.Collapsed;
 
-            item = RzUiHelper.GetEndTypeItem(this.selectorEnd, RzEndTypes.Infinite);
+            item = RzUiHelper.GetEndTypeItem(this.selectorEnd, RzEndTypes.NEVER);
             item.Visibility = System.Windows.Visibility.Collapsed;
 
             _SkipPropertyChangeEvents = false;
@@ -76,7 +76,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
             if (_DataFile != null)
             {
                 if (selectorPattern.IsCustomPattern)
-                    _DataFile.CustomPattern = RzUiHelper.ToPatternItem(selectorPattern.ActiveGradient as RzGradient);
+                    _DataFile.CustomPattern = RzUiHelper.ToPatternItem(selectorPattern.ActiveGradient as LinearGradientBrush);
 
                 if (_SkipPropertyChangeEvents)
                     return;
@@ -148,16 +148,16 @@ namespace AdvancedChromaConfigurator.LayerPanels
         {
             if (this.selectorAutomatic.IsChecked == true && this.selectorAutomatic.IsChecked != null)
             {
-                ComboBoxItem itemi = RzUiHelper.GetEndTypeItem(this.selectorEnd, RzEndTypes.Infinite);
+                ComboBoxItem itemi = RzUiHelper.GetEndTypeItem(this.selectorEnd, RzEndTypes.NEVER);
                 itemi.Visibility = System.Windows.Visibility.Visible;
             }
             else
             {
-                ComboBoxItem itemi = RzUiHelper.GetEndTypeItem(this.selectorEnd, RzEndTypes.Infinite);
+                ComboBoxItem itemi = RzUiHelper.GetEndTypeItem(this.selectorEnd, RzEndTypes.NEVER);
                 itemi.Visibility = System.Windows.Visibility.Collapsed;
 
                 if (itemi.IsSelected)
-                    RzUiHelper.SetEndType(this.selectorEnd, RzEndTypes.AfterCycles);
+                    RzUiHelper.SetEndType(this.selectorEnd, RzEndTypes.END_AFTER);
             }
         }
 
@@ -182,7 +182,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
                 return;
 
             RzEndTypes type = RzUiHelper.GetEndType(this.selectorEnd);
-            this.selectorTimes.IsEnabled = (type == RzEndTypes.AfterCycles);
+            this.selectorTimes.IsEnabled = (type == RzEndTypes.END_AFTER);
             if (this.selectorTimes.IsEnabled && this.selectorTimes.IsNullPropertyValue)
             {
                 this.selectorTimes.IsNullPropertyValue = false;
@@ -266,7 +266,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
                 activegroup.PatternId = RzUiHelper.ToPatternId(this.selectorPattern.SelectedIndex);
 
                 if (this.selectorPattern.IsCustomPattern)
-                    _DataFile.CustomPattern = RzUiHelper.ToPatternItem(this.selectorPattern.ActiveGradient as RzGradient);
+                    _DataFile.CustomPattern = RzUiHelper.ToPatternItem(this.selectorPattern.ActiveGradient as LinearGradientBrush);
             }
 
             if (!this.selectorWidth.IsNullPropertyValue)
@@ -356,7 +356,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
                                     prop.Start = RzTriggerTypes.None;
 
                                 if (prop.End.EndType != group.End.EndType)
-                                    prop.End = new EndProperty(RzEndTypes.None, 0);
+                                    prop.End = new EndProperty(RzEndTypes.NONE, 0);
                                 else if (prop.End.DoubleValue != group.End.DoubleValue)
                                     prop.End.DoubleValue = 0;
                             }
@@ -452,7 +452,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
             // Trigger 
             if (prop.Start != RzTriggerTypes.None)
             {
-                this.selectorKeyPress.IsChecked = (prop.Start == RzTriggerTypes.KeyPress);
+                this.selectorKeyPress.IsChecked = (prop.Start == RzTriggerTypes.Keypress);
                 this.selectorAutomatic.IsChecked = !this.selectorKeyPress.IsChecked;
             }
             else
@@ -466,7 +466,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
             // Load the ui options for the appropriate selected trigger type 
             UpdateEndTypeOptions();
 
-            if (prop.End.EndType != RzEndTypes.None)
+            if (prop.End.EndType != RzEndTypes.NONE)
             {
                 RzUiHelper.SetEndType(this.selectorEnd, prop.End.EndType);
             }
@@ -479,7 +479,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
 
 
             // Times 
-            this.selectorTimes.IsEnabled = (prop.End.EndType == RzEndTypes.AfterCycles);
+            this.selectorTimes.IsEnabled = (prop.End.EndType == RzEndTypes.END_AFTER);
 
             if (prop.End.DoubleValue > 0)
             {
@@ -498,10 +498,10 @@ namespace AdvancedChromaConfigurator.LayerPanels
         private RzTriggerTypes GetCurrentStartTrigger()
         {
             if (this.selectorKeyPress.IsChecked == true)
-                return RzTriggerTypes.KeyPress;
+                return RzTriggerTypes.Keypress;
 
             if (this.selectorAutomatic.IsChecked == true)
-                return RzTriggerTypes.Preset;
+                return RzTriggerTypes.Auto;
 
             return RzTriggerTypes.None;
         }

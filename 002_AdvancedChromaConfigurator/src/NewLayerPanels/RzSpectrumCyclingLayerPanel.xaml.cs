@@ -94,7 +94,6 @@ namespace AdvancedChromaConfigurator.LayerPanels
 
             foreach (RzShape rzb in this._SelectedItems)
             {
-                _DataFile.ActiveGroup.KeyInfoItems.Add(rzb.KeyInfo);
                 _DataFile.ActiveGroup.ConsumeKey(rzb.KeyInfo);
                 rzb.IsShowingIndicator = true;
             }

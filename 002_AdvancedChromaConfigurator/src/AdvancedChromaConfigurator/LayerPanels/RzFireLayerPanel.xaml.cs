@@ -8,7 +8,6 @@ using System.Windows.Media;
 using AdvancedChromaConfigurator.UserControls;
 using Ixtelin.ChromaCoreManager.Common;
 using Ixtelin.ChromaCoreManager.Layers;
-using Ixtelin.ChromaCoreManager.ServerLibrary;
 
 namespace AdvancedChromaConfigurator.LayerPanels
 {
@@ -233,7 +232,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
 
             //enable the times buttons only if the end type is for a specific number of times/iterations
             RzEndTypes endtype = RzUiHelper.GetEndType(selectorEnd);
-            selectorTimes.IsEnabled = endtype == RzEndTypes.Times;
+            selectorTimes.IsEnabled = endtype == RzEndTypes.END_AFTER;
 
             if (selectorTimes.IsEnabled && selectorTimes.IsNullPropertyValue)
             {
@@ -459,11 +458,11 @@ namespace AdvancedChromaConfigurator.LayerPanels
         {
             if (selectorKeyPress.IsChecked.GetValueOrDefault() && selectorKeyPress.IsChecked.HasValue)
             {
-                return RzTriggerTypes.KeyPress;
+                return RzTriggerTypes.Keypress;
             }
             else if (selectorAutomatic.IsChecked.GetValueOrDefault() && selectorAutomatic.IsChecked.HasValue)
             {
-                return RzTriggerTypes.Automatic;
+                return RzTriggerTypes.Auto;
             }
 
             return RzTriggerTypes.None;
@@ -476,7 +475,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
         {
             if (selectorKeyPress.IsChecked.GetValueOrDefault() && selectorKeyPress.IsChecked.HasValue)
             {
-                ComboBoxItem item = RzUiHelper.GetEndTypeItem(selectorEnd, RzEndTypes.UntilRelease);
+                ComboBoxItem item = RzUiHelper.GetEndTypeItem(selectorEnd, RzEndTypes.KEYPRESS);
                 if (item != null)
                 {
                     item.Visibility = Visibility.Visible;
@@ -485,13 +484,13 @@ namespace AdvancedChromaConfigurator.LayerPanels
             }
             else
             {
-                ComboBoxItem item = RzUiHelper.GetEndTypeItem(selectorEnd, RzEndTypes.UntilRelease);
+                ComboBoxItem item = RzUiHelper.GetEndTypeItem(selectorEnd, RzEndTypes.KEYPRESS);
                 if (item != null)
                 {
                     item.Visibility = Visibility.Collapsed;
                     if (item.IsSelected)
                     {
-                        RzUiHelper.SetEndType(selectorEnd, RzEndTypes.Times);
+                        RzUiHelper.SetEndType(selectorEnd, RzEndTypes.END_AFTER);
                     }
                 }
             }
@@ -572,7 +571,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
                         }
                         if (activegroup.End.EndType != group.End.EndType)
                         {
-                            activegroup.End = new EndProperty(RzEndTypes.None, 0);
+                            activegroup.End = new EndProperty(RzEndTypes.NONE, 0);
                         }
                         else if (activegroup.End.DoubleValue != group.End.DoubleValue)
                         {
@@ -666,7 +665,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
 
             if (prop.Start != RzTriggerTypes.None)
             {
-                selectorKeyPress.IsChecked = prop.Start == RzTriggerTypes.KeyPress;
+                selectorKeyPress.IsChecked = prop.Start == RzTriggerTypes.Keypress;
                 selectorAutomatic.IsChecked = !selectorKeyPress.IsChecked;
             }
             else
@@ -675,7 +674,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
                 selectorAutomatic.IsChecked = false;
             }
 
-            if (prop.End.EndType != RzEndTypes.None)
+            if (prop.End.EndType != RzEndTypes.NONE)
             {
                 RzUiHelper.SetEndType(selectorEnd, prop.End.EndType);
             }
@@ -686,7 +685,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
 
             UpdateEndTypeOptions();
 
-            if (prop.End.EndType != RzEndTypes.None)
+            if (prop.End.EndType != RzEndTypes.NONE)
             {
                 RzUiHelper.SetEndType(selectorEnd, prop.End.EndType);
                 selectorTimes.Value = prop.End.DoubleValue;
@@ -696,7 +695,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
                 selectorTimes.IsNullPropertyValue = true;
             }
 
-            selectorTimes.IsEnabled = prop.End.EndType == RzEndTypes.Times;
+            selectorTimes.IsEnabled = prop.End.EndType == RzEndTypes.END_AFTER;
 
             if (prop.End.DoubleValue > 0)
             {

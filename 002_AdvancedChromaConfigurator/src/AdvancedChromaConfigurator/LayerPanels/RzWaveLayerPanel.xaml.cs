@@ -140,7 +140,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
                 return;
 
             RzEndTypes eType = RzUiHelper.GetEndType(this.selectorEnd);
-            this.selectorTimes.IsEnabled = (eType == RzEndTypes.LEVEL);
+            this.selectorTimes.IsEnabled = (eType == RzEndTypes.END_AFTER);
 
             if (this.selectorTimes.IsEnabled == true && this.selectorTimes.IsNullPropertyValue == true)
             {
@@ -286,7 +286,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
             {
                 activegroup.Angle = this.selectorAngle.Value;
             }
-            if(this.GetCurrentStartTrigger() != RzTriggerTypes.TRIGGER_NONE)
+            if(this.GetCurrentStartTrigger() != RzTriggerTypes.None)
             {
                 activegroup.Start = this.GetCurrentStartTrigger();
             }
@@ -304,15 +304,15 @@ namespace AdvancedChromaConfigurator.LayerPanels
         {
             if (this.selectorKeyPress.IsChecked ?? false)
             {
-                return(RzTriggerTypes.TRIGGER_KEYPRESS);
+                return(RzTriggerTypes.Keypress);
             }
             else if (this.selectorAutomatic.IsChecked ?? false)
             {
-                return(RzTriggerTypes.TRIGGER_AUTOMATIC);
+                return(RzTriggerTypes.Auto);
             }
             else
             {
-                return(RzTriggerTypes.TRIGGER_NONE);
+                return(RzTriggerTypes.None);
             }
         }
 
@@ -320,7 +320,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
         {
             if(this.selectorKeyPress.IsChecked ?? false)
             {
-                System.Windows.Controls.ComboBoxItem cbi = RzUiHelper.GetEndTypeItem(this.selectorEnd, RzEndTypes.EVENT);
+                System.Windows.Controls.ComboBoxItem cbi = RzUiHelper.GetEndTypeItem(this.selectorEnd, RzEndTypes.KEYPRESS);
                 if(cbi != null)
                 {
                     cbi.Visibility = System.Windows.Visibility.Visible;
@@ -328,13 +328,13 @@ namespace AdvancedChromaConfigurator.LayerPanels
             }
             else
             {
-                System.Windows.Controls.ComboBoxItem cbi = RzUiHelper.GetEndTypeItem(this.selectorEnd, RzEndTypes.EVENT);
+                System.Windows.Controls.ComboBoxItem cbi = RzUiHelper.GetEndTypeItem(this.selectorEnd, RzEndTypes.KEYPRESS);
                 if(cbi != null)
                 {
                     cbi.Visibility = System.Windows.Visibility.Collapsed;
                     if(cbi.IsSelected)
                     {
-                        RzUiHelper.SetEndType(this.selectorEnd, RzEndTypes.LEVEL);
+                        RzUiHelper.SetEndType(this.selectorEnd, RzEndTypes.END_AFTER);
                     }
                 }
             }
@@ -413,7 +413,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
                             }
                             if (finalSettings.Start != setting.Start)
                             {
-                                finalSettings.Start = RzTriggerTypes.TRIGGER_NONE;
+                                finalSettings.Start = RzTriggerTypes.None;
                             }
                             if (finalSettings.End.EndType != setting.End.EndType)
                             {
@@ -509,9 +509,9 @@ namespace AdvancedChromaConfigurator.LayerPanels
             {
                 this.selectorAngle.IsNullPropertyValue = true;
             }
-            if(prop.Start != RzTriggerTypes.TRIGGER_NONE)
+            if(prop.Start != RzTriggerTypes.None)
             {
-                this.selectorKeyPress.IsChecked = (prop.Start == RzTriggerTypes.TRIGGER_KEYPRESS);
+                this.selectorKeyPress.IsChecked = (prop.Start == RzTriggerTypes.Keypress);
                 this.selectorAutomatic.IsChecked = !(this.selectorKeyPress.IsChecked);
             }
             else
@@ -528,7 +528,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
                 this.selectorEnd.SelectedIndex = -1;
             }
             this.UpdateEndTypeOptions();
-            this.selectorTimes.IsEnabled = (prop.End.EndType == RzEndTypes.LEVEL);
+            this.selectorTimes.IsEnabled = (prop.End.EndType == RzEndTypes.END_AFTER);
             if (prop.End.DoubleValue > 0)
             {
                 this.selectorTimes.Value = prop.End.DoubleValue;

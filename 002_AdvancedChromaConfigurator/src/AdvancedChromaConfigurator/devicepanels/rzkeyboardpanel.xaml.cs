@@ -2,7 +2,7 @@ using AdvancedChromaConfigurator.UserControls;
 using AdvancedChromaConfigurator.UserControls.PopupControls;
 using Ixtelin.ChromaCoreManager.Common;
 using Ixtelin.ChromaCoreManager.Layers;
-using Ixtelin.Logging;
+using Ixtelin.DataTracking.Logs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -197,12 +197,12 @@ namespace AdvancedChromaConfigurator.DevicePanels
                 if (shape.IsSelected == true)
                 {
                     shape.IsSelected = false;
-                    this._RzWindowHost.SelectionManager.RemoveSelectedKeyItem(shape);
+                    this._RzWindowHost.SelectionManager.RemoveSelectedKeyItem(shape, true);
                 }
                 else
                 {
                     shape.IsSelected = true;
-                    this._RzWindowHost.SelectionManager.AddSelectedKeyItem(shape);
+                    this._RzWindowHost.SelectionManager.AddSelectedKeyItem(shape, true);
                 };
                 this._RzWindowHost.SelectionManager.TriggerSelectionChanged();
                 this._RzWindowHost.RefreshPresetSelection();
@@ -215,7 +215,7 @@ namespace AdvancedChromaConfigurator.DevicePanels
                 {
                     this.ClearSelections();
                     shape.IsSelected = true;
-                    this._RzWindowHost.SelectionManager.AddSelectedKeyItem(shape);
+                    this._RzWindowHost.SelectionManager.AddSelectedKeyItem(shape, true);
                     this._RzWindowHost.SelectionManager.TriggerSelectionChanged();
                     this._RzWindowHost.RefreshPresetSelection();
                 }
@@ -234,7 +234,7 @@ namespace AdvancedChromaConfigurator.DevicePanels
                     shapeInfo = keyinfo.Host as RzShape;
                     if (shapeInfo != null)
                     {
-                        this._RzWindowHost.SelectionManager.AddSelectedKeyItem(shapeInfo);
+                        this._RzWindowHost.SelectionManager.AddSelectedKeyItem(shapeInfo, true);
                         shapeInfo.IsSelected = true;
                     }
                 }
@@ -457,7 +457,7 @@ namespace AdvancedChromaConfigurator.DevicePanels
             foreach (RzShape shape in _PendingSelections)
             {
                 shape.IsSelected = false;
-                this._RzWindowHost.SelectionManager.RemoveSelectedKeyItem(shape);
+                this._RzWindowHost.SelectionManager.RemoveSelectedKeyItem(shape, true);
             }
             _PendingSelections.Clear();
 
@@ -564,7 +564,7 @@ namespace AdvancedChromaConfigurator.DevicePanels
             foreach (RzShape shape in _AllKeyItems)
             {
                 shape.IsSelected = false;
-                this._RzWindowHost.SelectionManager.RemoveSelectedKeyItem(shape);
+                this._RzWindowHost.SelectionManager.RemoveSelectedKeyItem(shape, true);
             }
         }
 
@@ -586,7 +586,7 @@ namespace AdvancedChromaConfigurator.DevicePanels
             {
                 return;
             }
-            RzKeyPresetInfo presetInfo = _RzWindowHost.TheManager.LedKeyPresetsMap[presetID];
+            List<KeyboardDefines.LEDMATRIX> presetInfo = _RzWindowHost.TheManager.LedKeyPresetsMap[presetID];
             if (presetID == XMLDefines.XMLV_ALL)
             {
                 this.SelectAllKeys(isCheck);
@@ -612,12 +612,12 @@ namespace AdvancedChromaConfigurator.DevicePanels
                     if (isCheck == true)
                     {
                         shapeInfo.IsSelected = true;
-                        this._RzWindowHost.SelectionManager.AddSelectedKeyItem(shapeInfo);                        
+                        this._RzWindowHost.SelectionManager.AddSelectedKeyItem(shapeInfo, true);                        
                     }
                     else
                     {
                         shapeInfo.IsSelected = false;
-                        this._RzWindowHost.SelectionManager.RemoveSelectedKeyItem(shapeInfo);                       
+                        this._RzWindowHost.SelectionManager.RemoveSelectedKeyItem(shapeInfo, true);                       
                     }
                 }
             }
@@ -633,12 +633,12 @@ namespace AdvancedChromaConfigurator.DevicePanels
                 if (selected == true)
                 {
                     shape.IsSelected = true;
-                    this._RzWindowHost.SelectionManager.AddSelectedKeyItem(shape);
+                    this._RzWindowHost.SelectionManager.AddSelectedKeyItem(shape, true);
                 }
                 else
                 {
                     shape.IsSelected = false;
-                    this._RzWindowHost.SelectionManager.RemoveSelectedKeyItem(shape);
+                    this._RzWindowHost.SelectionManager.RemoveSelectedKeyItem(shape, true);
                 }
             }
         }
@@ -718,7 +718,7 @@ namespace AdvancedChromaConfigurator.DevicePanels
                             this.LoadLayerSettingsBasedOnType<RzLayerFileReactive, RzLayerEffectReactiveProperties>(layerFile.Groups, true);
                             return;
                         }
-                    case RzLayerTypes.Spectrum:
+                    case RzLayerTypes.SpectrumCycling:
                         {
                             RzLayerFileSpectrum layerFile = (RzLayerFileSpectrum)this._RzWindowHost.ActiveLayerFile;
                             this.LoadLayerSettingsBasedOnType<RzLayerFileSpectrum, RzLayerEffectSpectrumProperties>(layerFile.Groups, true);
@@ -783,7 +783,7 @@ namespace AdvancedChromaConfigurator.DevicePanels
                     }
                     if (isShowSelection == true)
                     {
-                        this._RzWindowHost.SelectionManager.AddSelectedKeyItem(shape);
+                        this._RzWindowHost.SelectionManager.AddSelectedKeyItem(shape, true);
                         shape.IsSelected = true;
                     }
                 }
@@ -835,7 +835,7 @@ namespace AdvancedChromaConfigurator.DevicePanels
                             RzUiLayerManager.MatchKeysToGroup<RzLayerEffectReactiveProperties>(_AllKeyInfo.ToList(), layer.Groups);
                             break;
                         }
-                    case RzLayerTypes.Spectrum:
+                    case RzLayerTypes.SpectrumCycling:
                         {
                             RzLayerFileSpectrum layer = (RzLayerFileSpectrum)layerFile;
                             RzUiLayerManager.MatchKeysToGroup<RzLayerEffectSpectrumProperties>(_AllKeyInfo.ToList(), layer.Groups);

@@ -265,10 +265,10 @@ namespace AdvancedChromaConfigurator.LayerPanels
                             if (combinedproperty.Width != group.Width) combinedproperty.Width = -1;
                             if (combinedproperty.Speed != group.Speed) combinedproperty.Speed = -1;
                             if (combinedproperty.Pause != group.Pause) combinedproperty.Pause = -1;
-                            if (combinedproperty.Start != group.Start) combinedproperty.Start = RzTriggerTypes._NullValue;
+                            if (combinedproperty.Start != group.Start) combinedproperty.Start = RzTriggerTypes.None;
                             if (combinedproperty.End.EndType != group.End.EndType)
                             {
-                                combinedproperty.End = new EndProperty(RzEndTypes._NullValue, 0.0);
+                                combinedproperty.End = new EndProperty(RzEndTypes.NONE, 0.0);
                             }
                             else
                             if (combinedproperty.End.DoubleValue != group.End.DoubleValue) combinedproperty.End.DoubleValue = 0.0;
@@ -348,7 +348,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
 
         private RzTriggerTypes GetCurrentStartTrigger()
         {
-            return RzTriggerTypes._NullValue;
+            return RzTriggerTypes.None;
         }
 
         public override void ApplyDefaultToSelections()

@@ -1,6 +1,6 @@
 using Ixtelin.ChromaCoreManager;
 using Ixtelin.ChromaCoreManager.Layers;
-using Ixtelin.Logging;
+using Ixtelin.DataTracking.Logs;
 using System.Drawing.Imaging;
 using System.Windows.Controls;
 

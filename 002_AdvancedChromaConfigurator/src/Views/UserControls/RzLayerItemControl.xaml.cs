@@ -37,7 +37,7 @@ namespace AdvancedChromaConfigurator.UserControls
 
             foreach (RzLayerTypes type in RzLayerUtils.GetLayerTypes())
             {
-                if (type == RzLayerTypes.Undefined)
+                if (type == RzLayerTypes.None)
                 {
                     continue;
                 }
@@ -228,7 +228,7 @@ namespace AdvancedChromaConfigurator.UserControls
                 if (this.RzWindowHost != null)
                 {
                     var type = (RzLayerTypes)cbi.Tag;
-                    if (type != RzLayerTypes.Undefined)
+                    if (type != RzLayerTypes.None)
                     {
                         RzLayerFile currLayerFile = this._LayerFile;
 

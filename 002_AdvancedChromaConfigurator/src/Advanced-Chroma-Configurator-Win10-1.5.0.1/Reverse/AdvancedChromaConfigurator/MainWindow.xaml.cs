@@ -16,7 +16,7 @@ using Ixtelin.ChromaCoreManager.Layers;
 using Ixtelin.ChromaCoreManager.Parser;
 using Ixtelin.ChromaCoreManager.Common;
 using Ixtelin.Chroma.IPCManager;
-using Ixtelin.Logging;
+using Ixtelin.DataTracking.Logs;
 using Ixtelin.WindowUtils;
 using Ixtelin.Wpf.Localization;
 using AdvancedChromaConfigurator.UserControls;
@@ -35,8 +35,8 @@ namespace AdvancedChromaConfigurator
     {
         #region .: MEMBERS :.
 
-        private const int RZCHROMA_MSG_ADVANCEDPOPUP = 40769;
-        private const int RZCHROMA_MSG_CLOSECONFIGURATOR = 40770;
+        private const int RZCHROMA_MSG_ADVANCEDPOPUP = RzConfiguratorMessenger.RZCHROMA_MSG_ADVANCEDPOPUP;
+        private const int RZCHROMA_MSG_CLOSECONFIGURATOR = RzConfiguratorMessenger.RZCHROMA_MSG_CLOSE;
 
         RzChromaCoreManager _TheManager = new RzChromaCoreManager();
         RzSelectionManager _SelectionManager = new RzSelectionManager();
@@ -116,7 +116,7 @@ namespace AdvancedChromaConfigurator
                 {
                     string s_Value = s_Cmd.Substring((index + 1));
 
-                    KeyboardDefines.KBLAYOUTID kbLayoutID = KeyboardDefines.KBLAYOUTID.NULL;
+                    KeyboardDefines.KBLAYOUTID kbLayoutID = KeyboardDefines.KBLAYOUTID.KB_LAYOUT_NULL;
                     if (Enum.IsDefined(typeof(KeyboardDefines.KBLAYOUTID), Convert.ToUInt32(s_Value,16)))
                     {
                         kbLayoutID = (KeyboardDefines.KBLAYOUTID)Convert.ToUInt32(s_Value, 16);
@@ -324,7 +324,7 @@ namespace AdvancedChromaConfigurator
             _SelectionManager.CreateKeyPresets_SelectionInfoList();
             RefreshKeyboardSelectionView();
 
-            if (this.ActiveLayerFile != null && this.ActiveLayerFile.LayerType != RzLayerTypes.SPECTRUMCYCLING)
+            if (this.ActiveLayerFile != null && this.ActiveLayerFile.LayerType != RzLayerTypes.SpectrumCycling)
             {
                 KeyboardPanel.SelectAllKeys(true);
                 _SelectionManager.TriggerSelectionChanged();
@@ -422,7 +422,7 @@ namespace AdvancedChromaConfigurator
             ComboBoxItem cb;
             foreach (var elem in RzLayerUtils.GetLayerTypes())
             {
-                if (elem == RzLayerTypes.NONE) continue;
+                if (elem == RzLayerTypes.None) continue;
                 cb = new ComboBoxItem();
                 cb.Content = LocalizationManager.GetString(RzConverter.ToString(elem)).ToUpper();
                 cb.Tag = elem;
@@ -630,28 +630,28 @@ namespace AdvancedChromaConfigurator
             RzBaseLayerPanel layerPanelControl = null;
             switch (selLayerType)
             {
-                case RzLayerTypes.BREATHING:
+                case RzLayerTypes.Breathing:
                     layerPanelControl = RzBreathingLayerPanel.GeneratePanel(this, _ActiveLayerItem.LayerFile);
                     break;
-                case RzLayerTypes.REACTIVE:
+                case RzLayerTypes.Reactive:
                     layerPanelControl = RzReactiveLayerPanel.GeneratePanel(this, _ActiveLayerItem.LayerFile);
                     break;
-                case RzLayerTypes.SPECTRUMCYCLING:
+                case RzLayerTypes.SpectrumCycling:
                     layerPanelControl = RzSpectrumCyclingLayerPanel.GeneratePanel(this, _ActiveLayerItem.LayerFile);
                     break;
-                case RzLayerTypes.STATIC:
+                case RzLayerTypes.Static:
                     layerPanelControl = RzStaticLayerPanel.GeneratePanel(this, _ActiveLayerItem.LayerFile);
                     break;
-                case RzLayerTypes.WAVE:
+                case RzLayerTypes.Wave:
                     layerPanelControl = RzWaveLayerPanel.GeneratePanel(this, _ActiveLayerItem.LayerFile);
                     break;
-                case RzLayerTypes.RIPPLE:
+                case RzLayerTypes.Ripple:
                     layerPanelControl = RzRippleLayerPanel.GeneratePanel(this, _ActiveLayerItem.LayerFile);
                     break;
-                case RzLayerTypes.STARLIGHT:
+                case RzLayerTypes.Starlight:
                     layerPanelControl = RzStarlightLayerPanel.GeneratePanel(this, _ActiveLayerItem.LayerFile);
                     break;
-                case RzLayerTypes.FIRE:
+                case RzLayerTypes.Fire:
                     layerPanelControl = RzFireLayerPanel.GeneratePanel(this, _ActiveLayerItem.LayerFile);
                     break;
             }
@@ -676,7 +676,7 @@ namespace AdvancedChromaConfigurator
 
             switch (layerType)
             {
-                case RzLayerTypes.STATIC:
+                case RzLayerTypes.Static:
                     RzLayerFileStatic staticFile = layerFile as RzLayerFileStatic;
                     this.selectComboBoxGameTemplateName_SkipEvent(staticFile.TemplateKey);
                     break;
@@ -733,6 +733,8 @@ namespace AdvancedChromaConfigurator
                 if (_TheManager.LayerManager.IsMaxLayerCountReached)
                 {
                     ZallaRio.WriteLine("WARNING: Max layer count reached. Ignoring add game template operation.");
+                    this.cmbAddLayer.SelectedIndex = -1;
+                    return;
                 }
                 //=============================================="########## START
                 this._SkipLayerSelectionEvent = true;
@@ -767,7 +769,7 @@ namespace AdvancedChromaConfigurator
             if (selecteditem != null)
             {
                 KeyboardPanel.SkipSelectionClear = true;
-                GenerateLayerPanel(_ActiveLayerItem);
+                GenerateLayerPanel(selecteditem);
                 _ActiveLayerPanel.ApplyDefaultToSelections();
                 this._SkipLayerSelectionEvent = false;
                 btnDeleteLayer.IsEnabled = this.pnlLayersList.Count > 1;
@@ -843,6 +845,7 @@ namespace AdvancedChromaConfigurator
             if (_TheManager.LayerManager.IsMaxLayerCountReached)
             {
                 ZallaRio.WriteLine("WARNING: Max layer count reached. Ignoring add game template operation.");
+                return;
             }
             //=============================================="
             _SkipPresetEvents = true;
@@ -1027,7 +1030,7 @@ namespace AdvancedChromaConfigurator
                     this.Close();
                     break;
                 //----------------------------------------------"
-                case RzWindowUtils.WM_GET_MIN_MAX_INFO:
+                case WindowMessages.WMGETMINMAXINFO:
                     RzWindowUtils.WmGetMinMaxInfo(hwnd, lParam);
                     handled = true;
                     break;

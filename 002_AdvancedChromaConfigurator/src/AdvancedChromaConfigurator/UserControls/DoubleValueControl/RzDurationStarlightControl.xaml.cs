@@ -15,7 +15,7 @@ namespace AdvancedChromaConfigurator.UserControls
     {
         #region Private Properties
 
-        private RzDurationStarlightTicks _Value = RzDurationStarlightTicks.DurationMedium;
+        private RzDurationStarlightTicks _Value = RzDurationStarlightTicks.TICK_7;
         private bool _SkipEvent;
 
         #endregion
@@ -58,7 +58,7 @@ namespace AdvancedChromaConfigurator.UserControls
                     //
 
                     _SkipEvent = true;
-                    this.sliderMain.Value = (Convert.ToDouble(RzDurationStarlightTicks.DurationMedium));
+                    this.sliderMain.Value = (Convert.ToDouble(RzDurationStarlightTicks.TICK_7));
                     _SkipEvent = false;
 
                 }
@@ -129,17 +129,17 @@ namespace AdvancedChromaConfigurator.UserControls
             {
                 if (sender == labelShort)
                 {
-                    this.Value = RzDurationStarlightTicks.DurationShort;
+                    this.Value = RzDurationStarlightTicks.TICK_1;
                     _EmitEventNeeded = true;
                 }
                 else if (sender == labelMedium)
                 {
-                    this.Value = RzDurationStarlightTicks.DurationMedium;
+                    this.Value = RzDurationStarlightTicks.TICK_7;
                     _EmitEventNeeded = true;
                 }
                 else if (sender == labelLong)
                 {
-                    this.Value = RzDurationStarlightTicks.DurationLong;
+                    this.Value = RzDurationStarlightTicks.TICK_13;
                     _EmitEventNeeded = true;
                 }
             }
@@ -155,19 +155,19 @@ namespace AdvancedChromaConfigurator.UserControls
             double _Shift = 0;
             switch (this._Value)
             {
-                case RzDurationStarlightTicks.DurationShort: { _Shift = 35; break; }
-                case RzDurationStarlightTicks.Duration200: { _Shift = 49; break; }
-                case RzDurationStarlightTicks.Duration300: { _Shift = 63; break; }
-                case RzDurationStarlightTicks.Duration400: { _Shift = 78; break; }
-                case RzDurationStarlightTicks.Duration500: { _Shift = 92; break; }
-                case RzDurationStarlightTicks.Duration600: { _Shift = 106; break; }
-                case RzDurationStarlightTicks.DurationMedium: { _Shift = 120; break; }
-                case RzDurationStarlightTicks.Duration800: { _Shift = 134; break; }
-                case RzDurationStarlightTicks.Duration900: { _Shift = 148; break; }
-                case RzDurationStarlightTicks.Duration1000: { _Shift = 164; break; }
-                case RzDurationStarlightTicks.Duration1100: { _Shift = 177; break; }
-                case RzDurationStarlightTicks.Duration1200: { _Shift = 192; break; }
-                case RzDurationStarlightTicks.DurationLong: { _Shift = 206; break; }
+                case RzDurationStarlightTicks.TICK_1: { _Shift = 35; break; }
+                case RzDurationStarlightTicks.TICK_2: { _Shift = 49; break; }
+                case RzDurationStarlightTicks.TICK_3: { _Shift = 63; break; }
+                case RzDurationStarlightTicks.TICK_4: { _Shift = 78; break; }
+                case RzDurationStarlightTicks.TICK_5: { _Shift = 92; break; }
+                case RzDurationStarlightTicks.TICK_6: { _Shift = 106; break; }
+                case RzDurationStarlightTicks.TICK_7: { _Shift = 120; break; }
+                case RzDurationStarlightTicks.TICK_8: { _Shift = 134; break; }
+                case RzDurationStarlightTicks.TICK_9: { _Shift = 148; break; }
+                case RzDurationStarlightTicks.TICK_10: { _Shift = 164; break; }
+                case RzDurationStarlightTicks.TICK_11: { _Shift = 177; break; }
+                case RzDurationStarlightTicks.TICK_12: { _Shift = 192; break; }
+                case RzDurationStarlightTicks.TICK_13: { _Shift = 206; break; }
             }
 
             sliderTooltip.Margin = new Thickness(_Shift, 0, 0, 5);

@@ -301,7 +301,7 @@ namespace AdvancedChromaConfigurator.UserControls.PopupControls
             switch (breathProperty.Start)
             {
                 // OnKeyPress Items
-                case RzTriggerTypes.On:
+                case RzTriggerTypes.Auto:
                     {
                         // Create a TextBlock
                         var typeName = new System.Windows.Controls.TextBlock();
@@ -342,7 +342,7 @@ namespace AdvancedChromaConfigurator.UserControls.PopupControls
                     }
 
                 // OnKeyDown Items
-                case RzTriggerTypes.Down:
+                case RzTriggerTypes.Keypress:
                     {
                         // Create a TextBlock
                         System.Windows.Controls.TextBlock typeName = new System.Windows.Controls.TextBlock();
@@ -407,7 +407,7 @@ namespace AdvancedChromaConfigurator.UserControls.PopupControls
             switch (layerProperty.Start)
             {
                 // OnKeyPress Items
-                case RzTriggerTypes.On:
+                case RzTriggerTypes.Auto:
                     {
                         // Create a TextBlock
                         var typeName = new System.Windows.Controls.TextBlock();
@@ -448,7 +448,7 @@ namespace AdvancedChromaConfigurator.UserControls.PopupControls
                     }
 
                 // OnKeyDown Items
-                case RzTriggerTypes.Down:
+                case RzTriggerTypes.Keypress:
                     {
                         // Create a TextBlock
                         System.Windows.Controls.TextBlock typeName = new System.Windows.Controls.TextBlock();
@@ -513,7 +513,7 @@ namespace AdvancedChromaConfigurator.UserControls.PopupControls
             switch (layerProperty.Start)
             {
                 // OnKeyPress Items
-                case RzTriggerTypes.On:
+                case RzTriggerTypes.Auto:
                     {
                         // Create a TextBlock
                         var typeName = new System.Windows.Controls.TextBlock();
@@ -554,7 +554,7 @@ namespace AdvancedChromaConfigurator.UserControls.PopupControls
                     }
 
                 // OnKeyDown Items
-                case RzTriggerTypes.Down:
+                case RzTriggerTypes.Keypress:
                     {
                         // Create a TextBlock
                         System.Windows.Controls.TextBlock typeName = new System.Windows.Controls.TextBlock();

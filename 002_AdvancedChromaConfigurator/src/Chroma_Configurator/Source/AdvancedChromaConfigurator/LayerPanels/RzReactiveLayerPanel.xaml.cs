@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 
-using AdvancedChromaConfigurator.StaticData;
 using AdvancedChromaConfigurator.UserControls;
 
 using Ixtelin.ChromaCoreManager.Layers;
