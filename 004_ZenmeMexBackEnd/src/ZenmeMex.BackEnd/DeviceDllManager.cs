@@ -278,7 +278,7 @@ namespace Ixtelin.DataTracking
                 catch (Exception)
                 {
                     ZallaRio.WriteLine("GetStatsForAllAttachedDevices failed");
-                    break;
+                    continue;
                 }
 
             }

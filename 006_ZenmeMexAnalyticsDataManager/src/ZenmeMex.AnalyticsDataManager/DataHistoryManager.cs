@@ -537,8 +537,8 @@ namespace PririDex
             String cachePath = Path.Combine(_cachePath, FileDefinitions.MOUSEMAPSFOLDERNAME, cacheFile + ".dat");
             String todayPath = Path.Combine(_localPath, FileDefinitions.MOUSEMAPSFOLDERNAME, cacheFile + "_today.dat");
             String weekPath = Path.Combine(_localPath, FileDefinitions.MOUSEMAPSFOLDERNAME, cacheFile + "_week.dat");
-            String lastSessionPath = Path.Combine(_localPath, FileDefinitions.MOUSEMAPSFOLDERNAME, cacheFile + "_lastSession.dat");
-            String allTimePath = Path.Combine(_localPath, FileDefinitions.MOUSEMAPSFOLDERNAME, cacheFile + "_AllTime.dat");
+            String lastSessionPath = Path.Combine(_localPath, FileDefinitions.MOUSEMAPSFOLDERNAME, cacheFile + "_lastsession.dat");
+            String allTimePath = Path.Combine(_localPath, FileDefinitions.MOUSEMAPSFOLDERNAME, cacheFile + "_allTime.dat");
 
             bool isCurrentWeek = false;
             bool isToday = false;
@@ -764,8 +764,8 @@ namespace PririDex
             String cachePath = Path.Combine(_cachePath, FileDefinitions.HEATMAPSFOLDERNAME, filePath, cacheFile + ".dat");
             String todayPath = Path.Combine(_localPath, FileDefinitions.HEATMAPSFOLDERNAME, filePath, cacheFile + "_today.dat");
             String weekPath = Path.Combine(_localPath, FileDefinitions.HEATMAPSFOLDERNAME, filePath, cacheFile + "_week.dat");
-            String lastSessionPath = Path.Combine(_localPath, FileDefinitions.HEATMAPSFOLDERNAME, filePath, cacheFile + "_lastSession.dat");
-            String allTimePath = Path.Combine(_localPath, FileDefinitions.HEATMAPSFOLDERNAME, filePath, cacheFile + "_AllTime.dat");
+            String lastSessionPath = Path.Combine(_localPath, FileDefinitions.HEATMAPSFOLDERNAME, filePath, cacheFile + "_lastsession.dat");
+            String allTimePath = Path.Combine(_localPath, FileDefinitions.HEATMAPSFOLDERNAME, filePath, cacheFile + "_allTime.dat");
 
             bool isCurrentWeek = false;
             bool isToday = false;

@@ -81,7 +81,7 @@ namespace PririDex
 				ZallaRio.WriteLine("Height: " + _ActiveScreen.Bounds.Height);
 			}
 
-			if ((button == RzMouseButton.RMB || button == RzMouseButton.LMB) && state == RzMouseButtonState.Down)
+			if ((button == RzMouseButton.Right || button == RzMouseButton.Left) && state == RzMouseButtonState.Pressed)
 			{
 				//calibrate the actual point to the screen origin
 				point.X = point.X - this._ActiveScreen.Bounds.Left; //in case multi screen is on left handside of origin

@@ -6,7 +6,6 @@ using Ixtelin.DataTracking.Common.Stats;
 using Ixtelin.DataTracking.Common.Utils;
 using Ixtelin.DataTracking.Common;
 using System.IO;
-using Ixtelin.DataTracking.Common.Utils.Properties;
 using System.Collections.Generic;
 
 namespace Ixtelin.DataTracking

@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using Ixtelin.DataTracking.Common.Tokens;
-using Ixtelin.DataTracking.Common.Interfaces;
 using Ixtelin.DataTracking.Common.Stats;
 using Ixtelin.DataTracking.Common.Utils;
 
 using Ixtelin.DataTracking.DeviceEvents;
-using Ixtelin.DataTracking.Logging;
 using rzdevicedllLib;
 
 namespace Ixtelin.DataTracking

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Ixtelin.DataTracking.Logging;
 using rzdevicedllLib;
 
 namespace Ixtelin.DataTracking.DeviceEvents
