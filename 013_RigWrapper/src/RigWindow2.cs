@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace ObvaNo
 {
-	public unsafe class RigWrapper2 : RigWrapper
+	public unsafe partial class RigWrapper2 : RigWrapper
 	{
 		private const int SW_MINIMIZE = 6;
 		private const uint CEF_RESIZABLE = 1;
@@ -121,8 +121,8 @@ namespace ObvaNo
 		public override bool SetAlpha(int alpha)
 		{
 			logger.Debug("RigWrapper2[{0}]:SetAlpha {1}", _id, alpha);
-			HWND__* hWnd = m_hWnd;
-			if (hWnd == null)
+			IntPtr hWnd = m_hWnd;
+			if (hWnd == IntPtr.Zero)
 				return false;
 			
 			m_alpha = alpha;

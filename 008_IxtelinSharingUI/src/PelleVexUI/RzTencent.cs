@@ -11,7 +11,7 @@ namespace Ixtelin.Sharing.UI.Wpf
     {
         public RzTencent(Window host, String tokenpath)
         {
-            _SharingType = PelleVexTypes.SinaWeibo;
+            _SharingType = RzSharingTypes.TencentWeibo;
             _DescriptiveName = "Tencent Weibo";
             this.Initialize(host, tokenpath);
         }
@@ -27,7 +27,7 @@ namespace Ixtelin.Sharing.UI.Wpf
 
         public override void Connect()
         {
-            if (_State == PelleVexStates.Disconnected)
+            if (_State == RzSharingStates.Disconnected)
             {
                 ZallaRio.WriteLine("Connecting to " + _DescriptiveName);
                 this.ClearCookies(this.CookieString);
@@ -36,7 +36,7 @@ namespace Ixtelin.Sharing.UI.Wpf
                 {
                     RzSimpleAuthenticateWindow.Execute(this);
 
-                    if (_State == PelleVexStates.Connected && TencentWrapper.AccessToken != null)
+                    if (_State == RzSharingStates.Connected && TencentWrapper.AccessToken != null)
                     {
                         if (_TokenFile == null) { _TokenFile = new TokenFile(); }
                         _TokenFile.AccessToken = TencentWrapper.AccessToken;
@@ -57,7 +57,7 @@ namespace Ixtelin.Sharing.UI.Wpf
 
         public override ICancellableTask Post(string imagepath, string text, IRzShareProgressMonitor monitor)
         {
-            if (_State == PelleVexStates.Connected)
+            if (_State == RzSharingStates.Connected)
             {
                 return TencentWrapper.PostWithMediaAsync(imagepath, text, monitor, this);
             }
@@ -71,7 +71,7 @@ namespace Ixtelin.Sharing.UI.Wpf
                 TencentWrapper.AccessToken = _TokenFile.AccessToken;
                 TencentWrapper.OpenId = _TokenFile.Others1;
                 TencentWrapper.OpenKey = _TokenFile.Others2;
-                this.ChangeState(PelleVexStates.Connected);
+                this.ChangeState(RzSharingStates.Connected);
             }
         }
 
@@ -118,7 +118,7 @@ namespace Ixtelin.Sharing.UI.Wpf
                     TencentWrapper.OpenId = openId;
                     TencentWrapper.OpenKey = openKey;
                     browser.CloseBrowser();
-                    this.ChangeState(PelleVexStates.Connected);
+                    this.ChangeState(RzSharingStates.Connected);
                 }
                 else
                 {

@@ -12,7 +12,7 @@ namespace Ixtelin.Sharing.UI.Wpf
     {
         public RzTwitter(Window host, String tokenpath)
         {
-            _SharingType = PelleVexTypes.Twitter;
+            _SharingType = RzSharingTypes.Twitter;
             _DescriptiveName = "Twitter";
             this.Initialize(host, tokenpath);
         }
@@ -28,7 +28,7 @@ namespace Ixtelin.Sharing.UI.Wpf
 
         public override void Connect()
         {
-            if (_State == PelleVexStates.Disconnected)
+            if (_State == RzSharingStates.Disconnected)
             {
                 ZallaRio.WriteLine("Connecting to " + _DescriptiveName);
                 this.ClearCookies(this.CookieString);
@@ -37,7 +37,7 @@ namespace Ixtelin.Sharing.UI.Wpf
                 {
                     RzSimpleAuthenticateWindow.Execute(this);
 
-                    if (_State == PelleVexStates.Connected && TwitterWrapper.TokenResponse2 != null)
+                    if (_State == RzSharingStates.Connected && TwitterWrapper.TokenResponse2 != null)
                     {
                         if (_TokenFile == null) { _TokenFile = new TokenFile(); }
                         _TokenFile.AccessToken = TwitterWrapper.TokenResponse2.Token;
@@ -56,7 +56,7 @@ namespace Ixtelin.Sharing.UI.Wpf
 
         public override ICancellableTask Post(string imagepath, string text, IRzShareProgressMonitor monitor)
         {
-            if (_State == PelleVexStates.Connected)
+            if (_State == RzSharingStates.Connected)
             {
                 return TwitterWrapper.PostWithMediaAsync(imagepath, text, monitor, this);
             }
@@ -68,7 +68,7 @@ namespace Ixtelin.Sharing.UI.Wpf
             if (_TokenFile != null && String.IsNullOrEmpty(_TokenFile.AccessToken) == false && String.IsNullOrEmpty(_TokenFile.AccessTokenSecret) == false)
             {
                 TwitterWrapper.SetLocalTokens(_TokenFile.AccessToken, _TokenFile.AccessTokenSecret);
-                this.ChangeState(PelleVexStates.Connected);
+                this.ChangeState(RzSharingStates.Connected);
             }
         }
 
@@ -92,7 +92,7 @@ namespace Ixtelin.Sharing.UI.Wpf
             }
             catch (Exception e1)
             {
-                this._State = PelleVexStates.Disconnected;
+                this._State = RzSharingStates.Disconnected;
                 ZallaRio.WriteLine(e1.Message);
             }
         }
@@ -137,7 +137,7 @@ namespace Ixtelin.Sharing.UI.Wpf
                             {
                                 this.SetTwitterToken(pinResult);
                                 browser.CloseBrowser();
-                                this.ChangeState(PelleVexStates.Connected);
+                                this.ChangeState(RzSharingStates.Connected);
                             }
                             catch (Exception e1)
                             {

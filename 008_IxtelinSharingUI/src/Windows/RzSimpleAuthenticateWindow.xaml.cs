@@ -17,11 +17,11 @@ namespace Ixtelin.Sharing.UI.Wpf
             this.InitializeComponent();
         }
 
-        static public PelleVexStates Execute(IRzShareHost sharehost)
+        static public RzSharingStates Execute(IRzShareHost sharehost)
         {
             if (sharehost == null || sharehost.Host == null)
             { 
-                return PelleVexStates.Disconnected; 
+                return RzSharingStates.Disconnected; 
             }
 
             RzSimpleAuthenticateWindow login = new RzSimpleAuthenticateWindow();            

@@ -90,7 +90,7 @@ namespace ObvaNo
             }
             logger.Debug("RigWrapper[{0}]:RegisterContainer", _id);
             m_containerRegistered = true;
-            return Module1.IGL_RegisterContainer(m_hWnd);
+            return NativeMethods.IGL_RegisterContainer(m_hWnd);
         }
 
         public virtual bool UnregisterContainer()
@@ -101,7 +101,7 @@ namespace ObvaNo
             }
             logger.Debug("RigWrapper[{0}]:UnregisterContainer", _id);
             m_containerRegistered = false;
-            return Module1.IGL_UnregisterContainer(m_hWnd);
+            return NativeMethods.IGL_UnregisterContainer(m_hWnd);
         }
 
         public virtual bool SetAlpha(int alpha)
@@ -111,30 +111,30 @@ namespace ObvaNo
             {
                 return false;
             }
-            return Module1.IGL_SetAlpha(m_hWnd, (byte)alpha);
+            return NativeMethods.IGL_SetAlpha(m_hWnd, (byte)alpha);
         }
 
         public virtual bool ShowWindow()
         {
             logger.Debug("RigWrapper[{0}]:ShowWindow", _id);
-            return Module1.IGL_ShowWindow(m_hWnd);
+            return NativeMethods.IGL_ShowWindow(m_hWnd);
         }
 
         public virtual bool HideWindow()
         {
             logger.Debug("RigWrapper[{0}]:HideWindow", _id);
-            return Module1.IGL_HideWindow(m_hWnd);
+            return NativeMethods.IGL_HideWindow(m_hWnd);
         }
 
         public virtual bool IsWindowVisible()
         {
-            return Module1.IsWindowVisible(m_hWnd) != 0;
+            return NativeMethods.IsWindowVisible(m_hWnd) != 0;
         }
 
         public virtual void MinimiseWindow()
         {
             logger.Debug("RigWrapper[{0}]:MinimiseWindow", _id);
-            Module1.ShowWindow(m_hWnd, 6);
+            NativeMethods.ShowWindow(m_hWnd, 6);
         }
 
         public virtual void MaximiseWindow()
@@ -150,29 +150,29 @@ namespace ObvaNo
         public virtual bool RegisterHotKey(Int32 id, UInt32 mods, UInt32 vk)
         {
             logger.Debug("RigWrapper[{0}]:RegisterHotKey id={1}", _id, id);
-            return Module1.IGL_RegisterHotKey(m_hWnd, id, mods, vk);
+            return NativeMethods.IGL_RegisterHotKey(m_hWnd, id, mods, vk);
         }
 
         public virtual bool UnregisterHotKey(Int32 id)
         {
             logger.Debug("RigWrapper[{0}]:UnregisterHotKey id={1}", _id, id);
-            return Module1.IGL_UnregisterHotKey(m_hWnd, id);
+            return NativeMethods.IGL_UnregisterHotKey(m_hWnd, id);
         }
 
         public virtual bool SetInGamePosition(int x, int y)
         {
-            return Module1.IGL_SetInGamePosition(m_hWnd, x, y);
+            return NativeMethods.IGL_SetInGamePosition(m_hWnd, x, y);
         }
 
         public virtual bool SetNoActivateInGame(bool noActivate)
         {
-            return Module1.IGL_SetWindowAttribute(m_hWnd, IGL_WIN_ATTRIBUTE.IGL_WIN_ATTR_NOACTIVATE_INGAME, noActivate);
+            return NativeMethods.IGL_SetWindowAttribute(m_hWnd, IGL_WIN_ATTRIBUTE.IGL_WIN_ATTR_NOACTIVATE_INGAME, noActivate);
         }
 
         public virtual bool IngameBringWindowToTop()
         {
             logger.Debug("RigWrapper[{0}]:IngameBringWindowToTop", _id);
-            return Module1.IGL_IngameBringWindowToTop(m_hWnd);
+            return NativeMethods.IGL_IngameBringWindowToTop(m_hWnd);
         }
 
         public virtual bool SetControlBrowserHeight(int height)
@@ -182,12 +182,12 @@ namespace ObvaNo
 
         public virtual bool EnableBorders(bool enable)
         {
-            return Module1.IGL_EnableBorders(m_hWnd, enable);
+            return NativeMethods.IGL_EnableBorders(m_hWnd, enable);
         }
 
         public virtual bool EnableDevtoolsAfterBrowserCreated()
         {
-            return Module1.IGL_EnableDevtoolsAfterBrowserCreated(m_hWnd);
+            return NativeMethods.IGL_EnableDevtoolsAfterBrowserCreated(m_hWnd);
         }
 
         public virtual void SetWindowPos(int x, int y, int cx, int cy, uint flags)
@@ -199,7 +199,7 @@ namespace ObvaNo
             m_height = cy;
             m_xpos = x;
             m_ypos = y;
-            Module1.SetWindowPos(m_hWnd, (IntPtr)0, x, y, cx, cy, flags);
+            NativeMethods.SetWindowPos(m_hWnd, (IntPtr)0, x, y, cx, cy, flags);
         }
         public virtual void SetWindowLogicalPos(int x, int y, int cx, int cy, uint flags, bool center)
         {
@@ -213,21 +213,21 @@ namespace ObvaNo
             if (minX > m_width) doResize = true;
             if ((minY > m_height) || doResize) SetWindowPos(m_xpos, m_ypos, minX, minY, m_flags);
 
-            Module1.amq(m_cb, minX, minY, maxX, maxY);
+            NativeMethods.SetMinMax(m_cb, minX, minY, maxX, maxY);
         }
 
         public virtual void SetWindowAttribute(UInt32 attr, bool set)
         {
             logger.Debug("RigWrapper[{0}]:SetWindowAttribute attr={1}, set={2}", _id, attr, set);
-            Module1.IGL_SetWindowAttribute(m_hWnd, (IGL_WIN_ATTRIBUTE)attr, set);
+            NativeMethods.IGL_SetWindowAttribute(m_hWnd, (IGL_WIN_ATTRIBUTE)attr, set);
         }
 
         public virtual void SetWindowIcon(string path)
         {
             logger.Debug("RigWrapper[{0}]:SetWindowIcon path={1}", _id, path);
-            IntPtr dc = Module1.GetDC(IntPtr.Zero);
-            var dpi = Module1.GetDeviceCaps(dc, 88);
-            Module1.ReleaseDC(IntPtr.Zero, dc);
+            IntPtr dc = NativeMethods.GetDC(IntPtr.Zero);
+            var dpi = NativeMethods.GetDeviceCaps(dc, 88);
+            NativeMethods.ReleaseDC(IntPtr.Zero, dc);
             m_iconPath = path;
                 UpdateWindowIcon((UInt32)dpi);
         }
@@ -299,7 +299,7 @@ namespace ObvaNo
 
         }
 
-        public virtual void OnLoadingStateChange(ref CefBrowser browser, bool isLoading, bool canGoBack, bool canGoForward)
+        public virtual unsafe void OnLoadingStateChange(CefBrowser* browser, bool isLoading, bool canGoBack, bool canGoForward)
         {
             logger.Debug("RigWrapper[{0}]:OnLoadingStateChange isLoading={1}", _id, isLoading);
             if (LoadingStateChangedEvent != null)
@@ -310,8 +310,8 @@ namespace ObvaNo
 
         public virtual void OnWindowDestroy()
         {
-            logger.Debug("RigWrapper[{0}]:OnWindowDestroy threadid={1}", _id, Module1.GetCurrentThreadId());
-            Module1.IGL_UnregisterCallbacks(m_hWnd, m_cb);
+            logger.Debug("RigWrapper[{0}]:OnWindowDestroy threadid={1}", _id, NativeMethods.GetCurrentThreadId());
+            NativeMethods.IGL_UnregisterCallbacks(m_hWnd, m_cb);
 
             // This is needed otherwise the container becomes orphaned and bad windows.
             // Window fire extinguisher uses the container list and will destroy the 
@@ -466,7 +466,7 @@ namespace ObvaNo
                     logger.Debug("RigWrapper[{0}]:OpenUrlInBrowser rejected url", _id);
                     return;
                 }
-                System.Diagnostics.Process.Start(uri.AbsoluteUri);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(uri.AbsoluteUri) { UseShellExecute = true });
             }
             catch (Exception e)
             {

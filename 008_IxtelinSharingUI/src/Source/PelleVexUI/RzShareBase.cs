@@ -8,8 +8,8 @@ namespace Ixtelin.Sharing.UI.Wpf
 {
     public abstract class RzShareBase : IRzShareHost
     {
-        protected PelleVexStates _State = PelleVexStates.Disconnected;
-        protected PelleVexTypes _SharingType;
+        protected RzSharingStates _State = RzSharingStates.Disconnected;
+        protected RzSharingTypes _SharingType;
         protected string _DescriptiveName = "";
 
         protected Window _Host;
@@ -19,8 +19,8 @@ namespace Ixtelin.Sharing.UI.Wpf
         public event EventHandler OnConnectionStateChanged;
         protected abstract void ProcessLocalToken();
 
-        public PelleVexStates State { get { return _State; } }
-        protected PelleVexTypes SharingType { get { return _SharingType; } }
+        public RzSharingStates State { get { return _State; } }
+        protected RzSharingTypes SharingType { get { return _SharingType; } }
 
         public virtual string CookieString { get { return ""; } }
 
@@ -44,12 +44,12 @@ namespace Ixtelin.Sharing.UI.Wpf
 
         public virtual void Disconnect()
         {
-            if (_State == PelleVexStates.Connected)
+            if (_State == RzSharingStates.Connected)
             {
                 try
                 {
                     RemoveTokenFile();
-                    ChangeState(PelleVexStates.Disconnected);
+                    ChangeState(RzSharingStates.Disconnected);
                 }
                 catch (Exception e1)
                 {
@@ -66,7 +66,7 @@ namespace Ixtelin.Sharing.UI.Wpf
 
         public abstract ICancellableTask Post(string imagepath, string text, IRzShareProgressMonitor monitor);
 
-        protected void ChangeState(PelleVexStates state)
+        protected void ChangeState(RzSharingStates state)
         {
             if (state != _State)
             {
@@ -77,7 +77,7 @@ namespace Ixtelin.Sharing.UI.Wpf
 
         protected void SaveTokenFile()
         {
-            if (_State == PelleVexStates.Connected)
+            if (_State == RzSharingStates.Connected)
             {
                 if (_TokenFile == null) { _TokenFile = new TokenFile(); }
                 if (String.IsNullOrEmpty(_TokenPath) == false && _TokenFile != null && File.Exists(_TokenPath) == false)
