@@ -4,7 +4,7 @@ using System.Linq;
 
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 
 namespace Ixtelin.GameScannerClient
@@ -12,7 +12,7 @@ namespace Ixtelin.GameScannerClient
     class RZGSC_GET_LastPlayedGameHandler : GS_HandlerBase<GameLastPlayedInfo>
     {
         public RZGSC_GET_LastPlayedGameHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzSysService, RzGSPacketType.emRZGSCMD_REQUEST, RzGSPacketCmdID.emRZGSCMD_GET_LastPlayedGame)
+            : base(socket, RzServiceType.RzSysService, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_GET_LASTPLAYEDGAME)
         { 
         }
 
@@ -26,8 +26,8 @@ namespace Ixtelin.GameScannerClient
                 {
                     uint nDataLengthInBytes = (uint)0;
 
-                    writer.Write((byte)RzGSPacketType.emRZGSCMD_REQUEST);
-                    writer.Write((UInt16)RzGSPacketCmdID.emRZGSCMD_GET_LastPlayedGame);
+                    writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
+                    writer.Write((UInt16)RzGSPacketCmdID.GS_GET_LASTPLAYEDGAME);
                     writer.Write((UInt32)nDataLengthInBytes);              
                 }
 

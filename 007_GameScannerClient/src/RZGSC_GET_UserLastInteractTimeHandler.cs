@@ -4,7 +4,7 @@ using System.Linq;
 
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 
 namespace Ixtelin.GameScannerClient
@@ -12,7 +12,7 @@ namespace Ixtelin.GameScannerClient
     public class RZGSC_GET_UserLastInteractTimeHandler : GS_HandlerBase<DateTime>
     {
         public RZGSC_GET_UserLastInteractTimeHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzSysService, RzGSPacketType.emRZGSCMD_REQUEST, RzGSPacketCmdID.emRZGSCMD_GET_User_LastInteractTime)
+            : base(socket, RzServiceType.RzSysService, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_GET_USERLASTINTERACT_TIME)
         { 
         }
 
@@ -27,8 +27,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] data0 = Ixtelin.GameScannerCommon.Common.SerializeObject2Bytes(typeof(GameInfo), gameInfo);
                     uint nDataLengthInBytes = (uint)data0.Length;
 
-                    writer.Write((byte)RzGSPacketType.emRZGSCMD_REQUEST);
-                    writer.Write((UInt16)RzGSPacketCmdID.emRZGSCMD_GET_User_LastInteractTime);
+                    writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
+                    writer.Write((UInt16)RzGSPacketCmdID.GS_GET_USERLASTINTERACT_TIME);
                     writer.Write((UInt32)nDataLengthInBytes);
                     writer.Write(data0);                    
                 }

@@ -5,7 +5,7 @@ using System.Text;
 
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 
 namespace Ixtelin.GameScannerClient
@@ -13,7 +13,7 @@ namespace Ixtelin.GameScannerClient
     public class RZGSC_GET_WorkingDirectoryHandler : GS_HandlerBase<string>
     {
         public RZGSC_GET_WorkingDirectoryHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzSysService, RzGSPacketType.emRZGSCMD_REQUEST, RzGSPacketCmdID.emRZGSCMD_GET_WorkingDirectory)
+            : base(socket, RzServiceType.RzSysService, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_GET_WORKINGDIRECTORY)
         { 
         }
 
@@ -28,8 +28,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] data0 = Ixtelin.GameScannerCommon.Common.SerializeObject2Bytes(typeof(GameInfo), gameInfo);
                     uint nDataLengthInBytes = (uint)data0.Length;
 
-                    writer.Write((byte)RzGSPacketType.emRZGSCMD_REQUEST);
-                    writer.Write((UInt16)RzGSPacketCmdID.emRZGSCMD_GET_WorkingDirectory);
+                    writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
+                    writer.Write((UInt16)RzGSPacketCmdID.GS_GET_WORKINGDIRECTORY);
                     writer.Write((UInt32)nDataLengthInBytes);
                     writer.Write(data0);                    
                 }

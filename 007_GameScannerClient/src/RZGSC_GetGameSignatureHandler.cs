@@ -6,7 +6,7 @@ using System.Text;
 
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 
 namespace Ixtelin.GameScannerClient
@@ -14,7 +14,7 @@ namespace Ixtelin.GameScannerClient
     public class RZGSC_GetGameSignatureHandler : GS_HandlerBase<GameSignature>
     {
         public RZGSC_GetGameSignatureHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzSysService, RzGSPacketType.emRZGSCMD_REQUEST, RzGSPacketCmdID.emRZGSCMD_GetGameSignature)
+            : base(socket, RzServiceType.RzSysService, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_GETGAMESIGNATURE)
         { 
         }
 
@@ -29,8 +29,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] data0 = Ixtelin.GameScannerCommon.Common.SerializeObject2Bytes(typeof(Guid), entryGuid);
                     uint nDataLengthInBytes = (uint)data0.Length;
 
-                    writer.Write((byte)RzGSPacketType.emRZGSCMD_REQUEST);
-                    writer.Write((UInt16)RzGSPacketCmdID.emRZGSCMD_GetGameSignature);
+                    writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
+                    writer.Write((UInt16)RzGSPacketCmdID.GS_GETGAMESIGNATURE);
                     writer.Write((UInt32)nDataLengthInBytes);
                     writer.Write(data0);                    
                 }
@@ -52,8 +52,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] data0 = Encoding.Unicode.GetBytes(gameID);
                     uint nDataLengthInBytes = (uint)data0.Length;
 
-                    writer.Write((byte)RzGSPacketType.emRZGSCMD_REQUEST);
-                    writer.Write((UInt16)RzGSPacketCmdID.emRZGSCMD_GetGameSignature);
+                    writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
+                    writer.Write((UInt16)RzGSPacketCmdID.GS_GETGAMESIGNATURE);
                     writer.Write((UInt32)nDataLengthInBytes);
                     writer.Write(data0);
                 }

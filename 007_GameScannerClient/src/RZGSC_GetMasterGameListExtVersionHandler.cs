@@ -5,7 +5,7 @@ using System.Text;
 
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 
 namespace Ixtelin.GameScannerClient
@@ -13,7 +13,7 @@ namespace Ixtelin.GameScannerClient
     public class RZGSC_GetMasterGameListExtVersionHandler : GS_HandlerBase<string>
     {
         public RZGSC_GetMasterGameListExtVersionHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzSysService, RzGSPacketType.emRZGSCMD_REQUEST, RzGSPacketCmdID.emRZGSCMD_GetMasterGameListExtVersion)
+            : base(socket, RzServiceType.RzSysService, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_GETMASTERGAMELISTEXTVERSION)
         { 
         }
 
@@ -27,8 +27,8 @@ namespace Ixtelin.GameScannerClient
                 {
                     uint nDataLengthInBytes = (uint)0;
 
-                    writer.Write((byte)RzGSPacketType.emRZGSCMD_REQUEST);
-                    writer.Write((UInt16)RzGSPacketCmdID.emRZGSCMD_GetMasterGameListExtVersion);
+                    writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
+                    writer.Write((UInt16)RzGSPacketCmdID.GS_GETMASTERGAMELISTEXTVERSION);
                     writer.Write((UInt32)nDataLengthInBytes);
                 }
 

@@ -5,7 +5,7 @@ using System.Text;
 
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 
 namespace Ixtelin.GameScannerClient
@@ -13,7 +13,7 @@ namespace Ixtelin.GameScannerClient
     public class RZGSC_GetMasterGameListVersionHandler : GS_HandlerBase<string>
     {
         public RZGSC_GetMasterGameListVersionHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzSysService, RzGSPacketType.emRZGSCMD_REQUEST, RzGSPacketCmdID.emRZGSCMD_GetMasterGameListVersion)
+            : base(socket, RzServiceType.RzSysService, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_GETMASTERGAMELISTVERSION)
         { 
         }
 
@@ -27,8 +27,8 @@ namespace Ixtelin.GameScannerClient
                 {
                     uint nDataLengthInBytes = (uint)0;
 
-                    writer.Write((byte)RzGSPacketType.emRZGSCMD_REQUEST);
-                    writer.Write((UInt16)RzGSPacketCmdID.emRZGSCMD_GetMasterGameListVersion);
+                    writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
+                    writer.Write((UInt16)RzGSPacketCmdID.GS_GETMASTERGAMELISTVERSION);
                     writer.Write((UInt32)nDataLengthInBytes);
                 }
 

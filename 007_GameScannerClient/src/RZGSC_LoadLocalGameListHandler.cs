@@ -6,7 +6,7 @@ using System.Text;
 
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 
 namespace Ixtelin.GameScannerClient
@@ -14,7 +14,7 @@ namespace Ixtelin.GameScannerClient
     public class RZGSC_LoadLocalGameListHandler : GS_HandlerBase<List<GameSignature>>
     {
         public RZGSC_LoadLocalGameListHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzSysService, RzGSPacketType.emRZGSCMD_REQUEST, RzGSPacketCmdID.emRZGSCMD_LoadLocalGameList)
+            : base(socket, RzServiceType.RzSysService, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_LOAD_LGL)
         { 
         }
 
@@ -29,8 +29,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] data0 = Encoding.Unicode.GetBytes(fileName);
                     uint nDataLengthInBytes = (uint)data0.Length;
 
-                    writer.Write((byte)RzGSPacketType.emRZGSCMD_REQUEST);
-                    writer.Write((UInt16)RzGSPacketCmdID.emRZGSCMD_LoadLocalGameList);
+                    writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
+                    writer.Write((UInt16)RzGSPacketCmdID.GS_LOAD_LGL);
                     writer.Write((UInt32)nDataLengthInBytes);
                     writer.Write(data0);                    
                 }

@@ -5,7 +5,7 @@ using System.Text;
 
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 
 namespace Ixtelin.GameScannerClient
@@ -13,7 +13,7 @@ namespace Ixtelin.GameScannerClient
     public class RZGSC_SET_HiddenStateHandler : GS_HandlerBase<GameScannerErrorCode>
     {
         public RZGSC_SET_HiddenStateHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzSysService, RzGSPacketType.emRZGSCMD_REQUEST, RzGSPacketCmdID.emRZGSCMD_SET_HiddenState)
+            : base(socket, RzServiceType.RzSysService, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_SET_HIDDEN_STATE)
         { 
         }
 
@@ -31,8 +31,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] data1 = BitConverter.GetBytes(newState);
                     uint nData1LengthInBytes = (uint)data1.Length;
 
-                    writer.Write((byte)RzGSPacketType.emRZGSCMD_REQUEST);
-                    writer.Write((UInt16)RzGSPacketCmdID.emRZGSCMD_SET_HiddenState);
+                    writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
+                    writer.Write((UInt16)RzGSPacketCmdID.GS_SET_HIDDEN_STATE);
                     writer.Write((UInt32)nDataLengthInBytes);
                     writer.Write(data0);
                     writer.Write((UInt32)nData1LengthInBytes);

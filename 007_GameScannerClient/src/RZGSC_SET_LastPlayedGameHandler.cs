@@ -4,7 +4,7 @@ using System.Linq;
 
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 
 namespace Ixtelin.GameScannerClient
@@ -12,7 +12,7 @@ namespace Ixtelin.GameScannerClient
     public class RZGSC_SET_LastPlayedGameHandler : GS_HandlerBase<GameScannerErrorCode>
     {
         public RZGSC_SET_LastPlayedGameHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzSysService, RzGSPacketType.emRZGSCMD_REQUEST, RzGSPacketCmdID.emRZGSCMD_SET_LastPlayedGame)
+            : base(socket, RzServiceType.RzSysService, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_SET_LASTPLAYEDGAME)
         { 
         }
 
@@ -30,8 +30,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] data1 = Ixtelin.GameScannerCommon.Common.SerializeObject2Bytes(typeof(DateTime), dateTime);
                     uint nData1LengthInBytes = (uint)data1.Length;
 
-                    writer.Write((byte)RzGSPacketType.emRZGSCMD_REQUEST);
-                    writer.Write((UInt16)RzGSPacketCmdID.emRZGSCMD_SET_LastPlayedGame);
+                    writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
+                    writer.Write((UInt16)RzGSPacketCmdID.GS_SET_LASTPLAYEDGAME);
                     writer.Write((UInt32)nDataLengthInBytes);
                     writer.Write(data0);
                     writer.Write((UInt32)nData1LengthInBytes);

@@ -5,7 +5,7 @@ using System.Text;
 
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 
 namespace Ixtelin.GameScannerClient
@@ -13,7 +13,7 @@ namespace Ixtelin.GameScannerClient
     public class RZGSC_SaveLocalGameListHandler : GS_HandlerBase<GameScannerErrorCode>
     {
         public RZGSC_SaveLocalGameListHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzSysService, RzGSPacketType.emRZGSCMD_REQUEST, RzGSPacketCmdID.emRZGSCMD_SaveLocalGameList)
+            : base(socket, RzServiceType.RzSysService, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_SAVE_LGL)
         { 
         }
 
@@ -28,8 +28,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] data0 = Encoding.Unicode.GetBytes(fileName);
                     uint nDataLengthInBytes = (uint)data0.Length;
 
-                    writer.Write((byte)RzGSPacketType.emRZGSCMD_REQUEST);
-                    writer.Write((UInt16)RzGSPacketCmdID.emRZGSCMD_SaveLocalGameList);
+                    writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
+                    writer.Write((UInt16)RzGSPacketCmdID.GS_SAVE_LGL);
                     writer.Write((UInt32)nDataLengthInBytes);
                     writer.Write(data0);                    
                 }

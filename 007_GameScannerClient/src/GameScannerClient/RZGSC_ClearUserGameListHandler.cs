@@ -2,14 +2,14 @@ using System.IO;
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
 using Ixtelin.GameScannerCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 
 namespace Ixtelin.GameScannerClient
 {
     internal class RZGSC_ClearUserGameListHandler : GS_HandlerBase<GameScannerErrorCode>
     {
         public RZGSC_ClearUserGameListHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RZ_GAMESCANNER, RzGSPacketType.REQUEST, RzGSPacketCmdID.CLEAR_USER_GAME_LIST)
+            : base(socket, RzServiceType.RZ_GAMESCANNER, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_CLEAR_UGL)
         {
 
         }
@@ -22,8 +22,8 @@ namespace Ixtelin.GameScannerClient
                 using (BinaryWriter writer = new BinaryWriter(outStream))
                 {
                     uint valueLen = 0;
-                    writer.Write((byte)RzGSPacketType.REQUEST);
-                    writer.Write((ushort)RzGSPacketCmdID.CLEAR_USER_GAME_LIST);
+                    writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
+                    writer.Write((ushort)RzGSPacketCmdID.GS_CLEAR_UGL);
                     writer.Write(valueLen);
                 }
                 data = outStream.ToArray();

@@ -4,14 +4,14 @@ using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
 using Ixtelin.GameScannerCommon;
 using System.Collections.Generic;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 
 namespace Ixtelin.GameScannerClient
 {
     public class RZGSC_GetCurrentRunningGameHandler : GS_HandlerBase<List<GameSignature>>
     {
         public RZGSC_GetCurrentRunningGameHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RZ_GAMESCANNER, RzGSPacketType.REQUEST, RzGSPacketCmdID.GET_CURRENT_RUNNING_GAME)
+            : base(socket, RzServiceType.RZ_GAMESCANNER, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_GET_RUNNINGGAMESYNC)
         {
 
         }
@@ -24,8 +24,8 @@ namespace Ixtelin.GameScannerClient
                 using (BinaryWriter writer = new BinaryWriter(outStream))
                 {
                     uint valueLen = 0;
-                    writer.Write((byte)RzGSPacketType.REQUEST);
-                    writer.Write((ushort)RzGSPacketCmdID.GET_CURRENT_RUNNING_GAME);
+                    writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
+                    writer.Write((ushort)RzGSPacketCmdID.GS_GET_RUNNINGGAMESYNC);
                     writer.Write(valueLen);
                 }
                 data = outStream.ToArray();

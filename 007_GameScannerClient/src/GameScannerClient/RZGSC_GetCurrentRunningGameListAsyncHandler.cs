@@ -3,14 +3,14 @@ using System.IO;
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
 using Ixtelin.GameScannerCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 
 namespace Ixtelin.GameScannerClient
 {
     internal class RZGSC_GetCurrentRunningGameListAsyncHandler : GS_HandlerBase<GameScannerErrorCode>
     {
         public RZGSC_GetCurrentRunningGameListAsyncHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RZ_GAMESCANNER, RzGSPacketType.REQUEST, RzGSPacketCmdID.GET_CURRENT_RUNNING_GAME_LIST)
+            : base(socket, RzServiceType.RZ_GAMESCANNER, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_GET_RUNNINGGAME)
         {
 
         }
@@ -23,8 +23,8 @@ namespace Ixtelin.GameScannerClient
                 using (BinaryWriter writer = new BinaryWriter(outStream))
                 {
                     uint valueLen = 0;
-                    writer.Write((byte)RzGSPacketType.REQUEST);
-                    writer.Write((ushort)RzGSPacketCmdID.GET_CURRENT_RUNNING_GAME_LIST);
+                    writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
+                    writer.Write((ushort)RzGSPacketCmdID.GS_GET_RUNNINGGAME);
                     writer.Write(valueLen);
                 }
                 data = outStream.ToArray();

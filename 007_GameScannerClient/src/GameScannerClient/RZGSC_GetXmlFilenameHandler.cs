@@ -4,14 +4,14 @@ using System.Text;
 using Ixtelin.ServiceCommon;
 using Ixtelin.ServiceClientBase;
 using Ixtelin.GameScannerCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 
 namespace Ixtelin.GameScannerClient
 {
     internal class RZGSC_GetXmlFilenameHandler : GS_HandlerBase<string>
     {
         public RZGSC_GetXmlFilenameHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RZ_GAMESCANNER, RzGSPacketType.REQUEST, RzGSPacketCmdID.GET_GAME_LIST)
+            : base(socket, RzServiceType.RZ_GAMESCANNER, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_GET_XML_FILENAME)
         {
 
         }
@@ -29,8 +29,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] bFullPath = BitConverter.GetBytes(fullPath);
                     uint valueLengthOfFullPath = (uint)bFullPath.Length;
 
-                    writer.Write((byte)RzGSPacketType.REQUEST);
-                    writer.Write((ushort)RzGSPacketCmdID.GET_XMLFILENAME);
+                    writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
+                    writer.Write((ushort)RzGSPacketCmdID.GS_GET_XML_FILENAME);
 
                     writer.Write(valueLengthOfGameType);
                     writer.Write(bType);

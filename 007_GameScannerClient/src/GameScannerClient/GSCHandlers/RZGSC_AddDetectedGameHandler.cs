@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text;
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 using System.IO;
 
@@ -19,7 +19,7 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">Socket for communication with the service.</param>
         public RZGSC_AddDetectedGameHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, RzGSPacketCmdID.AddDetectedGame)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_ADD_DETECTED_GAME)
         {
         }
 
@@ -38,8 +38,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] exePathBytes = Encoding.Unicode.GetBytes(exePath);
                     UInt32 exePathLen = (UInt32)exePathBytes.Length;
                    
-                    bw.Write((byte)RzGSPacketType.Request);                // Write Request Type
-                    bw.Write((UInt16)RzGSPacketCmdID.AddDetectedGame);     // Write Commnad Id
+                    bw.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);                // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.GS_ADD_DETECTED_GAME);     // Write Commnad Id
 
                     bw.Write(exePathLen);                                  // Write length                    
                     bw.Write(exePathBytes);                                // Write exe file Path

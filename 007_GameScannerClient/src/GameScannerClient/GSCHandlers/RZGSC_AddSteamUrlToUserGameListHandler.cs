@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 using System.IO;
 
@@ -18,8 +18,8 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">Socket for communication with the service.</param>
         public RZGSC_AddSteamUrlToUserGameListHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request,
-            RzGSPacketCmdID.AddSteamUrlToUserGameList)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.GS_TYPE_REQUEST,
+            RzGSPacketCmdID.GS_ADD_STEAM_URL_TO_UGL)
         {
         }
 
@@ -38,9 +38,9 @@ namespace Ixtelin.GameScannerClient
                     byte[] urlFilePathBytes = Common.SerializeObject2Bytes(typeof(String), urlFilePath);
                     UInt32 urlFilePathLen = (UInt32)urlFilePathBytes.Length;
 
-                    bw.Write((byte)RzGSPacketType.Request);                // Write Request Type
+                    bw.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);                // Write Request Type
                     bw.Write((UInt16)RzGSPacketCmdID.
-                        AddSteamUrlToUserGameList);                        // Write Commnad Id
+                        GS_ADD_STEAM_URL_TO_UGL);                        // Write Commnad Id
 
                     bw.Write(urlFilePathLen);                              // Write url file path length                    
                     bw.Write(urlFilePathBytes);                            // Write url file path

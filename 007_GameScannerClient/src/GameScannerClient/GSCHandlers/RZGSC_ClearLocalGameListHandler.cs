@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 using System.IO;
 
@@ -18,7 +18,7 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">Socket for communication with the service.</param>
         public RZGSC_ClearLocalGameListHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, RzGSPacketCmdID.ClearLocalGameList)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_CLEAR_LGL)
         {
         }
 
@@ -34,8 +34,8 @@ namespace Ixtelin.GameScannerClient
                 using (BinaryWriter bw = new BinaryWriter(ms))
                 {
                     UInt32 pktLen = 0;
-                    bw.Write((byte)RzGSPacketType.Request);                // Write Request Type
-                    bw.Write((UInt16)RzGSPacketCmdID.ClearLocalGameList);  // Write Commnad Id
+                    bw.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);                // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.GS_CLEAR_LGL);  // Write Commnad Id
                     bw.Write(pktLen);                                      // Write length
                 }
                 sendBytes = ms.ToArray();

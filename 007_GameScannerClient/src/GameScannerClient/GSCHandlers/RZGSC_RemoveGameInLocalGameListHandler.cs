@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 using System.IO;
 
@@ -18,8 +18,8 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">Socket for communication with the service.</param>
         public RZGSC_RemoveGameInLocalGameListHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request,
-            RzGSPacketCmdID.RemoveGameInLocalGameList)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.GS_TYPE_REQUEST,
+            RzGSPacketCmdID.GS_REMOVE_GAME_IN_LGL)
         {
         }
 
@@ -38,9 +38,9 @@ namespace Ixtelin.GameScannerClient
                     byte[] signatureBytes = Common.SerializeObject2Bytes(typeof(GameSignature), signature);
                     UInt32 signatureLen = (UInt32)signatureBytes.Length;    
                     
-                    bw.Write((byte)RzGSPacketType.Request);                // Write Request Type
+                    bw.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);                // Write Request Type
                     bw.Write((UInt16)
-                        RzGSPacketCmdID.RemoveGameInLocalGameList);        // Write Commnad Id
+                        RzGSPacketCmdID.GS_REMOVE_GAME_IN_LGL);        // Write Commnad Id
                    
                     bw.Write(signatureLen);                                // Write signature length                    
                     bw.Write(signatureBytes);                              // Write signature

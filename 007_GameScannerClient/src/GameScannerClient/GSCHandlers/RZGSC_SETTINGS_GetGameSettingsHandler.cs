@@ -3,7 +3,7 @@ using System.Linq;
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
 using Ixtelin.GameScannerCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using System.IO;
 
 namespace Ixtelin.GameScannerClient
@@ -18,7 +18,7 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">Socket for communication with the service.</param>
         public RZGSC_SETTINGS_GetGameSettingsHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, RzGSPacketCmdID.GetGameSettings)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_SETTINGS_GETGAMESETTINGS)
         {
         }
 
@@ -38,8 +38,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] gameInfoBytes = Common.SerializeObject2Bytes(typeof(GameInfo), gameInfo);
                     UInt32 gameInfoLen = (UInt32)gameInfoBytes.Length;    
                     
-                    bw.Write((byte)RzGSPacketType.Request);                // Write Request Type
-                    bw.Write((UInt16)RzGSPacketCmdID.GetGameSettings);     // Write Command Id
+                    bw.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);                // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.GS_SETTINGS_GETGAMESETTINGS);     // Write Command Id
                     bw.Write(gameInfoLen);                                 // Write length
                     bw.Write(gameInfoBytes);                               // Write GameInfo
 

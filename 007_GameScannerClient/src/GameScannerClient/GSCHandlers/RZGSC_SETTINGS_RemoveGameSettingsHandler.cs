@@ -3,7 +3,7 @@ using System.Linq;
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
 using Ixtelin.GameScannerCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using System.IO;
 
 namespace Ixtelin.GameScannerClient
@@ -18,7 +18,7 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">Socket for communication with the service.</param>
         public RZGSC_SETTINGS_RemoveGameSettingsHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, RzGSPacketCmdID.RemoveGameSettings)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_SETTINGS_REMOVEGAMESETTINGS)
         {
         }
 
@@ -37,8 +37,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] gameInfoBytes = Common.SerializeObject2Bytes(typeof(GameInfo), gameInfo);
                     UInt32 gameInfoLen = (UInt32)gameInfoBytes.Length;    
                     
-                    bw.Write((byte)RzGSPacketType.Request);                // Write Request Type
-                    bw.Write((UInt16)RzGSPacketCmdID.RemoveGameSettings);  // Write Command Id
+                    bw.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);                // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.GS_SETTINGS_REMOVEGAMESETTINGS);  // Write Command Id
                    
                     bw.Write(gameInfoLen);                             // Write length                    
                     bw.Write(gameInfoBytes);                           // Write GameInfo

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 using System.IO;
 
@@ -18,7 +18,7 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">Socket for communication with the service.</param>
         public RZGSC_SET_UserLastInteractTimeHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, RzGSPacketCmdID.SET_UserLastInteractTime)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_SET_USERLASTINTERACT_TIME)
         {
         }
 
@@ -41,8 +41,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] dateTimeBytes = Common.SerializeObject2Bytes(typeof(DateTime), dateTime);
                     UInt32 dateTimeLen = (UInt32)dateTimeBytes.Length;
 
-                    bw.Write((byte)RzGSPacketType.Request);                // Write Request Type
-                    bw.Write((UInt16)RzGSPacketCmdID.SET_UserLastInteractTime);  // Write Commnad Id
+                    bw.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);                // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.GS_SET_USERLASTINTERACT_TIME);  // Write Commnad Id
                    
                     bw.Write(gameInfoLen);                             // Write length                    
                     bw.Write(gameInfoBytes);                           // Write GameInfo

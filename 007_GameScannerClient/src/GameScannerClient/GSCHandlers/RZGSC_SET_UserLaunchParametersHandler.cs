@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text;
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 using System.IO;
 
@@ -19,7 +19,7 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">Socket for communication with the service.</param>
         public RZGSC_SET_UserLaunchParametersHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, RzGSPacketCmdID.SET_UserLaunchParameters)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_SET_USERLAUNCHPARAMETERS)
         {
         }
 
@@ -42,8 +42,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] newLaunchParamsBytes = Encoding.Unicode.GetBytes(newLaunchParams);
                     UInt32 newLaunchParamsLen = (UInt32)newLaunchParamsBytes.Length;
 
-                    bw.Write((byte)RzGSPacketType.Request);                // Write Request Type
-                    bw.Write((UInt16)RzGSPacketCmdID.SET_UserLaunchParameters);  // Write Commnad Id
+                    bw.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);                // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.GS_SET_USERLAUNCHPARAMETERS);  // Write Commnad Id
                    
                     bw.Write(gameInfoLen);                             // Write length                    
                     bw.Write(gameInfoBytes);                           // Write GameInfo

@@ -4,7 +4,7 @@ using System.Text;
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
 using Ixtelin.GameScannerCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using System.IO;
 
 namespace Ixtelin.GameScannerClient
@@ -19,7 +19,7 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">Socket for communication with the service.</param>
         public RZGSC_UPDATE_GameParametersHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, RzGSPacketCmdID.UpdateGameParameters)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_UPDATE_GAMEPARAMETERS)
         {
         }
 
@@ -50,8 +50,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] overlayStatebytes = BitConverter.GetBytes(overlayState);
                     UInt32 overlayStateLen = (UInt32)overlayStatebytes.Length;
 
-                    bw.Write((byte)RzGSPacketType.Request);                // Write Request Type
-                    bw.Write((UInt16)RzGSPacketCmdID.UpdateGameParameters);  // Write Commnad Id
+                    bw.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);                // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.GS_UPDATE_GAMEPARAMETERS);  // Write Commnad Id
                    
                     bw.Write(gameInfoLen);                                 // Write length                    
                     bw.Write(gameInfoBytes);                               // Write GameInfo

@@ -4,7 +4,7 @@ using System.Text;
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
 using Ixtelin.GameScannerCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using System.IO;
 
 namespace Ixtelin.GameScannerClient
@@ -19,7 +19,7 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">Socket for communication with the service.</param>
         public RZGSC_UtilGetExpandedPathHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, RzGSPacketCmdID.UtilGetExpandedPath)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_UTIL_GETEXPANDEDPATH)
         {
         }
 
@@ -38,8 +38,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] orinalPathBytes = Encoding.Unicode.GetBytes(originalPath);
                     UInt32 orinalPathLen = (UInt32)orinalPathBytes.Length;                    
                     
-                    bw.Write((byte)RzGSPacketType.Request);                            // Write Request Type
-                    bw.Write((UInt16)RzGSPacketCmdID.UtilGetExpandedPath);             // Write Commnad Id
+                    bw.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);                            // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.GS_UTIL_GETEXPANDEDPATH);             // Write Commnad Id
                     bw.Write(orinalPathLen);                                           // Write length
                     bw.Write(orinalPathBytes);                                         // Write file path
                 }

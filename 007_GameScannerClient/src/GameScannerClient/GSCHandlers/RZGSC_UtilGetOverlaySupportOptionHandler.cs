@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text;
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 using System.IO;
 
@@ -19,7 +19,7 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">Socket for communication with the service.</param>
         public RZGSC_UtilGetOverlaySupportOptionHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, RzGSPacketCmdID.UtilGetOverlaySupportOptionFromXML)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_UTIL_GETOVERLAYSUPPORTOPTION)
         {
         }
 
@@ -42,8 +42,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] gameIDBytes = Encoding.Unicode.GetBytes(gameID);
                     UInt32 gameIDLen = (UInt32)gameIDBytes.Length;    
                     
-                    bw.Write((byte)RzGSPacketType.Request);                           // Write Request Type
-                    bw.Write((UInt16)RzGSPacketCmdID.UtilGetOverlaySupportOptionFromXML);   // Write Commnad Id
+                    bw.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);                           // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.GS_UTIL_GETOVERLAYSUPPORTOPTION);   // Write Commnad Id
 
                     bw.Write(guidLen);                                     // Write length                    
                     bw.Write(guidBytes);                                   // Write Guid

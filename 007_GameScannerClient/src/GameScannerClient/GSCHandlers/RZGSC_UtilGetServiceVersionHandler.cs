@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text;
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 using System.IO;
 
@@ -19,7 +19,7 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">Socket for communication with the service.</param>
         public RZGSC_UtilGetServiceVersionHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, RzGSPacketCmdID.UtilGetServiceVersion)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_UTIL_GETSERVICEVERSION)
         {
         }
 
@@ -35,8 +35,8 @@ namespace Ixtelin.GameScannerClient
                 using (BinaryWriter bw = new BinaryWriter(ms))
                 {
                     UInt32 packetLen = 0;
-                    bw.Write((byte)RzGSPacketType.Request);                             // Write Request Type
-                    bw.Write((UInt16)RzGSPacketCmdID.UtilGetServiceVersion);            // Write Command Id
+                    bw.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);                             // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.GS_UTIL_GETSERVICEVERSION);            // Write Command Id
                     bw.Write(packetLen);                                                // Write length
                 }
                 sendBytes = ms.ToArray();

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text;
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 using System.IO;
 
@@ -19,7 +19,7 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">Socket for communication with the service.</param>
         public RZGSC_UtilGetVersionHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, RzGSPacketCmdID.UtilGetVersion)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_UTIL_GETVERSION)
         {
         }
 
@@ -35,8 +35,8 @@ namespace Ixtelin.GameScannerClient
                 using (BinaryWriter bw = new BinaryWriter(ms))
                 {
                     UInt32 packetLen = 0;
-                    bw.Write((byte)RzGSPacketType.Request);                             // Write Request Type
-                    bw.Write((UInt16)RzGSPacketCmdID.UtilGetVersion);                   // Write Commnad Id
+                    bw.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);                             // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.GS_UTIL_GETVERSION);                   // Write Commnad Id
                     bw.Write(packetLen);                                                // Write length
                 }
                 sendBytes = ms.ToArray();

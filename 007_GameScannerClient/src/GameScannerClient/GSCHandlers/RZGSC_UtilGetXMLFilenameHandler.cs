@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 using System.IO;
 
@@ -20,7 +20,7 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">Socket for communication with the service.</param>
         public RZGSC_UtilGetXMLFilenameHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, RzGSPacketCmdID.UtilGetXMLFilename)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_UTIL_GETXMLFILENAME)
         {
         }
 
@@ -43,8 +43,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] fullPathBytes = BitConverter.GetBytes(fullPath);
                     UInt32 fullPathLen = (UInt32)fullPathBytes.Length;
 
-                    bw.Write((byte)RzGSPacketType.Request);                // Write Request Type
-                    bw.Write((UInt16)RzGSPacketCmdID.UtilGetXMLFilename);  // Write Command Id
+                    bw.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);                // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.GS_UTIL_GETXMLFILENAME);  // Write Command Id
 
                     bw.Write(glTypeLen);                                   // Write length                    
                     bw.Write(glTypeBytes);                                 // Write Game List type

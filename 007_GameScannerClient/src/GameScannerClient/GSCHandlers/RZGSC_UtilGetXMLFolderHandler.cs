@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 using System.IO;
 
@@ -20,7 +20,7 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">Socket for communication with the service.</param>
         public RZGSC_UtilGetXMLFolderHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.GameScanner, RzGSPacketType.Request, RzGSPacketCmdID.UtilGetXMLFolder)
+            : base(socket, RzServiceType.GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_UTIL_GETXMLFOLDER)
         {
         }
 
@@ -39,8 +39,8 @@ namespace Ixtelin.GameScannerClient
                     byte[] dataBytes = BitConverter.GetBytes((int)glType);
                     UInt32 dataLen = (UInt32)dataBytes.Length;                    
                     
-                    bw.Write((byte)RzGSPacketType.Request);                // Write Request Type
-                    bw.Write((UInt16)RzGSPacketCmdID.UtilGetXMLFolder);    // Write Commnad Id
+                    bw.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);                // Write Request Type
+                    bw.Write((UInt16)RzGSPacketCmdID.GS_UTIL_GETXMLFOLDER);    // Write Commnad Id
                     bw.Write(dataLen);                                     // Write length
                     bw.Write(dataBytes);                                   // Write Game List type
                 }

@@ -12,7 +12,7 @@ using TimeoutException = System.TimeoutException;
 
 using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 using Ixtelin.GameScannerCommon;
 
 namespace Ixtelin.GameScannerClient
@@ -70,7 +70,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerClient() 
             : base (RzServiceType.RZ_USER_SERVICE, PipeName)
         {
-            GameScannerClient_Init(AppName.AN_UNKNOWN, null);
+            GameScannerClient_Init(AppName.Custom, null);
         }
 
         public GameScannerClient(AppName appName)
@@ -295,7 +295,7 @@ namespace Ixtelin.GameScannerClient
 		public GameScannerErrorCode RzGSC_Config(string mglPath)
         {
             LogMessage("RzGSC_Config", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -307,12 +307,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_Config", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_Config", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -328,7 +328,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_ConfigSetUniqueUserID(AppName appName, string id)
         {
             LogMessage("RzGSC_ConfigSetUniqueUserID", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -338,12 +338,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_ConfigSetUniqueUserID", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_ConfigSetUniqueUserID", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
 
             return ret;
@@ -364,7 +364,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_StartScan()
         {
             LogMessage("RzGSC_StartScan", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -374,12 +374,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_StartScan", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_StartScan", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -390,7 +390,7 @@ namespace Ixtelin.GameScannerClient
         /// <returns>GameScannerErrorCode.GSSC_ERROR_UNAVAILABLE</returns>
         public GameScannerErrorCode RzGSC_StartExtScan()
         {
-            return GameScannerErrorCode.GSSC_ERROR_UNAVAILABLE;
+            return GameScannerErrorCode.GSC_NOT_IMPLEMENTED;
         }
 
         /// <summary>
@@ -410,7 +410,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_StopScan()
         {
             LogMessage("RzGSC_StopScan", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -420,12 +420,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_StopScan", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_StopScan", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -521,7 +521,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_UtilMergeUGL(string oldPath, bool deleteAfterMerge)
         {
             LogMessage("RzGSC_MergeUGL", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -531,12 +531,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_GetLocalGameList", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_GetLocalGameList", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
 
@@ -562,7 +562,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_UtilMergeGSL(string oldPath, bool deleteAfterMerge)
         {
             LogMessage("RzGSC_MergeGSL", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -572,12 +572,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_UtilMergeGSL", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_UtilMergeGSL", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
 
@@ -619,7 +619,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_AddGame2UserGameList(GameSignature signature)
         {
             LogMessage("RzGSC_AddGame2UserGameList", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -630,12 +630,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_AddGame2UserGameList", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_AddGame2UserGameList", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -649,7 +649,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode AddSteamUrlToUserGameList(string urlFilePath)
         {
             LogMessage("AddSteamUrlToUserGameList", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -660,12 +660,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in AddSteamUrlToUserGameList", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in AddSteamUrlToUserGameList", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -681,7 +681,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_AddDetectedGame(string exePath)
         {
             LogMessage("RzGSC_AddDetectedGame", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -692,12 +692,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_AddDetectedGame", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_AddDetectedGame", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -712,7 +712,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_RemoveGameInLocalGamelist(GameSignature signature)
         {
             LogMessage("RzGSC_RemoveGameInLocalGameList", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -723,12 +723,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_RemoveGameInLocalGamelist", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_RemoveGameInLocalGamelist", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -743,7 +743,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_RemoveGameInUserGameList(GameSignature signature)
         {
             LogMessage("RzGSC_RemoveGameInUserGameList", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -754,12 +754,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_RemoveGameInUserGameList", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_RemoveGameInUserGameList", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -773,7 +773,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_ClearUserGameList()
         {
             LogMessage("RzGSC_ClearUserGameList", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -783,12 +783,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_ClearUserGameList", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_ClearUserGameList", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -842,7 +842,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_ClearLocalGameList()
         {
             LogMessage("RzGSC_ClearLocalGameList", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -852,12 +852,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_ClearLocalGameList", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_ClearLocalGameList", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -877,7 +877,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_DisableUpdate()
         {
             LogMessage("RzGSC_DisableUpdate", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -887,12 +887,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_DisableUpdate", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_DisableUpdate", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -913,7 +913,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_EnableUpdate(int updateFrequency)
         {
             LogMessage("RzGSC_EnableUpdate", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -923,12 +923,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_EnableUpdate", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_EnableUpdate", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -982,7 +982,7 @@ namespace Ixtelin.GameScannerClient
         public GameAttributeState RzGSC_GET_FavoriteState(GameInfo gameInfo)
         {
             LogMessage("RzGSC_GET_FavoriteState", "...");
-            GameAttributeState ret = GameAttributeState.GAS_UNKNOWN;
+            GameAttributeState ret = GameAttributeState.NOT_FOUND;
             try
             {
                 EnsureConnected();
@@ -992,12 +992,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_GET_FavoriteState", tex);
-                ret = GameAttributeState.GAS_UNKNOWN;
+                ret = GameAttributeState.NOT_FOUND;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_GET_FavoriteState", ex);
-                ret = GameAttributeState.GAS_UNKNOWN;
+                ret = GameAttributeState.NOT_FOUND;
             }
             return ret;
         }
@@ -1059,7 +1059,7 @@ namespace Ixtelin.GameScannerClient
         public GameAttributeState RzGSC_GET_HiddenState(GameInfo gameInfo)
         {
             LogMessage("RzGSC_GET_HiddenState", "...");
-            GameAttributeState ret = GameAttributeState.GAS_UNKNOWN;
+            GameAttributeState ret = GameAttributeState.NOT_FOUND;
             try
             {
                 EnsureConnected();
@@ -1069,12 +1069,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_GET_HiddenState", tex);
-                ret = GameAttributeState.GAS_UNKNOWN;
+                ret = GameAttributeState.NOT_FOUND;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_GET_HiddenState", ex);
-                ret = GameAttributeState.GAS_UNKNOWN;
+                ret = GameAttributeState.NOT_FOUND;
             }
             return ret;
         }
@@ -1098,7 +1098,7 @@ namespace Ixtelin.GameScannerClient
         public GameAttributeState RzGSC_GET_HWBoostState(GameInfo gameInfo)
         {
             LogMessage("RzGSC_GET_HWBoostState", "...");
-            GameAttributeState ret = GameAttributeState.GAS_UNKNOWN;
+            GameAttributeState ret = GameAttributeState.NOT_FOUND;
             try
             {
                 EnsureConnected();
@@ -1109,12 +1109,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_GET_HWBoostState", tex);
-                ret = GameAttributeState.GAS_UNKNOWN;
+                ret = GameAttributeState.NOT_FOUND;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_GET_HWBoostState", ex);
-                ret = GameAttributeState.GAS_UNKNOWN;
+                ret = GameAttributeState.NOT_FOUND;
             }
             return ret;
         }
@@ -1202,7 +1202,7 @@ namespace Ixtelin.GameScannerClient
         public GameAttributeState RzGSC_GET_OverlayState(GameInfo gameInfo)
         {
             LogMessage("RzGSC_GET_OverlayState", "...");
-            GameAttributeState ret = GameAttributeState.GAS_UNKNOWN;
+            GameAttributeState ret = GameAttributeState.NOT_FOUND;
             try
             {
                 EnsureConnected();
@@ -1212,12 +1212,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_GET_OverlayState", tex);
-                ret = GameAttributeState.GAS_UNKNOWN;
+                ret = GameAttributeState.NOT_FOUND;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_GET_OverlayState", ex);                
-                ret = GameAttributeState.GAS_UNKNOWN;
+                ret = GameAttributeState.NOT_FOUND;
             }
             return ret;
         }
@@ -1475,7 +1475,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_SaveLocalGameList(string fileName)
         {
             LogMessage("RzGSC_SaveLocalGameList", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -1486,12 +1486,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_SaveLocalGameList", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_SaveLocalGameList", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
 
             return ret;
@@ -1518,7 +1518,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_SET_Alias(GameInfo gameInfo, string alias)
         {
             LogMessage("RzGSC_SET_Alias", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -1528,12 +1528,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_SET_Alias", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_SET_Alias", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -1558,7 +1558,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_SET_FavoriteState(GameInfo gameInfo, bool newState)
         {
             LogMessage("RzGSC_SET_FavoriteState", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -1569,12 +1569,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_SET_FavoriteState", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_SET_FavoriteState", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -1599,7 +1599,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_SET_HiddenState(GameInfo gameInfo, bool newState)
         {
             LogMessage("RzGSC_SET_HiddenState", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -1609,12 +1609,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_SET_HiddenState", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_SET_HiddenState", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -1639,7 +1639,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_SET_HWBoostState(GameInfo gameInfo, bool newState)
         {
             LogMessage("RzGSC_SET_HWBoostState", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -1650,12 +1650,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_SET_HWBoostState", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_SET_HWBoostState", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -1680,7 +1680,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_SET_InteractTime(GameInfo gameInfo, DateTime dateTime)
         {
             LogMessage("RzGSC_SET_InteractTime", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -1691,12 +1691,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_SET_InteractTime", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_SET_InteractTime", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -1722,7 +1722,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_SET_LastPlayedGame(GameInfo gameInfo, DateTime dateTime)
         {
             LogMessage("RzGSC_SET_LastPlayedGame", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -1733,12 +1733,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_SET_LastPlayedGame", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_SET_LastPlayedGame", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -1763,7 +1763,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_SET_OverlayState(GameInfo gameInfo, bool newState)
         {
             LogMessage("RzGSC_SET_OverlayState", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -1774,12 +1774,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_SET_OverlayState", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_SET_OverlayState", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
 
             return ret;
@@ -1805,7 +1805,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_SET_UserLastInteractTime(GameInfo gameInfo, DateTime dateTime)
         {
             LogMessage("RzGSC_SET_UserLastInteractTime", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -1816,12 +1816,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_SET_UserLastInteractTime", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_SET_UserLastInteractTime", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -1848,7 +1848,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_SET_UserLaunchParameters(GameInfo gameInfo, string newLaunchParams)
         {
             LogMessage("RzGSC_SET_UserLaunchParameters", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -1859,12 +1859,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_SET_UserLaunchParameters", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_SET_UserLaunchParameters", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -1889,7 +1889,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_SET_UserTotalPlayedTime(GameInfo gameInfo, int minutes)
         {
             LogMessage("RzGSC_SET_UserTotalPlayedTime", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -1899,12 +1899,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_SET_UserTotalPlayedTime", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_SET_UserTotalPlayedTime", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
 
             return ret;
@@ -1932,7 +1932,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_SET_WorkingDirectory(GameInfo gameInfo, string workingDirectory)
         {
             LogMessage("RzGSC_SET_WorkingDirectory", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -1942,12 +1942,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_SET_WorkingDirectory", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_SET_WorkingDirectory", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -1966,7 +1966,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_SETTINGS_ClearGameSettings()
         {
             LogMessage("RzGSC_SETTINGS_ClearGameSettings", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -1977,12 +1977,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_SETTINGS_ClearGameSettings", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_SETTINGS_ClearGameSettings", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -2040,7 +2040,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_SETTINGS_RemoveGameSettings(GameInfo gameInfo)
         {
             LogMessage("RzGSC_SETTINGS_RemoveGameSettings", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -2050,12 +2050,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_SETTINGS_RemoveGameSettings", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_SETTINGS_RemoveGameSettings", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
 
             return ret;
@@ -2094,7 +2094,7 @@ namespace Ixtelin.GameScannerClient
                string newAlias, string newLaunchParams, bool newOverlayState)
         {
             LogMessage("RzGSC_UPDATE_GameParameters", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -2104,12 +2104,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_UPDATE_GameParameters", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_UPDATE_GameParameters", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }
@@ -2171,7 +2171,7 @@ namespace Ixtelin.GameScannerClient
         public GameAttributeOption RzGSC_UtilGetOverlaySupportOption(Guid entryGuid, string gameID)
         {
             LogMessage("RzGSC_UtilGetOverlaySupportOption", "...");
-            GameAttributeOption ret = GameAttributeOption.GAO_DEFAULTVALUE;
+            GameAttributeOption ret = GameAttributeOption.NOT_FOUND;
             try
             {
                 EnsureConnected();
@@ -2181,12 +2181,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_UtilGetOverlaySupportOption", tex);
-                ret = GameAttributeOption.GAO_DEFAULTVALUE;
+                ret = GameAttributeOption.NOT_FOUND;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_UtilGetOverlaySupportOption", ex);
-                ret = GameAttributeOption.GAO_DEFAULTVALUE;
+                ret = GameAttributeOption.NOT_FOUND;
             }
             return ret;
         }
@@ -2415,6 +2415,7 @@ namespace Ixtelin.GameScannerClient
             proc.StartInfo.WorkingDirectory = System.IO.Path.GetDirectoryName(launchPath);
             proc.StartInfo.FileName = System.IO.Path.GetFileName(launchPath);
             proc.StartInfo.Arguments = launchParams;
+            proc.StartInfo.UseShellExecute = true;
 
             try
             {
@@ -2495,7 +2496,7 @@ namespace Ixtelin.GameScannerClient
             LogMessage("IxtelinGameScannerServiceClient", "OnReceive (global)");
 
             // process only event packets
-            if (type == RzGSPacketType.PT_EVENT)
+            if (type == RzGSPacketType.GS_TYPE_EVENT)
             {
                 // realData
                 if (length > 0)
@@ -2513,7 +2514,7 @@ namespace Ixtelin.GameScannerClient
         {
             switch (cmdID)
             {
-                case RzGSPacketCmdID.RZGSC_SCAN_FINISH_NOTIFICATION:
+                case RzGSPacketCmdID.GS_SCAN_FINISH_EVENT:
                     {
                         LogMessage("HandleEvent", "Scan Finish Event");
                         List<GameSignature> sigsFound = new List<GameSignature>();
@@ -2524,7 +2525,7 @@ namespace Ixtelin.GameScannerClient
                         }
                     }
                     break;
-                case RzGSPacketCmdID.RZGSC_GAME_FOUND_NOTIFICATION:
+                case RzGSPacketCmdID.GS_GAME_FOUND_EVENT:
                     {
                         LogMessage("HandleEvent", "Game Found Event");
                         GameSignature signatureApplied = new GameSignature();
@@ -2535,7 +2536,7 @@ namespace Ixtelin.GameScannerClient
                         }
                     }
                     break;
-                case RzGSPacketCmdID.RZGSC_LOCAL_GAME_LIST_UPDATED_NOTIFICATION:
+                case RzGSPacketCmdID.GS_LGL_UPDATED_EVENT:
                     {
                         LogMessage("HandleEvent", "Local Game List Updated Event");
                         List<GameSignature> signatureLocalList = new List<GameSignature>();
@@ -2546,7 +2547,7 @@ namespace Ixtelin.GameScannerClient
                         }
                     }
                     break;
-                case RzGSPacketCmdID.RZGSC_LOCAL_GAME_LIST_XML_UPDATED_NOTIFICATION:
+                case RzGSPacketCmdID.GS_LGL_XML_UPDATED_EVENT:
                     {
                         LogMessage("HandleEvent", "Local Game List XML Updated Event");
                         List<GameSignature> signatureLocalListAfter = new List<GameSignature>();
@@ -2557,7 +2558,7 @@ namespace Ixtelin.GameScannerClient
                         }
                     }
                     break;
-                case RzGSPacketCmdID.RZGSC_USER_GAME_LIST_XML_UPDATED_NOTIFICATION:
+                case RzGSPacketCmdID.GS_UGL_XML_UPDATED_EVENT:
                     {
                         LogMessage("HandleEvent", "User Game List XML Updated Event");
                         List<GameSignature> signatureUserListAfter = new List<GameSignature>();
@@ -2568,7 +2569,7 @@ namespace Ixtelin.GameScannerClient
                         }
                     }
                     break;
-                case RzGSPacketCmdID.RZGSC_MASTER_GAME_LIST_XML_UPDATED_NOTIFICATION:
+                case RzGSPacketCmdID.GS_MGL_XML_UPDATED_EVENT:
                     {
                         LogMessage("HandleEvent", "Master Game List XML Updated Event");
                         string masterGameListVersion = Encoding.Unicode.GetString(realData);
@@ -2578,7 +2579,7 @@ namespace Ixtelin.GameScannerClient
                         }
                     }
                     break;
-                case RzGSPacketCmdID.RZGSC_FILE_DOWNLOAD_COMPLETE_NOTIFICATION:
+                case RzGSPacketCmdID.GS_FILE_DOWNLOAD_COMPLETE_EVENT:
                     {
                         LogMessage("HandleEvent", "File Download Complete Event");
                         string downloadFileName = Encoding.Unicode.GetString(realData);
@@ -2588,17 +2589,17 @@ namespace Ixtelin.GameScannerClient
                         }
                     }
                     break;
-                case RzGSPacketCmdID.RZGSC_UPDATE_CHECKING_COMPLETE_NOTIFICATION:
+                case RzGSPacketCmdID.GS_UPDATE_CHECKING_COMPLETE_EVENT:
                     {
                         LogMessage("HandleEvent", "Update Checking Complete Event");
-                        int updateResult = Convert.ToInt32(realData);
+                        int updateResult = BitConverter.ToInt32(realData, 0);
                         if (RGSSC_UpdateCheckingCompleteNotification != null)
                         {
                             RGSSC_UpdateCheckingCompleteNotification(updateResult, EventArgs.Empty);
                         }
                     }
                     break;
-                case RzGSPacketCmdID.RZGSC_SETTINGSLIST_UPDATE_NOTIFICATION:
+                case RzGSPacketCmdID.GS_SETTINGS_LIST_UPDATE_EVENT:
                     {
                         LogMessage("HandleEvent", "Settings List Update Event");
                         GameSettings settingsResult = new GameSettings();
@@ -2609,51 +2610,51 @@ namespace Ixtelin.GameScannerClient
                         }
                     }
                     break;
-                case RzGSPacketCmdID.RZGSC_GAME_STARTED_NOTIFICATION:
+                case RzGSPacketCmdID.GS_GAME_STARTED_EVENT:
                     {
                         LogMessage("HandleEvent", "Game Started Event");
                         HandleGameStartedEvent(realData);
                     }
                     break;
-                case RzGSPacketCmdID.RZGSC_GAME_STOPPED_NOTIFICATION:
+                case RzGSPacketCmdID.GS_GAME_STOPPED_EVENT:
                     {
                         LogMessage("HandleEvent", "Game Stopped Event");
                         HandleGameStoppedEvent(realData);                       
                     }
                     break;
 
-                case RzGSPacketCmdID.RZGSC_LOL_STARTED_NOTIFICATION:
+                case RzGSPacketCmdID.GS_LOL_START_EVENT:
                     {
                         LogMessage("HandleEvent", "League of Legends Started Event");
                         HandleLoLStartedEvent(realData);                       
                     }
                     break;
-                case RzGSPacketCmdID.RZGSC_LOL_STOPPED_NOTIFICATION:
+                case RzGSPacketCmdID.GS_LOL_STOP_EVENT:
                     {
                         LogMessage("HandleEvent", "League of Legends Stopped Event");
                         HandleLoLStoppedEvent(realData);
                     }
                     break;
 
-                case RzGSPacketCmdID.RZGSC_GAME_STARTED_WITH_PID_NOTIFICATION:
+                case RzGSPacketCmdID.GS_GAME_STARTED_WITH_PID_EVENT:
                     {
                         LogMessage("HandleEvent", "Game Started With Pid Event");
                         HandleGameStartedWithPidEvent(realData);
                     }
                     break;
-                case RzGSPacketCmdID.RZGSC_GAME_STOPPED_WITH_PID_NOTIFICATION:
+                case RzGSPacketCmdID.GS_GAME_STOPPED_WITH_PID_EVENT:
                     {
                         LogMessage("HandleEvent", "Game Stopped With Pid Event");
                         HandleGameStoppedWithPidEvent(realData);
                     }
                     break;
-                case RzGSPacketCmdID.RZGSC_CHILD_STARTED_NOTIFICATION:
+                case RzGSPacketCmdID.GS_GAME_CHILD_START_EVENT:
                     {
                         LogMessage("HandleEvent", "child Started Event");
                         HandleChildStartedEvent(realData);
                     }
                     break;
-                case RzGSPacketCmdID.RZGSC_GET_CURRENT_RUNNING_GAME_LIST_FINISH_NOTIFICATION:
+                case RzGSPacketCmdID.GS_GETGAME_FINISH_EVENT:
                     {
                         LogMessage("HandleEvent", "Get Game Finish Event");
                         List<GameSignature> currGameFound = new List<GameSignature>();
@@ -2822,7 +2823,7 @@ namespace Ixtelin.GameScannerClient
         public GameScannerErrorCode RzGSC_GetCurrentRunningGameListAsync()
         {
             LogMessage("RzGSC_GetCurrentRunningGameListAsync", "...");
-            GameScannerErrorCode ret = GameScannerErrorCode.GSSC_ERROR_UNKNOWN;
+            GameScannerErrorCode ret = GameScannerErrorCode.GS_UNKNOWN;
             try
             {
                 EnsureConnected();
@@ -2832,12 +2833,12 @@ namespace Ixtelin.GameScannerClient
             catch (TimeoutException tex)
             {
                 log.Error("Exception in RzGSC_GetCurrentRunningGameListAsync", tex);
-                ret = GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_TIMEOUT;
+                ret = GameScannerErrorCode.GSC_REQUEST_TIMEOUT;
             }
             catch (Exception ex)
             {
                 log.Error("Exception in RzGSC_GetCurrentRunningGameListAsync", ex);
-                ret = GSSIsInstalled ? GameScannerErrorCode.GSSC_ERROR_COMMUNICATION_EXCEPTION : GameScannerErrorCode.GSSC_ERROR_SERVICE_NOT_INSTALLED;
+                ret = GSSIsInstalled ? GameScannerErrorCode.GSC_IPC_IO_ERROR : GameScannerErrorCode.GSC_IPC_SERVICE_NOT_INSTALLED;
             }
             return ret;
         }

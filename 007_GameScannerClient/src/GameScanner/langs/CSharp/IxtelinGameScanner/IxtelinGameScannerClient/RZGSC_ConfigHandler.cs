@@ -12,7 +12,7 @@ namespace Ixtelin.GameScannerClient
     internal class RZGSC_ConfigHandler : GS_HandlerBase<GameScannerErrorCode>
     {
         public RZGSC_ConfigHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.RzGSPacket_Client, RzGSPacketCmdID.RzGSC_ConfigCmd)
+            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_CONFIG)
         { 
         }
 
@@ -27,8 +27,8 @@ namespace Ixtelin.GameScannerClient
                     var mgl = System.Text.Encoding.Unicode.GetBytes(mglPath);
                     var nameLength = (uint)mgl.Length;
                     // Write to memory buffer
-                    writer.Write((byte)(RzGSPacketType.RzGSPacket_Client));
-                    writer.Write((ushort)(RzGSPacketCmdID.RzGSC_ConfigCmd));
+                    writer.Write((byte)(RzGSPacketType.GS_TYPE_REQUEST));
+                    writer.Write((ushort)(RzGSPacketCmdID.GS_CONFIG));
                     writer.Write((uint)(nameLength));
                     writer.Write(mgl);
                 }

@@ -12,7 +12,7 @@ namespace Ixtelin.GameScannerClient
     internal class RZGSC_ConfigSetUniqueUserHandler : GS_HandlerBase<GameScannerErrorCode>
     {
         public RZGSC_ConfigSetUniqueUserHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.RzGSPacket_Client, RzGSPacketCmdID.RzGSC_ConfigSetUniqueUser)
+            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_CONFIG_SET_USER)
         { 
         }
 
@@ -27,8 +27,8 @@ namespace Ixtelin.GameScannerClient
                     var mgl = System.Text.Encoding.Unicode.GetBytes(id);
                     var nameLength = (uint)mgl.Length;
                     // Write to memory buffer
-                    writer.Write((byte)(RzGSPacketType.RzGSPacket_Client));
-                    writer.Write((ushort)(RzGSPacketCmdID.RzGSC_ConfigSetUniqueUser));
+                    writer.Write((byte)(RzGSPacketType.GS_TYPE_REQUEST));
+                    writer.Write((ushort)(RzGSPacketCmdID.GS_CONFIG_SET_USER));
                     writer.Write(4);
                     writer.Write((int)appName);
                     writer.Write(nameLength);

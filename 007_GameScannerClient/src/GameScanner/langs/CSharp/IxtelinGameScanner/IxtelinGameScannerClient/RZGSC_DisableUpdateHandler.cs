@@ -11,7 +11,7 @@ namespace Ixtelin.GameScannerClient
     internal class RZGSC_DisableUpdateHandler : GS_HandlerBase<GameScannerErrorCode>
     {
         public RZGSC_DisableUpdateHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.RzGSPacket_Client, RzGSPacketCmdID.RzGSC_DisableUpdateCmd)
+            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_DISABLE_UPDATE)
         { 
         }
 
@@ -24,8 +24,8 @@ namespace Ixtelin.GameScannerClient
                 {
                     var length = (uint)0;
                     // Write to memory buffer
-                    writer.Write((byte)(RzGSPacketType.RzGSPacket_Client));
-                    writer.Write((ushort)(RzGSPacketCmdID.RzGSC_DisableUpdateCmd));
+                    writer.Write((byte)(RzGSPacketType.GS_TYPE_REQUEST));
+                    writer.Write((ushort)(RzGSPacketCmdID.GS_DISABLE_UPDATE));
                     writer.Write((uint)length);
                 }
 

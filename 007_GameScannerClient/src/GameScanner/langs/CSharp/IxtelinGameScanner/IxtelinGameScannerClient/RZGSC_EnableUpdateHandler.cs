@@ -11,7 +11,7 @@ namespace Ixtelin.GameScannerClient
     internal class RZGSC_EnableUpdateHandler : GS_HandlerBase<GameScannerErrorCode>
     {
         public RZGSC_EnableUpdateHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.RzGSPacket_Client, RzGSPacketCmdID.RzGSC_EnableUpdateCmd)
+            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_ENABLE_UPDATE)
         { 
         }
 
@@ -26,8 +26,8 @@ namespace Ixtelin.GameScannerClient
                     var obj = Common.SerializeObject2Bytes(typeof(int), updateFrequency);
                     var length = (uint)obj.Length;
                     // Write to memory buffer
-                    writer.Write((byte)(RzGSPacketType.RzGSPacket_Client));
-                    writer.Write((ushort)(RzGSPacketCmdID.RzGSC_EnableUpdateCmd));
+                    writer.Write((byte)(RzGSPacketType.GS_TYPE_REQUEST));
+                    writer.Write((ushort)(RzGSPacketCmdID.GS_ENABLE_UPDATE));
                     writer.Write((uint)length);
                     writer.Write(obj);
                 }

@@ -19,7 +19,7 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">client socket</param>
         public RZGSC_GET_AliasHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.RzGSPacket_Client, RzGSPacketCmdID.RzGSC_GET_Alias)
+            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_GET_ALIAS)
         {
            
         }
@@ -39,8 +39,8 @@ namespace Ixtelin.GameScannerClient
                     var length = (uint)guidRaw.Length;
 
                     // Write to memory buffer
-                    writer.Write((byte)(RzGSPacketType.RzGSPacket_Client));
-                    writer.Write((ushort)(RzGSPacketCmdID.RzGSC_GET_Alias));
+                    writer.Write((byte)(RzGSPacketType.GS_TYPE_REQUEST));
+                    writer.Write((ushort)(RzGSPacketCmdID.GS_GET_ALIAS));
                     writer.Write((uint)length);
                     writer.Write(guidRaw);
                 }

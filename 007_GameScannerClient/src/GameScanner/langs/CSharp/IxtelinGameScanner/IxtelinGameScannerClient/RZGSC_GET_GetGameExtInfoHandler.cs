@@ -19,7 +19,7 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">client socket</param>
         public RZGSC_GET_GetGameExtInfoHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.RzGSPacket_Client, RzGSPacketCmdID.RzGSC_GET_GetGameExtInfo)
+            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_GET_GETGAMEEXTINFO)
         { 
         }
 
@@ -40,8 +40,8 @@ namespace Ixtelin.GameScannerClient
                     var gameIDLength = (uint)gameIDRaw.Length;
 
                     // Write to memory buffer
-                    writer.Write((byte)(RzGSPacketType.RzGSPacket_Client));
-                    writer.Write((ushort)(RzGSPacketCmdID.RzGSC_GET_GetGameExtInfo));
+                    writer.Write((byte)(RzGSPacketType.GS_TYPE_REQUEST));
+                    writer.Write((ushort)(RzGSPacketCmdID.GS_GET_GETGAMEEXTINFO));
                     writer.Write((uint)length);
                     writer.Write(guidRaw);
                     writer.Write(gameIDLength);

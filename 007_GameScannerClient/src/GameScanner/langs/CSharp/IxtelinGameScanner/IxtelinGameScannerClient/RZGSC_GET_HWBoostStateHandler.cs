@@ -18,7 +18,7 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">client socket</param>
         public RZGSC_GET_HWBoostStateHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.RzGSPacket_Client, RzGSPacketCmdID.RzGSC_GET_HWBoostState)
+            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_GET_HWBOOST_STATE)
         { 
         }
 
@@ -37,8 +37,8 @@ namespace Ixtelin.GameScannerClient
                     var length = (uint)guidRaw.Length;
                     
                     // Write to memory buffer
-                    writer.Write((byte)(RzGSPacketType.RzGSPacket_Client));
-                    writer.Write((ushort)(RzGSPacketCmdID.RzGSC_GET_HWBoostState));
+                    writer.Write((byte)(RzGSPacketType.GS_TYPE_REQUEST));
+                    writer.Write((ushort)(RzGSPacketCmdID.GS_GET_HWBOOST_STATE));
                     writer.Write((uint)length);
                     writer.Write(guidRaw);
                 }
@@ -57,7 +57,7 @@ namespace Ixtelin.GameScannerClient
             var cmdID = BitConverter.ToUInt16(data, 1);
             var length = BitConverter.ToUInt32(data, 3);
 
-            var returnVal = GameAttributeState.State_Null;
+            var returnVal = GameAttributeState.NOT_FOUND;
 
             if (length > 0)
             {

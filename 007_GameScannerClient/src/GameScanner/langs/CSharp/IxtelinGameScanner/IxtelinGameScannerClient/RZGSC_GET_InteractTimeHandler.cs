@@ -18,7 +18,7 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">client socket</param>
         public RZGSC_GET_InteractTimeHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.RzGSPacket_Client, RzGSPacketCmdID.RzGSC_GET_InteractTime)
+            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_GET_INTERACT_TIME)
         { 
         }
 
@@ -37,8 +37,8 @@ namespace Ixtelin.GameScannerClient
                     var length = (uint)guidRaw.Length;
                     
                     // Write to memory buffer
-                    writer.Write((byte)(RzGSPacketType.RzGSPacket_Client));
-                    writer.Write((ushort)(RzGSPacketCmdID.RzGSC_GET_InteractTime));
+                    writer.Write((byte)(RzGSPacketType.GS_TYPE_REQUEST));
+                    writer.Write((ushort)(RzGSPacketCmdID.GS_GET_INTERACT_TIME));
                     writer.Write((uint)length);
                     writer.Write(guidRaw);
                 }

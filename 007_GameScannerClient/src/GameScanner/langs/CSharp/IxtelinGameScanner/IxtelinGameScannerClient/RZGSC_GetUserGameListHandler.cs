@@ -19,7 +19,7 @@ namespace Ixtelin.GameScannerClient
         /// </summary>
         /// <param name="socket">client socket</param>
         public RZGSC_GetUserGameListHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.RzGSPacket_Client, RzGSPacketCmdID.RzGSC_GetUserGameListCmd)
+            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_GET_UGL)
         { 
         }
 
@@ -36,8 +36,8 @@ namespace Ixtelin.GameScannerClient
                 {
                     var length = (uint)0;
                     // Write to memory buffer
-                    writer.Write((byte)(RzGSPacketType.RzGSPacket_Client));
-                    writer.Write((ushort)(RzGSPacketCmdID.RzGSC_GetUserGameListCmd));
+                    writer.Write((byte)(RzGSPacketType.GS_TYPE_REQUEST));
+                    writer.Write((ushort)(RzGSPacketCmdID.GS_GET_UGL));
                     writer.Write((uint)length);
                 }
                 // Send data request

@@ -12,7 +12,7 @@ namespace Ixtelin.GameScannerClient
     internal class RZGSC_UtilMergeUGLHandler : GS_HandlerBase<GameScannerErrorCode>
     {
         public RZGSC_UtilMergeUGLHandler(ClientPipeSocket socket)
-            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.RzGSPacket_Client, RzGSPacketCmdID.RzGSC_UtilMergeUGLCmd)
+            : base(socket, RzServiceType.RzService_GameScanner, RzGSPacketType.GS_TYPE_REQUEST, RzGSPacketCmdID.GS_MERGE_UGL)
         { 
         }
 
@@ -30,8 +30,8 @@ namespace Ixtelin.GameScannerClient
                     var deleteAfter =  BitConverter.GetBytes(deleteAfterMerge);
                     var deleteLength = (uint)deleteAfter.Length;
                     // Write to memory buffer
-                    writer.Write((byte)(RzGSPacketType.RzGSPacket_Client));
-                    writer.Write((ushort)(RzGSPacketCmdID.RzGSC_UtilMergeUGLCmd));
+                    writer.Write((byte)(RzGSPacketType.GS_TYPE_REQUEST));
+                    writer.Write((ushort)(RzGSPacketCmdID.GS_MERGE_UGL));
                     writer.Write((uint)(nameLength));
                     writer.Write(mgl);
                     writer.Write((uint)(deleteLength));
