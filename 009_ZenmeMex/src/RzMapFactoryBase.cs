@@ -2,7 +2,7 @@ namespace ZenmeMex
 {
     using Ixtelin.DataTracking.Common.Stats;
     using Ixtelin.DataTracking.FrontEnd;
-    using ZenmeMex.Common;
+    using Ixtelin.DataTracking.Common;
     using ZenmeMex.UserControls;
     using ZenmeMex.Views;
 

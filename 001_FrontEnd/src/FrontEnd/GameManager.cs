@@ -10,7 +10,7 @@ using Ixtelin.DataTracking.Common.Utils;
 using Ixtelin.DataTracking.Logs;
 using Ixtelin.GameScannerClient;
 using Ixtelin.GameScannerCommon;
-using Ixtelin.GameScannerCommon.Common;
+using static Ixtelin.GameScannerCommon.Common;
 
 namespace Ixtelin.DataTracking.FrontEnd
 {
@@ -89,7 +89,7 @@ namespace Ixtelin.DataTracking.FrontEnd
                         // set our id
                         ZallaRio.WriteLine("Setting GSS id to: " + sid);
                         GameScannerErrorCode ec = _GameScanner.RzGSC_ConfigSetUniqueUserID(default(AppName), sid);
-                        if (ec == GameScannerErrorCode.RzGSC_OK)
+                        if (ec == GameScannerErrorCode.GS_SUCCESS)
                         {
                             ZallaRio.WriteLine("Succeeded setting of GSS id.");
                         }
@@ -302,12 +302,12 @@ namespace Ixtelin.DataTracking.FrontEnd
             sig.DisplayName = System.IO.Path.GetFileName(path);
             sig.LaunchExe = path;
             sig.EntryGUID = Guid.NewGuid();
-            sig.DetectingMethod = GameSignature.DetectMethod.UserAdd;
+            sig.DetectingMethod = GameSignature.DetectMethod.MANUAL;
             sig.OverlayEnabled = true;
 
             ZallaRio.WriteLine("Adding new game: " + path);
             GameScannerErrorCode ec = _GameScanner.RzGSC_AddGame2UserGameList(sig);
-            if (ec == GameScannerErrorCode.RzGSC_OK)
+            if (ec == GameScannerErrorCode.GS_SUCCESS)
             {
 
 
@@ -315,7 +315,7 @@ namespace Ixtelin.DataTracking.FrontEnd
                 List<GameSignature> userlist = _GameScanner.RzGSC_GetUserGameList();
                 foreach (GameSignature gsig in userlist)
                 {
-                    if ((gsig.DetectingMethod == GameSignature.DetectMethod.UserAdd) &&
+                    if ((gsig.DetectingMethod == GameSignature.DetectMethod.MANUAL) &&
                         (String.Compare(gsig.LaunchExe, sig.LaunchExe, true) == 0)
                         )
                     {
@@ -347,12 +347,12 @@ namespace Ixtelin.DataTracking.FrontEnd
             
             //if we can't find in the user game list, it means it is in the local game list
             //logs for this have distorted because of not being able to differenciate them in gss
-            if (_ec == GameScannerErrorCode.RzGSC_CantFindAnyAvaiableGame)
+            if (_ec == GameScannerErrorCode.GS_USER_LIST_ITEM_NOT_FOUND)
             {
                 _ec = _GameScanner.RzGSC_RemoveGameInLocalGamelist(gi.Signature);
             }
 
-            if (_ec == GameScannerErrorCode.RzGSC_OK)
+            if (_ec == GameScannerErrorCode.GS_SUCCESS)
             {
 
                 ZallaRio.WriteLine("[GSS] Succeeded in deleting game.");

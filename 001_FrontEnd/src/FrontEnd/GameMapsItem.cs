@@ -193,10 +193,10 @@ namespace Ixtelin.DataTracking.FrontEnd
         }
         public static bool IsValidHistory(HistoryTypes history)
         {
-            return history == HistoryTypes.History_Realtime ||
-                history == HistoryTypes.History_LastHour ||
-                history == HistoryTypes.History_All ||
-                history == HistoryTypes.History_Today;
+            return history == HistoryTypes.LastSession ||
+                history == HistoryTypes.ThisWeek ||
+                history == HistoryTypes.AllTime ||
+                history == HistoryTypes.Today;
         }
     }
 }

@@ -59,7 +59,7 @@ namespace Ixtelin.DataTracking.FrontEnd
         public bool Load(string devName, DeviceDescriptor dd)
         {
             _propertiesParser.Load(devName, dd.ID.ToString());
-            string xmlLayout = dd.ID + "_" + dd.EditionID + "_" + dd.KeyboardLayout +"_" +Common.Utils.FileDefinitions.LAYOUTXML_WITHOUT_S; 
+            string xmlLayout = dd.ID + "_" + dd.EditionID + "_" + dd.KeyboardLayout + Common.Utils.FileDefinitions.LAYOUTXMLSUFFIX; 
             return Load(devName, xmlLayout);
         }
         private bool Load(string devName,  string xmlLayout)

@@ -31,7 +31,7 @@ namespace Ixtelin.DataTracking.FrontEnd
         _Maps.Add(history, md);
       }
     }
-    public static HistoryTypes[] SUPPORTEDHISTORY = new HistoryTypes[] { HistoryTypes.eTrackingHistory_All, HistoryTypes.eTrackingHistory_FPS, HistoryTypes.eTrackingHistory_MMO, HistoryTypes.eTrackingHistory_Persistent };
-    public static HistoryTypes[] SUPPORTEDHISTORY_ALLGAMES = new HistoryTypes[] { HistoryTypes.eTrackingHistory_FPS, HistoryTypes.eTrackingHistory_MMO, HistoryTypes.eTrackingHistory_Persistent };
+    public static HistoryTypes[] SUPPORTEDHISTORY = new HistoryTypes[] { HistoryTypes.LastSession, HistoryTypes.Today, HistoryTypes.ThisWeek, HistoryTypes.AllTime };
+    public static HistoryTypes[] SUPPORTEDHISTORY_ALLGAMES = new HistoryTypes[] { HistoryTypes.Today, HistoryTypes.ThisWeek, HistoryTypes.AllTime };
   }
 }

@@ -5,9 +5,9 @@ namespace Ixtelin.DataTracking.FrontEnd
 {
     public class StatisticsItem
     {
-      static public HistoryTypes[] SUPPORTEDHISTORY = new HistoryTypes[] { HistoryTypes.eTrackingHistory_All, HistoryTypes.eTrackingHistory_FPS, HistoryTypes.eTrackingHistory_MOBA, HistoryTypes.eTrackingHistory_MMO, HistoryTypes.eTrackingHistory_Adventure, HistoryTypes.eTrackingHistory_Racing, HistoryTypes.eTrackingHistory_Sports, HistoryTypes.eTrackingHistory_Strategy, HistoryTypes.eTrackingHistory_Persistent };
+      static public HistoryTypes[] SUPPORTEDHISTORY = new HistoryTypes[] { HistoryTypes.LastSession, HistoryTypes.Today, HistoryTypes.Yesterday, HistoryTypes.ThisWeek, HistoryTypes.ThisMonth, HistoryTypes.Last3Months, HistoryTypes.Last6Months, HistoryTypes.ThisYear, HistoryTypes.AllTime };
 
-      static public HistoryTypes[] SUPPORTEDHISTORY_ALLGAMES = new HistoryTypes[] { HistoryTypes.eTrackingHistory_FPS, HistoryTypes.eTrackingHistory_MOBA, HistoryTypes.eTrackingHistory_MMO, HistoryTypes.eTrackingHistory_Adventure, HistoryTypes.eTrackingHistory_Racing, HistoryTypes.eTrackingHistory_Sports, HistoryTypes.eTrackingHistory_Strategy, HistoryTypes.eTrackingHistory_Persistent };
+      static public HistoryTypes[] SUPPORTEDHISTORY_ALLGAMES = new HistoryTypes[] { HistoryTypes.Today, HistoryTypes.Yesterday, HistoryTypes.ThisWeek, HistoryTypes.ThisMonth, HistoryTypes.Last3Months, HistoryTypes.Last6Months, HistoryTypes.ThisYear, HistoryTypes.AllTime };
 
         DeviceDescriptor _Descriptor;
         List<GameStats> _StatsPerGame = new List<GameStats>();

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-using Ixtelin.Localization;
+using Ixtelin.Wpf.Localization;
 
 using Ixtelin.DataTracking.Common;
 
@@ -16,36 +16,36 @@ namespace ZenmeMex
         {
             switch (history)
             {
-                case HistoryTypes.HISTORY_ALLTIME:
+                case HistoryTypes.AllTime:
                     return LocalizationManager.ResourceManager.GetString("ALL_TIME");
 
-                case HistoryTypes.HISTORY_LAST3MONTHS:
+                case HistoryTypes.Last3Months:
                     {
                         return LocalizationManager.ResourceManager.GetString("LAST_3_MONTHS");
                     }
 
-                case HistoryTypes.HISTORY_LAST6MONTHS:
+                case HistoryTypes.Last6Months:
                     return LocalizationManager.ResourceManager.GetString("LAST_6_MONTHS");
 
-                case HistoryTypes.HISTORY_LASTSESSION:
+                case HistoryTypes.LastSession:
                     return LocalizationManager.ResourceManager.GetString("LAST_SESSION");
 
-                case HistoryTypes.HISTORY_NULL:
+                case HistoryTypes.None:
                     return LocalizationManager.ResourceManager.GetString("NONE");
 
-                case HistoryTypes.HISTORY_THISMONTH:
+                case HistoryTypes.ThisMonth:
                     return LocalizationManager.ResourceManager.GetString("THIS_MONTH");
 
-                case HistoryTypes.HISTORY_THISWEEK:
+                case HistoryTypes.ThisWeek:
                     return LocalizationManager.ResourceManager.GetString("THIS_WEEK");
 
-                case HistoryTypes.HISTORY_THISYEAR:
+                case HistoryTypes.ThisYear:
                     return LocalizationManager.ResourceManager.GetString("THIS_YEAR");
 
-                case HistoryTypes.HISTORY_TODAY:
+                case HistoryTypes.Today:
                     return LocalizationManager.ResourceManager.GetString("TODAY");
 
-                case HistoryTypes.HISTORY_YESTERDAY:
+                case HistoryTypes.Yesterday:
                     return LocalizationManager.ResourceManager.GetString("YESTERDAY");
             }
 

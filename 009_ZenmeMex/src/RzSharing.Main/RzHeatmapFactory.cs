@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Ixtelin.DataTracking.Common;
-using Ixtelin.DataTracking.Generator;
 using Ixtelin.DataTracking.FrontEnd;
-using Ixtelin.DataTracking.FileManager;
-using Ixtelin.DataTracking.DataManager;
 
 namespace ZenmeMex
 {

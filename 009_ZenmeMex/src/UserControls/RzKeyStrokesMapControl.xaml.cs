@@ -5,11 +5,11 @@ namespace ZenmeMex.UserControls
     using Ixtelin.DataTracking.Common.Stats;
     using Ixtelin.DataTracking.FrontEnd;
     using Ixtelin.DataTracking.Logs;
-    using Ixtelin.Localization;
-    using RzSharing.UI.Wpf;
+    using Ixtelin.Wpf.Localization;
+    using Ixtelin.Sharing.UI.Wpf;
     using ZenmeMex;
-    using ZenmeMex.Common;
-    using ZenmeMex.IPCManager;
+    using Ixtelin.DataTracking.Common;
+    using Ixtelin.Stats.IPCManager;
     using ZenmeMex.UserControls;
     using ZenmeMex.Views;
     using System;
@@ -392,18 +392,18 @@ namespace ZenmeMex.UserControls
                 LoadDeviceBlankImage(_dd.DeviceType);
                 switch (imageDetails.imgStatus)
                 {
-                    case RzImageStatus.Error:
+                    case RzImageStatus.Failed:
                         ImageFailedToLoad.Visibility = System.Windows.Visibility.Visible;
                         ImageFailedToLoad.Text = LocalizationManager.ResourceManager.GetString("IMAGE_FAILED_TO_LOAD");
                         LoadingGrid.Visibility = System.Windows.Visibility.Hidden;
                         imgBlankDevice.Visibility = System.Windows.Visibility.Visible;
                         break;
-                    case RzImageStatus.NoImage:
+                    case RzImageStatus.Succeeded:
                         ImageFailedToLoad.Visibility = System.Windows.Visibility.Collapsed;
                         LoadingGrid.Visibility = System.Windows.Visibility.Hidden;
                         imgBlankDevice.Visibility = System.Windows.Visibility.Collapsed;
                         break;
-                    case RzImageStatus.Downloading:
+                    case RzImageStatus.Unknown:
                         ImageFailedToLoad.Visibility = System.Windows.Visibility.Collapsed;
                         LoadingGrid.Visibility = System.Windows.Visibility.Visible;
                         imgBlankDevice.Visibility = System.Windows.Visibility.Visible;
@@ -420,7 +420,7 @@ namespace ZenmeMex.UserControls
             {
                 return true; // already set, no need to load again
             }
-            if (dd.LayoutXMLPath.imgStatus == RzImageStatus.Error || dd.LayoutXMLPath.imgStatus == RzImageStatus.Downloading)
+            if (dd.LayoutXMLPath.imgStatus == RzImageStatus.Failed || dd.LayoutXMLPath.imgStatus == RzImageStatus.Unknown)
             {
                 return false; // file not available, no need to load
             }
@@ -495,7 +495,7 @@ namespace ZenmeMex.UserControls
         {
             switch (dt)
             {
-                case RzDeviceType.RZDEV_INPUT_Keypad:
+                case RzDeviceType.Keypad:
                     imgBlankDevice.Source = imgBlankKeypad.Source;
                     break;
                 default:

@@ -1,6 +1,6 @@
 namespace ZenmeMex.UserControls
 {
-    using Ixtelin.Localization;
+    using Ixtelin.Wpf.Localization;
     using System.Windows.Controls;
 
     public partial class RzUsageFrequency : UserControl

@@ -22,7 +22,7 @@ using Ixtelin.DataTracking.Logs;
 using Ixtelin.DataTracking.Common;
 using Ixtelin.DataTracking.Common.Utils;
 using Ixtelin.Stats.IPCManager;
-using Ixtelin.Localization;
+using Ixtelin.Wpf.Localization;
 using Ixtelin.Sharing.UI;
 using Ixtelin.Sharing.UI.Wpf;
 
@@ -238,6 +238,12 @@ namespace ZenmeMex
         {
             if (_ActiveGameSelectorItem != null)
             {
+                // the edited art is the custom one, or the default again after an undo (as AddGameSelector picks it)
+                GameItem game = _TheManager.GetGameItem(_ActiveGameSelectorItem.GameId);
+                if ((game != null) && !(game.IsAllGames))
+                {
+                    _ActiveGameSelectorItem.GameArtPath = game.IsUsingCustomArt ? game.CustomAvatarPath : game.DefaultAvatarPath;
+                }
                 _ActiveGameSelectorItem.UpdateGameArt();
             }
         }
@@ -911,12 +917,12 @@ namespace ZenmeMex
 
         private void btnVisitIxtelinStore_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(ZenmeMex.Properties.Settings.Default.IxtelinStoreUrl);
+            Process.Start(new ProcessStartInfo(ZenmeMex.Properties.Settings.Default.IxtelinStoreUrl) { UseShellExecute = true });
         }
 
         private void btnViewCompatible_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(ZenmeMex.Properties.Settings.Default.SynapseUrl);
+            Process.Start(new ProcessStartInfo(ZenmeMex.Properties.Settings.Default.SynapseUrl) { UseShellExecute = true });
         }
 
         private void btnFeedback_Click(object sender, RoutedEventArgs e)
@@ -1222,7 +1228,7 @@ namespace ZenmeMex
         private void AttemptAShare(RzShareBase share, RzSharingTypes sharetype) 
         {
             // saving as an image does not need a connection
-            if (sharetype == RzSharingTypes.PNG)
+            if (sharetype == RzSharingTypes.File)
             {
                 _ActiveView.Share(sharetype);
             }
@@ -1249,7 +1255,7 @@ namespace ZenmeMex
 
             switch (sharetype)
             {
-                case RzSharingTypes.PNG:
+                case RzSharingTypes.File:
                     _ActiveView.Share(sharetype);
                     break;
                 case RzSharingTypes.Facebook:

@@ -410,7 +410,7 @@ namespace ZenmeMex
 
         #endregion
 
-        public static void ShowSelfWithParent(FrameworkElement control)
+        public static void ShowSelfWithParent(this FrameworkElement control)
         {
             FrameworkElement parent = control.Parent as FrameworkElement;
             if (parent != null && parent.Visibility != Visibility.Visible)
@@ -420,7 +420,7 @@ namespace ZenmeMex
             control.Visibility = Visibility.Visible;
         }
 
-        public static void HideSelfWithParent(FrameworkElement control)
+        public static void HideSelfWithParent(this FrameworkElement control)
         {
             control.Visibility = Visibility.Collapsed;
             FrameworkElement parent = control.Parent as FrameworkElement;
@@ -532,23 +532,23 @@ namespace ZenmeMex
                 case HistoryTypes.Yesterday:
                     output = stats.Stats.StatsHistory[HistoryTypes.Yesterday];
                     break;
-                case HistoryTypes.Week:
-                    output = stats.Stats.StatsHistory[HistoryTypes.Week];
+                case HistoryTypes.ThisWeek:
+                    output = stats.Stats.StatsHistory[HistoryTypes.ThisWeek];
                     break;
-                case HistoryTypes.Month:
-                    output = stats.Stats.StatsHistory[HistoryTypes.Month];
+                case HistoryTypes.ThisMonth:
+                    output = stats.Stats.StatsHistory[HistoryTypes.ThisMonth];
                     break;
-                case HistoryTypes.Year:
-                    output = stats.Stats.StatsHistory[HistoryTypes.Year];
+                case HistoryTypes.ThisYear:
+                    output = stats.Stats.StatsHistory[HistoryTypes.ThisYear];
                     break;
-                case HistoryTypes.Total:
-                    output = stats.Stats.StatsHistory[HistoryTypes.Total];
+                case HistoryTypes.AllTime:
+                    output = stats.Stats.StatsHistory[HistoryTypes.AllTime];
                     break;
-                case HistoryTypes.ReactTime:
-                    output = stats.Stats.StatsHistory[HistoryTypes.ReactTime];
+                case HistoryTypes.Last3Months:
+                    output = stats.Stats.StatsHistory[HistoryTypes.Last3Months];
                     break;
-                case HistoryTypes.Custom:
-                    output = stats.Stats.StatsHistory[HistoryTypes.Custom];
+                case HistoryTypes.Last6Months:
+                    output = stats.Stats.StatsHistory[HistoryTypes.Last6Months];
                     break;
             }
             return output;
@@ -659,12 +659,12 @@ namespace ZenmeMex
                    
                     if(convertedValue > 1.0f)
                     {
-                        unit = " (" + Ixtelin.Localization.LocalizationManager.ResourceManager.GetString("UNIT_METERS_text") + ")";
+                        unit = " (" + Ixtelin.Wpf.Localization.LocalizationManager.ResourceManager.GetString("UNIT_METERS_text") + ")";
                         convertedValueAsString = Math.Round(convertedValue, 2).ToString();
                         return;
                     }
 
-                    unit = " (" + Ixtelin.Localization.LocalizationManager.ResourceManager.GetString("UNIT_CENTIMETERS_text") + ")";
+                    unit = " (" + Ixtelin.Wpf.Localization.LocalizationManager.ResourceManager.GetString("UNIT_CENTIMETERS_text") + ")";
                     convertedValueAsString = Math.Round(cmValue, 2).ToString();
                 }
                 else
@@ -677,12 +677,12 @@ namespace ZenmeMex
 
                     if (feet > 1.0f)
                     {
-                        unit = " (" + Ixtelin.Localization.LocalizationManager.ResourceManager.GetString("UNIT_FEET_text") + ")";
+                        unit = " (" + Ixtelin.Wpf.Localization.LocalizationManager.ResourceManager.GetString("UNIT_FEET_text") + ")";
                         convertedValueAsString = Math.Round(feet, 2).ToString();
                         return;
                     }
 
-                    unit = " (" + Ixtelin.Localization.LocalizationManager.ResourceManager.GetString("UNIT_INCHES_text") + ")";
+                    unit = " (" + Ixtelin.Wpf.Localization.LocalizationManager.ResourceManager.GetString("UNIT_INCHES_text") + ")";
                     convertedValueAsString = Math.Round(inch, 2).ToString();
                 }
             }

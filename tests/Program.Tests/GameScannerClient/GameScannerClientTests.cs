@@ -399,6 +399,8 @@ namespace Program.Tests.GameScannerClient
         public void NoService_CallReturnsTimeoutErrorCode()
         {
             GameScannerTestService.Server.Stop();
+            // the client's reader sees the pipe close; the call then finds no service to connect to
+            Thread.Sleep(1000);
             try
             {
                 Assert.Equal(GameScannerErrorCode.GSC_REQUEST_TIMEOUT, m_client.RzGSC_StartScan());

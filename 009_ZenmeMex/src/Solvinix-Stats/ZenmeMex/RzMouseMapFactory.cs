@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using Ixtelin.DataTracking.FrontEnd;
-using Ixtelin.DataTracking.GameDb.Common;
 using Ixtelin.DataTracking.Common;
 
 namespace ZenmeMex
@@ -182,7 +181,7 @@ namespace ZenmeMex
         public void ReloadAllGames(HistoryTypes history)
         {
             RzMouseMapGenerator generator = GetAllGamesGenerator(history);   // this function knows what file to recreate based on the history time span
-            if (generator.Progress < 100)
+            if (generator.Progress >= 100)
             {
                 string path;
                 switch (history)

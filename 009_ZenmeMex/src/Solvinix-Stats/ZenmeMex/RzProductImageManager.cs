@@ -4,8 +4,6 @@ using Ixtelin.DataTracking.FrontEnd;
 using ZenmeMex.Views;
 using Ixtelin.DataTracking.Common;
 using System;
-using Ixtelin.DataTracking.GameDb;
-using Ixtelin.DataTracking.GameDb.Common;
 using Ixtelin.DataTracking.Logs;
 
 
@@ -55,7 +53,7 @@ namespace ZenmeMex
                 imgdetails.imgStatus = pi.Status;
                 this._SupportedProductImages.Add(imgdetails.imgPath, pi);
             }
-            if (imgdetails.imgStatus != RzImageStatus.valid)
+            if (imgdetails.imgStatus != RzImageStatus.Succeeded)
             {
                 ZallaRio.WriteLine(DateTime.Now, "ProductImageManager image status [failed or unknown] " + imgdetails.imgPath);
             }

@@ -5,6 +5,8 @@ namespace ZenmeMex.UserControls {
     using System.Windows.Documents;
     using System.Windows.Media;
     using System.Windows.Controls;
+    using DAP.Adorners;
+    using WPF.JoshSmith.Controls;
 
     /// <summary>
     /// Interaction logic for RzCropControl.xaml

@@ -4,11 +4,8 @@ using System.Windows.Media;
 
 using ZenmeMex.UserControls;
 using System.IO;
-using RzDataTracking;
 using System.Windows;
 using System.Windows.Media.Imaging;
-using ZenmeMex.Loader;
-using Ixtelin.Controls;
 using Ixtelin.DataTracking.Logs;
 
 

@@ -5,12 +5,9 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.IO;
-using ZenmeMex.Loader;
-using RzDataTracking;
 using ZenmeMex;
 using ZenmeMex.UserControls;
-using ZenmeMex.Themes;
-using Ixtelin.Localization;
+using Ixtelin.Wpf.Localization;
 
 
 namespace ZenmeMex.Views

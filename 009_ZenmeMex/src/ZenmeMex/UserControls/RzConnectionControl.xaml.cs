@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Ixtelin.Sharing;
 using Ixtelin.Sharing.UI;
 
 namespace ZenmeMex.UserControls
@@ -41,31 +40,31 @@ namespace ZenmeMex.UserControls
         {
             switch (_ShareType)
             {
-                case RzSharingTypes.FACEBOOK:
+                case RzSharingTypes.Facebook:
                     {
                         viewFacebook.Visibility = Visibility.Visible;
                         txtTitle.Text = txtFacebook.Text;
                     }
                     break;
-                case RzSharingTypes.TWITTER:
+                case RzSharingTypes.Twitter:
                     {
                         viewTwitter.Visibility = Visibility.Visible;
                         txtTitle.Text = txtTwitter.Text;
                     }
                     break;
-                case RzSharingTypes.SINA_WEIBO:
+                case RzSharingTypes.SinaWeibo:
                     {
                         viewSinaWeibo.Visibility = Visibility.Visible;
                         txtTitle.Text = txtSinaWeibo.Text;
                     }
                     break;
-                case RzSharingTypes.TENCENT:
+                case RzSharingTypes.TencentWeibo:
                     {
                         viewTencent.Visibility = Visibility.Visible;
                         txtTitle.Text = txtTencent.Text;
                     }
                     break;
-                case RzSharingTypes.GOOGLE_PLUS:
+                case RzSharingTypes.GooglePlus:
                     {
                         viewGooglePlus.Visibility = Visibility.Visible;
                         txtTitle.Text = txtGooglePlus.Text;
@@ -89,25 +88,25 @@ namespace ZenmeMex.UserControls
         {
             switch (_ConnectionMode)
             {
-                case RzSharingStates.DISCONNECTED:
+                case RzSharingStates.Disconnected:
                     {
                         txtStatus.Text = txtDisconnected.Text;
                         btnConnect.Content = txtConnect.Text;
                     }
                     break;
-                case RzSharingStates.CONNECTED:
+                case RzSharingStates.Connected:
                     {
                         txtStatus.Text = txtConnected.Text;
                         btnConnect.Content = txtDisconnect.Text;
                     }
                     break;
-                case RzSharingStates.CONNECTING:
+                case RzSharingStates.Connecting:
                     {
                         txtStatus.Text = txtConnectingAccount.Text;
                         btnConnect.Content = txtCancel.Text;
                     }
                     break;
-                case RzSharingStates.DISCONNECTING:
+                case RzSharingStates.Disconnecting:
                     {
                         txtStatus.Text = txtDisconnectingAccount.Text;
                         btnConnect.Content = txtCancel.Text;

@@ -7,7 +7,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.IO;
 using System.ComponentModel;
-using Ixtelin.Localization;
+using Ixtelin.Wpf.Localization;
 using Ixtelin.DataTracking;
 
 namespace ZenmeMex.UserControls
@@ -98,7 +98,7 @@ namespace ZenmeMex.UserControls
 
         protected override void OnPreviewMouseLeftButtonUp(MouseButtonEventArgs e)
         {
-            base.OnPreviewMouseRightButtonUp(e);
+            base.OnPreviewMouseLeftButtonUp(e);
 
             base.OnMouseLeftButtonUp(e);
 
@@ -257,7 +257,7 @@ namespace ZenmeMex.UserControls
             this.LoadingGrid.Visibility = Visibility.Visible;
             switch (type)
             {
-                case RzDeviceType.KEYBOARD:
+                case RzDeviceType.Keyboard:
                     imgDeviceThumb.Source = this.imgBlankKeyboard.Source;
                     zenmeMexClicks.Visibility = Visibility.Collapsed;
                     zenmeMexDistance.Visibility = Visibility.Collapsed;
@@ -265,7 +265,7 @@ namespace ZenmeMex.UserControls
                     zenmeMexKeymaps.Visibility = Visibility.Collapsed;
                     break;
 
-                case RzDeviceType.MOUSE:
+                case RzDeviceType.Mouse:
                     imgDeviceThumb.Source = this.imgBlankMouse.Source;
                     zenmeMexKeystrokeDistance.Visibility = Visibility.Collapsed;
                     zenmeMexKeystrokes.Visibility = Visibility.Collapsed;
@@ -273,7 +273,7 @@ namespace ZenmeMex.UserControls
                         zenmeMexKeymaps.Visibility = Visibility.Collapsed;
                     break;
 
-                case RzDeviceType.KEYPAD:
+                case RzDeviceType.Keypad:
                     imgDeviceThumb.Source = this.imgBlankKeypad.Source;
                     zenmeMexClicks.Visibility = Visibility.Collapsed;
                     zenmeMexDistance.Visibility = Visibility.Collapsed;

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows;
 using Ixtelin.DataTracking.Logs;
-using Ixtelin.Localization;
+using Ixtelin.Wpf.Localization;
 
 namespace ZenmeMex.UserControls
 {

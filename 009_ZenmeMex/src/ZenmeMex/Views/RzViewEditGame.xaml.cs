@@ -7,7 +7,7 @@ using System.Windows.Media.Imaging;
 using Ixtelin.DataTracking.Common;
 using Ixtelin.DataTracking;
 using Ixtelin.DataTracking.Logs;
-using Localization = Ixtelin.Localization;
+using Localization = Ixtelin.Wpf.Localization;
 
 
 namespace ZenmeMex.Views
@@ -176,6 +176,7 @@ namespace ZenmeMex.Views
                 System.IO.File.Delete(_CustomAvatarPath);
                 ShowGameArt();
                 _IsDeleteImage = true;
+                _IsDirtyImage = false;
             }
             catch (Exception ex)
             {

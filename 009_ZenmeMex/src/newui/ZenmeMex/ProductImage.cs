@@ -15,7 +15,7 @@ namespace ZenmeMex
     {
         //Vars
         private int _retryCount = 0;
-        private RzImageStatus _status = RzImageStatus.Idle;
+        private RzImageStatus _status = RzImageStatus.Unknown;
         private string _ImagefilePath = string.Empty;
         private DeviceDescriptor _dd;
         private RzImageType _Imagetype;
@@ -58,7 +58,7 @@ namespace ZenmeMex
 
             if(File.Exists(path))
             {
-                Status = RzImageStatus.Ready;
+                Status = RzImageStatus.Succeeded;
                 return;
             }
 
@@ -98,7 +98,7 @@ namespace ZenmeMex
 
                 if (success)
                 {
-                    _status = RzImageStatus.Ready;
+                    _status = RzImageStatus.Succeeded;
                     Thread.Sleep(300);
                 }
                 else
@@ -230,7 +230,7 @@ namespace ZenmeMex
             {
                 ZallaRio.WriteLine("Retry " + _retryCount);
                 _retryCount++;
-                Status = RzImageStatus.Idle;
+                Status = RzImageStatus.Unknown;
                 SetImagefilePath(_ImagefilePath);
             }
         }

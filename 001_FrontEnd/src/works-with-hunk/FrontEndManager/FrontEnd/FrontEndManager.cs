@@ -289,13 +289,13 @@ namespace Ixtelin.DataTracking.FrontEnd
 
                             // We prompt user to enter cloud account when cloud game prefix guid does not match existing cloud account guid or when no cloud account is found
                             // Make sure we display recently played games correctly by updating the cloud account guid whenever valid game cloud guid prefix is not 32 zeros
-                            if (game.IsCloudGame && game.EntryGuid == Guid.Empty && !string.IsNullOrEmpty(ds.GameGuid))
+                            if (ds != null && game.IsCloudGame && game.EntryGuid == Guid.Empty && !string.IsNullOrEmpty(ds.GameGuid))
                             {
                                 game.EntryGuid = new Guid(ds.GameGuid);
                             }
 
                             // Keep track of each game's latest update samples
-                            if (ds.LastUpdated > game.LatestUpdatedStats)
+                            if (ds != null && ds.LastUpdated > game.LatestUpdatedStats)
                             {
                                 game.LatestUpdatedStats = ds.LastUpdated;
                             }
@@ -402,6 +402,7 @@ namespace Ixtelin.DataTracking.FrontEnd
         public void ScanMouseMaps()
         {
             ZallaRio.WriteLine("Initiated mouse map data loading.");
+            _AllGameMaps.Clear();
 
             _AllGamesMouseMapCachePath_Today = Path.Combine(_AppDir, FileDefinitions.RESOURCESFOLDERNAME, FileDefinitions.MOUSEMAPSFOLDERNAME, FileDefinitions.CACHEFOLDERNAME, FileDefinitions.ALLGAMESFILENAME + FileDefinitions.TODAYSUFFIX + ".png");
             _AllGamesMouseMapCachePath_ThisWeek = Path.Combine(_AppDir, FileDefinitions.RESOURCESFOLDERNAME, FileDefinitions.MOUSEMAPSFOLDERNAME, FileDefinitions.CACHEFOLDERNAME, FileDefinitions.ALLGAMESFILENAME + FileDefinitions.THISWEEKSUFFIX + ".png");
@@ -449,7 +450,7 @@ namespace Ixtelin.DataTracking.FrontEnd
             Directory.CreateDirectory(gamebackgroundfolder);
             _AllGamesHeatmapBackgroundImagePath = Path.Combine(UserManager.GetGameCustomBackgroundFolder(), FileDefinitions.ALLGAMESFILENAME + ".png");
 
-            string[] files = Directory.GetFiles(UserManager.GetHeatMapsFolder(), "*.xml", SearchOption.TopDirectoryOnly);
+            string[] files = Directory.GetFiles(UserManager.GetHeatMapsFolder(), "*.xml", SearchOption.AllDirectories);
 
             // Go through each heatmap file and match it with a known game
             // Create a game map item based on the match
@@ -478,7 +479,7 @@ namespace Ixtelin.DataTracking.FrontEnd
             // Look for matching heatmaps
             foreach (DeviceDescriptor dd in _DeviceManager.ActiveDevices)
             {
-                if (dd.DeviceType == RzDeviceType.KEYBOARD)
+                if (dd.DeviceType == RzDeviceType.Keyboard)
                 {
                     foreach (GameMapsItem game in _AllGameMaps)
                     {
@@ -704,7 +705,7 @@ namespace Ixtelin.DataTracking.FrontEnd
         //-----------------------------------------------------------------
         public String GetOtherDevicesHeatmapCachePath(GameItem game, HistoryTypes history)
         {
-            string cachefile = String.Format("{0}_{1}_{2}_{3}", FileDefinitions.OTHERDEVICES, (int)RzDeviceType.KEYBOARD, 0, game.GeneratedStatsFileName);
+            string cachefile = String.Format("{0}_{1}_{2}_{3}", FileDefinitions.OTHERDEVICES, (int)RzDeviceType.Keyboard, 0, game.GeneratedStatsFileName);
             string cachepath = SafeFileName.GenerateTargetFilename(_HeatmapCacheFolderPath, cachefile, ".png", history);
             return cachepath;
         }
@@ -712,7 +713,7 @@ namespace Ixtelin.DataTracking.FrontEnd
         //-----------------------------------------------------------------
         public String GetAllDevicesHeatmapCachePath(GameItem game, HistoryTypes history)
         {
-            string cachefile = String.Format("{0}_{1}_{2}_{3}", FileDefinitions.ALLDEVICES, (int)RzDeviceType.KEYBOARD, 0, game.GeneratedStatsFileName);
+            string cachefile = String.Format("{0}_{1}_{2}_{3}", FileDefinitions.ALLDEVICES, (int)RzDeviceType.Keyboard, 0, game.GeneratedStatsFileName);
             string cachepath = SafeFileName.GenerateTargetFilename(_HeatmapCacheFolderPath, cachefile, ".png", history);
             return cachepath;
         }

@@ -1,6 +1,5 @@
 namespace ZenmeMex.UserControls
 {
-    using ZenmeMex.UserControls.StatsPanel;
     using System;
     using System.CodeDom.Compiler;
     using System.ComponentModel;
@@ -10,7 +9,7 @@ namespace ZenmeMex.UserControls
     using System.Windows.Controls;
     using System.Windows.Markup;
     using System.Windows.Media.Imaging;
-    using Ixtelin.Localization;
+    using Ixtelin.Wpf.Localization;
 
     public class ZenmeMexPanelMouse : ZenmeMexPanelBase, IComponentConnector
     {

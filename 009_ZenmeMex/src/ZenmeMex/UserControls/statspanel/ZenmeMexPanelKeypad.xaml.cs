@@ -5,9 +5,8 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.IO;
 using System.Drawing.Imaging;
-using Ixtelin.DataTracking.Common.Helpers;
 using Ixtelin.DataTracking.Common;
-using Ixtelin.Localization;
+using Ixtelin.Wpf.Localization;
 
 namespace ZenmeMex.UserControls
 {

@@ -8,12 +8,11 @@ using Ixtelin.DataTracking;
 using Ixtelin.DataTracking.FrontEnd;
 using Ixtelin.Sharing.UI;
 using Ixtelin.DataTracking.Common;
-using ZenmeMex.Common.UserControls;
-using ZenmeMex.Common;
+using Ixtelin.DataTracking.Common;
 using Ixtelin.DataTracking.Common.Stats;
-using ZenmeMex.Common;
+using Ixtelin.DataTracking.Common;
 using Ixtelin.DataTracking.Common.Utils;
-using Localization = Ixtelin.Localization;
+using Localization = Ixtelin.Wpf.Localization;
 
 namespace ZenmeMex.Views
 {
@@ -131,10 +130,10 @@ namespace ZenmeMex.Views
                         );
                     break;
 
-                case RzSharingTypes.Tencent:
+                case RzSharingTypes.TencentWeibo:
                     RzViewHelper.ShareToSocialMedia(
                         _Host,
-                        RzSharingTypes.Tencent,
+                        RzSharingTypes.TencentWeibo,
                         Localization.LocalizationManager.ResourceManager.GetString("PUBLISH_TO_TENCENT_nc"),
                         string.Format(Localization.LocalizationManager.ResourceManager.GetString("POST_UPLOADING_KEYSTROKES_text"), theActiveGame.DisplayName),
                         string.Format(Localization.LocalizationManager.ResourceManager.GetString("POST_SUCCEEDED_KEYSTROKES_text"), theActiveGame.DisplayName),
@@ -330,7 +329,7 @@ namespace ZenmeMex.Views
                     if (theStatsItem != null)
                     {
                         string gameName = theGame.DisplayName;
-                        if ((theGame.IsAllGames == true) && (rzHeader.RzSelectedHistory == HistoryTypes.Latest))
+                        if ((theGame.IsAllGames == true) && (rzHeader.RzSelectedHistory == HistoryTypes.LastSession))
                         {
                             GameItem latestgame = _Host.TheManager.GetLatestUpdatedGame();
                             if (latestgame != null)
@@ -392,7 +391,7 @@ namespace ZenmeMex.Views
                 return false;
 
             string gameName = theGame.DisplayName;
-            if (theGame.IsAllGames == true && rzHeader.RzSelectedHistory == HistoryTypes.Latest)
+            if (theGame.IsAllGames == true && rzHeader.RzSelectedHistory == HistoryTypes.LastSession)
             {
                 GameItem latestgame = _Host.TheManager.GetLatestUpdatedGame();
                 if (latestgame != null)

@@ -13,8 +13,6 @@ using System.Threading;
 
 namespace ZenmeMex
 {
-    public delegate void GameDbItemDownloadCompletedDelegate(string guidstring, string avatarpath, string backgroundpath);
-
     public class GameDbItem
     {
         //Server info

@@ -7,12 +7,9 @@ using System.IO;
 using Ixtelin.DataTracking.Common;
 using Ixtelin.DataTracking.Common.Utils;
 using Ixtelin.DataTracking.FrontEnd;
-using Ixtelin.DataTracking.Common.Maps;
-using Ixtelin.DataTracking.FrontEnd.DataMining;
-using Ixtelin.DataTracking.DataMining;
 using Ixtelin.DataTracking.Logs;
 using Ixtelin.Sharing.UI;
-using Ixtelin.Localization;
+using Ixtelin.Wpf.Localization;
 
 using ZenmeMex.UserControls;
 

@@ -8,7 +8,7 @@ using Ixtelin.Sharing.UI;
 using Ixtelin.DataTracking.Common;
 using Ixtelin.DataTracking.Common.Stats;
 using Ixtelin.DataTracking.FrontEnd;
-using Ixtelin.Localization;
+using Ixtelin.Wpf.Localization;
 using Ixtelin.DataTracking.Logs;
 using ZenmeMex.UserControls;
 
@@ -116,7 +116,7 @@ namespace ZenmeMex.Views
 
             if (!enabled)
             {
-                rzheader.RzSelectedHistory = HistoryTypes.All;
+                rzheader.RzSelectedHistory = HistoryTypes.None;
                 rzheader.RzDeviceSelector.Text = "";
             }
 

@@ -6,7 +6,7 @@ namespace ZenmeMex.Views {
   using System.ComponentModel; // for BrowsableAttribute
   using System.Windows.Interop;
 
-  using Ixtelin.Localization;
+  using Ixtelin.Wpf.Localization;
   using Ixtelin.DataTracking.Common;
   using Ixtelin.DataTracking.Common.Utils;
   using Ixtelin.DataTracking.Logs;
@@ -84,7 +84,7 @@ namespace ZenmeMex.Views {
       }
 
       switch (sharetype) {
-      case Ixtelin.Sharing.UI.RzSharingTypes.ToFile:
+      case Ixtelin.Sharing.UI.RzSharingTypes.File:
           UpdateScreenShot();
           RzViewHelper.ShareToFile(GetActiveGame(), FileDefinitions.MOUSEMOVEMENTSUFFIX);
         break;
@@ -160,11 +160,11 @@ namespace ZenmeMex.Views {
       HistoryTypes htype = rzHeader.RzSelectedHistory;
       _GameName = game.DisplayName;
       GameItem game2 = game;
-      if (game.IsAllGames && htype == HistoryTypes.LastPlayed) {
+      if (game.IsAllGames && htype == HistoryTypes.LastSession) {
         game2 = _Host.TheManager.GetLatestUpdatedGame();
       }
 
-      if (game.IsAllGames && htype != HistoryTypes.LastPlayed) {
+      if (game.IsAllGames && htype != HistoryTypes.LastSession) {
         _ActiveMap = null;
 
         if (_Factory.TheManager == null) {

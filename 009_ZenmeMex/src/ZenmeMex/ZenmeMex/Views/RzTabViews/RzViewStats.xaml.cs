@@ -13,7 +13,7 @@ using Ixtelin.DataTracking.FrontEnd;
 using Ixtelin.DataTracking.Common;
 using Ixtelin.DataTracking.Common.Utils;
 using Ixtelin.Sharing.UI;
-using Ixtelin.Localization;
+using Ixtelin.Wpf.Localization;
 using ZenmeMex.UserControls;
 
 namespace ZenmeMex.Views
@@ -108,13 +108,13 @@ namespace ZenmeMex.Views
                                                         String.Format(LocalizationManager.ResourceManager.GetString("POST_SUCCEEDED_STATS_text"), game.DisplayName),
                                                         String.Format(LocalizationManager.ResourceManager.GetString("POST_FAILED_STATS_text"), game.DisplayName));
                     break;
-                case RzSharingTypes.Queue:
+                case RzSharingTypes.SinaWeibo:
                     RzViewHelper.ShareToSocialMedia(_Host, sharetype, LocalizationManager.ResourceManager.GetString("PUBLISH_TO_TWITTER_nc"),
                                                         String.Format(LocalizationManager.ResourceManager.GetString("POST_UPLOADING_STATS_text"), game.DisplayName),
                                                         String.Format(LocalizationManager.ResourceManager.GetString("POST_SUCCEEDED_STATS_text"), game.DisplayName),
                                                         String.Format(LocalizationManager.ResourceManager.GetString("POST_FAILED_STATS_text"), game.DisplayName));
                     break;
-                case RzSharingTypes.Curated:
+                case RzSharingTypes.TencentWeibo:
                     RzViewHelper.ShareToSocialMedia(_Host, sharetype, LocalizationManager.ResourceManager.GetString("PUBLISH_TO_TWITTER_nc"),
                                                         String.Format(LocalizationManager.ResourceManager.GetString("POST_UPLOADING_STATS_text"), game.DisplayName),
                                                         String.Format(LocalizationManager.ResourceManager.GetString("POST_SUCCEEDED_STATS_text"), game.DisplayName),
@@ -325,7 +325,7 @@ namespace ZenmeMex.Views
             if (dat != null)
             {
                 string gamename = game.DisplayName;
-                if (game.IsAllGames && rzHeader.RzSelectedHistory == HistoryTypes.LastPlayed)
+                if (game.IsAllGames && rzHeader.RzSelectedHistory == HistoryTypes.LastSession)
                 {
                     GameItem gameitem = _Host.TheManager.GetLatestUpdatedGame();
                     if(gameitem != null)
@@ -352,7 +352,7 @@ namespace ZenmeMex.Views
                     mousePanel.IsMetric = _Host.TheManager.IsMetric;
                     mousePanel.SetHoursPlayed(totalhoursplayed);
 
-                    if (dd.ImagePath.imgStatus == RzImageStatus.FailToLoad)
+                    if (dd.ImagePath.imgStatus == RzImageStatus.Failed)
                     {
                         mousePanel.DisplayImageFailedToLoad(true);
                     }
@@ -392,7 +392,7 @@ namespace ZenmeMex.Views
 					
 
 
-                    if (dd.ImagePath.imgStatus == RzImageStatus.FailToLoad)
+                    if (dd.ImagePath.imgStatus == RzImageStatus.Failed)
                     {
                         kbPanel.DisplayImageFailedToLoad(true);
                     }
@@ -422,7 +422,7 @@ namespace ZenmeMex.Views
                     kpPanel.IsMetric = _Host.TheManager.IsMetric;
                     kpPanel.SetHoursPlayed(totalhoursplayed);
 
-                    if (dd.ImagePath.imgStatus == RzImageStatus.FailToLoad)
+                    if (dd.ImagePath.imgStatus == RzImageStatus.Failed)
                     {
                         kpPanel.DisplayImageFailedToLoad(true);
                     }
@@ -497,7 +497,7 @@ namespace ZenmeMex.Views
                 if (dat != null)
                 {
                     string gamename = game.DisplayName;
-                    if (game.IsAllGames && rzHeader.RzSelectedHistory == HistoryTypes.LastPlayed)
+                    if (game.IsAllGames && rzHeader.RzSelectedHistory == HistoryTypes.LastSession)
                     {
                         GameItem gameitem = _Host.TheManager.GetLatestUpdatedGame();
                         if (gameitem != null)
@@ -522,7 +522,7 @@ namespace ZenmeMex.Views
                 
                 deviceitem.Click += new EventHandler(zenmeMexDisplayItem_Click);
 
-                if (dd.ThumbPath.imgStatus == RzImageStatus.FailToLoad)
+                if (dd.ThumbPath.imgStatus == RzImageStatus.Failed)
                 {
                     deviceitem.DisplayImageFailedToLoad(true);
                 }
@@ -566,7 +566,7 @@ namespace ZenmeMex.Views
                 //update stats all device or device with thumb enabled
                 if (rzHeader.RzSelectedDeviceIndex == 0)
                 {
-                    if(pImage.Imagetype == RzImageType.Thumb || pImage.Imagetype == RzImageType.PropertyXML)
+                    if(pImage.Imagetype == RzImageType.selector || pImage.Imagetype == RzImageType.PropertyXML)
                         PopulateDeviceStatsList();
                 }
                 //update single device with image enable case

@@ -85,7 +85,7 @@ namespace ZenmeMex
 				{
 					DateTime source = File.GetLastWriteTime(_Map.DataFilePath);
 					DateTime dest = File.GetLastWriteTime(_Map.CachePath);
-					return source == dest;
+					return source != dest;
 				}
 				catch(Exception)
 				{

@@ -9,7 +9,7 @@ using Ixtelin.DataTracking.Common;
 using Ixtelin.DataTracking.FrontEnd;
 using ZenmeMex.UserControls;
 using Ixtelin.DataTracking.Logs;
-using Ixtelin.Localization;
+using Ixtelin.Wpf.Localization;
 using System.ComponentModel;
 using Ixtelin.Sharing.UI;
 
@@ -88,11 +88,11 @@ namespace ZenmeMex.Views
 
             switch (sharetype)
             {
-                case RzSharingTypes.ShareToFile:
+                case RzSharingTypes.File:
                     RzViewHelper.ShareToFile(GetActiveGame(), Ixtelin.DataTracking.Common.Utils.FileDefinitions.HEATMAPSUFFIX);
                     break;
 
-                case RzSharingTypes.ShareToFacebook:
+                case RzSharingTypes.Facebook:
                     RzViewHelper.ShareToSocialMedia(
                         _Host,
                         sharetype,
@@ -102,7 +102,7 @@ namespace ZenmeMex.Views
                         string.Format(LocalizationManager.ResourceManager.GetString("POST_FAILED_MOUSECLICK_text"), _GameName));
                     break;
 
-                case RzSharingTypes.ShareToTwitter:
+                case RzSharingTypes.Twitter:
                     RzViewHelper.ShareToSocialMedia(
                         _Host,
                         sharetype,
@@ -112,8 +112,8 @@ namespace ZenmeMex.Views
                         string.Format(LocalizationManager.ResourceManager.GetString("POST_FAILED_MOUSECLICK_text"), _GameName));
                     break;
 
-                case RzSharingTypes.ShareToRenren:
-                case RzSharingTypes.ShareToWeibo:
+                case RzSharingTypes.TencentWeibo:
+                case RzSharingTypes.SinaWeibo:
                     RzViewHelper.ShareToSocialMedia(
                         _Host,
                         sharetype,
@@ -215,7 +215,7 @@ namespace ZenmeMex.Views
                 return;
 
             GameItem oGame = game;
-            if (game.IsAllGames && period == HistoryTypes.ALLTIME)
+            if (game.IsAllGames && period == HistoryTypes.LastSession)
             {
                 oGame = _Host.TheManager.GetLatestUpdatedGame();
             }
@@ -230,7 +230,7 @@ namespace ZenmeMex.Views
                 RzHeatmapGenerator generator = _Factory.GetOtherDeviceGenerator(game, period);
                 ShowMapBasedOnProgress(generator);
             }
-            else if (game.IsAllGames && period != HistoryTypes.ALLTIME)
+            else if (game.IsAllGames && period != HistoryTypes.LastSession)
             {
                 _Host.TheManager.LoadAllGamesHeatmapXML();
                 RzHeatmapGenerator generator = _Factory.GetAllGamesGenerator(dd, period);
