@@ -407,8 +407,6 @@ namespace GameScannerService
 
                 case RzGSPacketCmdID.GS_GET_RUNNINGGAME:
                     return Code(GameScannerErrorCode.GS_SUCCESS);
-                case RzGSPacketCmdID.GS_GET_RUNNINGGAMESYNC:
-                    return Xml(RunningGames());
 
                 case RzGSPacketCmdID.GS_UTIL_GETEXPANDEDPATH:
                     return Encoding.Unicode.GetBytes(ExpandPath(Str(args[0])));
@@ -422,7 +420,6 @@ namespace GameScannerService
                         string file = ListFile((GameListType)BitConverter.ToInt32(args[0], 0), c.UserKey);
                         return Encoding.Unicode.GetBytes(args[1][0] == 1 ? file : Path.GetFileName(file));
                     }
-                case RzGSPacketCmdID.GS_GET_XML_FOLDER:
                 case RzGSPacketCmdID.GS_UTIL_GETXMLFOLDER:
                     return Encoding.Unicode.GetBytes(Path.GetDirectoryName(ListFile((GameListType)BitConverter.ToInt32(args[0], 0), c.UserKey)));
             }

@@ -50,8 +50,6 @@ public static unsafe class IGLHost
 
     public static IGLWindow Find(IntPtr hWnd) { IGLWindow w; return s_Windows.TryGetValue(hWnd, out w) ? w : null; }
 
-    public static IGLWindow Window(IntPtr hWnd) { return Find(hWnd); }
-
     public static IEnumerable<IGLWindow> AllWindows() { return s_Windows.Values.ToList(); }
 
     public static string IconPath(IntPtr icon) { string p; return s_Icons.TryGetValue(icon, out p) ? p : null; }
@@ -62,7 +60,6 @@ public static unsafe class IGLHost
     {
         IGLWindow w = new IGLWindow { Handle = (IntPtr)(++s_NextHandle), Url = url, Callbacks = callbacks };
         w.Browser = (CefBrowser*)Marshal.AllocHGlobal(sizeof(CefBrowser));
-        w.Browser->Identifier = (int)w.Handle;
         w.Browser->Host = (CefBrowserHost*)Marshal.AllocHGlobal(sizeof(CefBrowserHost));
         w.Browser->Host->ZoomLevel = 0;
         s_Windows[w.Handle] = w;
@@ -145,9 +142,6 @@ public static unsafe class IGLHost
 
     /// <summary>A key goes down in the window.</summary>
     public static void PressKey(IntPtr hWnd, uint nMsg, ushort vk) { IGLWindow w = Find(hWnd); Receiver(w)?.OnKeyPressed(w.Handle, nMsg, vk); }
-
-    /// <summary>The window moves to a monitor of another DPI.</summary>
-    public static void ChangeDpi(IntPtr hWnd, uint dpi) { IGLWindow w = Find(hWnd); MonitorDpi = dpi; Receiver(w)?.OnDpiChanged(w.Handle, w.Width, w.Height, dpi); }
 
     /// <summary>The window is closed (by the user or by DestroyContainer).</summary>
     public static void CloseWindow(IntPtr hWnd)

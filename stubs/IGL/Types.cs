@@ -19,17 +19,16 @@ public struct tagWINDOWPLACEMENT { public int length; public int flags; public i
 [StructLayout(LayoutKind.Sequential)]
 public struct FLASHWINFO { public uint cbSize; public IntPtr hwnd; public uint dwFlags; public uint uCount; public uint dwTimeout; }
 
-/// <summary>Window attributes of the overlay library (their values are not in the repository; 1 is "resizable", as RigWrapper2's CEF_RESIZABLE).</summary>
+/// <summary>Window attributes of the overlay library (their values are not in the repository; RigWrapper2 passes 1 for
+/// "resizable" (CEF_RESIZABLE), so "no activate in game" takes another).</summary>
 public enum IGL_WIN_ATTRIBUTE : uint
 {
-    IGL_WIN_ATTR_RESIZABLE = 1,
     IGL_WIN_ATTR_NOACTIVATE_INGAME = 2
 }
 
 /// <summary>CEF browser of a container window.</summary>
 public unsafe struct CefBrowser
 {
-    public int Identifier;
     public CefBrowserHost* Host;
 
     public CefBrowserHost* GetHost() { return Host; }

@@ -15,7 +15,6 @@ namespace SharingNetworks
     public class ReceivedPost
     {
         public string Network;
-        public string User;
         public string Text;
         public byte[] Picture;
     }
@@ -111,10 +110,10 @@ namespace SharingNetworks
                     _RequestTokens.Remove(token);
                     string t = NewToken(), s = NewToken();
                     _AccessTokens[t] = s;
-                    return "oauth_token=" + t + "&oauth_token_secret=" + s + "&user_id=" + _Counter + "&screen_name=" + _User;
+                    return "oauth_token=" + t + "&oauth_token_secret=" + s + "&screen_name=" + _User;
                 }
                 var parts = ParseMultipart(content, r.ContentType);
-                lock (Posts) { Posts.Add(new ReceivedPost { Network = "Twitter", User = _User, Text = Text(parts, "status"), Picture = parts["media[]"] }); }
+                lock (Posts) { Posts.Add(new ReceivedPost { Network = "Twitter", Text = Text(parts, "status"), Picture = parts["media[]"] }); }
                 return "{\"id_str\":\"" + Posts.Count + "\",\"text\":\"" + Text(parts, "status") + "\"}";
             }
             if (path == "/oauth/authorize" || path == "/oauth/authenticate")
@@ -140,7 +139,7 @@ namespace SharingNetworks
                 {
                     return "{\"ret\":3,\"msg\":\"check sign error\",\"errcode\":0}";
                 }
-                lock (Posts) { Posts.Add(new ReceivedPost { Network = "Tencent", User = _User, Text = Text(parts, "content"), Picture = parts["pic"] }); }
+                lock (Posts) { Posts.Add(new ReceivedPost { Network = "Tencent", Text = Text(parts, "content"), Picture = parts["pic"] }); }
                 return "{\"ret\":0,\"msg\":\"ok\",\"errcode\":0,\"data\":{\"id\":\"" + Posts.Count + "\"}}";
             }
             status = 404;

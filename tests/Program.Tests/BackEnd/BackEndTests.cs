@@ -97,6 +97,7 @@ namespace Program.Tests.BackEnd
             mouse.PressButton(8);
             mouse.PressButton(8);
             mouse.PressDkm(5);
+            mouse.PressKey(0x48, 2); // E0 48: Up, through the shipped key table
             mouse.Move(800, -400);
             mouse.UseMapping(MAPPINGTYPE.MAPPINGTYPE_MACRO);
             List<string> written = synapse.Devices.GameStop("Some Game", "{guid}");
@@ -106,6 +107,7 @@ namespace Program.Tests.BackEnd
             Assert.Equal("3", today.Descendants("Button").Single(b => (string)b.Attribute("id") == "0x01").Value);
             Assert.Equal("2", today.Descendants("Button").Single(b => (string)b.Attribute("id") == "0x09").Value); // scroll up, id 8 shown as 9
             Assert.Equal("1", today.Descendants("DKM").Single(b => (string)b.Attribute("id") == "0x05").Value);
+            Assert.Equal("1", today.Descendants("Key").Single(k => (string)k.Attribute("id") == "070052").Value);
             Assert.Equal("2.54", today.Element("MouseDistance").Element("TotalDistanceX").Value);
             Assert.Equal("1.27", today.Element("MouseDistance").Element("TotalDistanceY").Value);
             Assert.Equal("0.63", today.Element("MouseDistance").Element("WheelRotation").Value); // 2 clicks of 24 on a 24 mm wheel

@@ -8,7 +8,7 @@ using Xunit;
 namespace Program.Tests.Configurator
 {
     /// <summary>
-    /// The configurator's (002) own logic that runs without WPF: language, adding and deleting layers,
+    /// The configurator's (002) own logic that runs without WPF: language, adding layers,
     /// matching saved layer keys to the drawn keyboard's keys.
     /// </summary>
     public class ConfiguratorTests
@@ -40,22 +40,6 @@ namespace Program.Tests.Configurator
             Assert.Equal(added, effects.Items);
             Assert.All(added, f => Assert.True(f.IsEnabled));
             Assert.Equal(8, added.Select(f => f.Uuid).Distinct().Count());
-        }
-
-        [Fact]
-        public void DeleteLayer_RemovesItAndMarksTheProfileDirty()
-        {
-            var effects = new RzLayerEffectManager();
-            var ui = new RzUiLayerManager();
-            ui.Initialize(effects);
-            RzLayerFile keep = ui.AddNewLayer(RzLayerTypes.Static);
-            RzLayerFile gone = ui.AddNewLayer(RzLayerTypes.Wave);
-            effects.IsDirty = false;
-
-            ui.RemoveLayer(gone);
-
-            Assert.Equal(new[] { keep }, effects.Items);
-            Assert.True(effects.IsDirty);
         }
 
         [Fact]

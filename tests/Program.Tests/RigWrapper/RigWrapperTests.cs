@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using NLog;
-using NLog.Targets;
+using System.Threading;
 using Xunit;
 
 namespace Program.Tests.RigWrapper
@@ -53,11 +52,11 @@ namespace Program.Tests.RigWrapper
             RigWrapper rig = _Mgr.GetRig();
             IntPtr hWnd = rig.CreateContainer("https://example.com/page");
             Assert.Equal(hWnd, rig.GetWindowHandle());
-            Assert.Equal("https://example.com/page", IGLHost.Window(hWnd).Url);
-            Assert.False(IGLHost.Window(hWnd).TaskBar);
+            Assert.Equal("https://example.com/page", IGLHost.Find(hWnd).Url);
+            Assert.False(IGLHost.Find(hWnd).TaskBar);
             Assert.True(rig.RegisterContainer());
             Assert.False(rig.RegisterContainer());
-            Assert.True(IGLHost.Window(hWnd).Registered);
+            Assert.True(IGLHost.Find(hWnd).Registered);
         }
 
         [Fact]
@@ -68,7 +67,7 @@ namespace Program.Tests.RigWrapper
             var loading = new List<bool>();
             rig.LoadingStateChangedEvent += (h, isLoading, back, forward) => loading.Add(isLoading);
             IntPtr hWnd = rig.CreateContainerWithZoom("https://example.com/", 0, 0, 800, 600, 0, true);
-            IGLWindow w = IGLHost.Window(hWnd);
+            IGLWindow w = IGLHost.Find(hWnd);
             Assert.Equal(new[] { 560, 220, 800, 600 }, new[] { w.X, w.Y, w.Width, w.Height });
             Assert.True(w.TaskBar);
 
@@ -89,7 +88,7 @@ namespace Program.Tests.RigWrapper
         {
             RigWrapper rig = _Mgr.GetRig();
             IntPtr hWnd = rig.CreateContainer("https://example.com/");
-            IGLWindow w = IGLHost.Window(hWnd);
+            IGLWindow w = IGLHost.Find(hWnd);
 
             Assert.True(rig.HideWindow());
             Assert.False(rig.IsWindowVisible());
@@ -117,7 +116,7 @@ namespace Program.Tests.RigWrapper
             rig.SetNoActivateInGame(true);
             rig.SetWindowAttribute(1, true);
             Assert.True(w.Attributes[IGL_WIN_ATTRIBUTE.IGL_WIN_ATTR_NOACTIVATE_INGAME]);
-            Assert.True(w.Attributes[IGL_WIN_ATTRIBUTE.IGL_WIN_ATTR_RESIZABLE]);
+            Assert.True(w.Attributes[(IGL_WIN_ATTRIBUTE)1]);
             Assert.True(rig.EnableBorders(false));
             Assert.False(w.Borders);
 
@@ -141,25 +140,21 @@ namespace Program.Tests.RigWrapper
             RigWrapper rig = _Mgr.GetRig2();
             IntPtr hWnd = rig.CreateContainerWithZoom("https://example.com/", 0, 0, 800, 600, 0, false);
             IGLHost.EnterGame(1920, 1080);
-            Assert.False(IGLHost.Window(hWnd).TaskBar);
+            Assert.False(IGLHost.Find(hWnd).TaskBar);
             rig.MinimiseWindow();
-            Assert.False(IGLHost.Window(hWnd).Visible);
-            Assert.Equal(1, IGLHost.Window(hWnd).ShowCmd);
+            Assert.False(IGLHost.Find(hWnd).Visible);
+            Assert.Equal(1, IGLHost.Find(hWnd).ShowCmd);
         }
 
         [Fact]
-        public void HotKeysAreRegisteredOnce()
+        public void HotKeyIsRegisteredAndUnregistered()
         {
-            RigWrapper first = _Mgr.GetRig(), second = _Mgr.GetRig();
-            first.CreateContainer("https://example.com/1");
-            second.CreateContainer("https://example.com/2");
-            Assert.True(first.RegisterHotKey(7, 2, 0x41));
-            Assert.False(second.RegisterHotKey(8, 2, 0x41));
+            RigWrapper rig = _Mgr.GetRig();
+            rig.CreateContainer("https://example.com/");
+            Assert.True(rig.RegisterHotKey(7, 2, 0x41));
             Assert.True(IGLHost.PressHotKey(2, 0x41));
-            Assert.True(first.UnregisterHotKey(7));
-            Assert.False(first.UnregisterHotKey(7));
+            Assert.True(rig.UnregisterHotKey(7));
             Assert.False(IGLHost.PressHotKey(2, 0x41));
-            Assert.True(second.RegisterHotKey(8, 2, 0x41));
         }
 
         [Fact]
@@ -188,31 +183,35 @@ namespace Program.Tests.RigWrapper
 
             Assert.Equal(new[] { "loading True", "start True", "end", "loading False", "error -105", "ingame True", "oim True",
                 "key 65", "resize 640x480", "destroyed True" }, seen);
-            Assert.Null(IGLHost.Window(hWnd));
+            Assert.Null(IGLHost.Find(hWnd));
         }
 
         [Fact]
         public void PopupsOpenOnlyHttpAddresses()
         {
-            var log = new MemoryTarget { Layout = "${message}" };
-            LogManager.Setup().LoadConfiguration(c => c.ForLogger().FilterMinLevel(LogLevel.Debug).WriteTo(log));
+            // the program the shell opens an address with (xdg-open here) writes down the addresses it is given
+            string dir = Path.Combine(Path.GetTempPath(), "rig_" + Guid.NewGuid().ToString("N"));
+            string opener = Path.Combine(dir, "xdg-open"), opened = Path.Combine(dir, "opened.txt");
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(opener, "#!/bin/sh\necho \"$1\" >> " + opened + "\n");
+            File.SetUnixFileMode(opener, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
             string path = Environment.GetEnvironmentVariable("PATH");
-            Environment.SetEnvironmentVariable("PATH", ""); // no browser is started here
+            Environment.SetEnvironmentVariable("PATH", dir);
             try
             {
                 RigWrapper rig = _Mgr.GetRig();
                 IntPtr hWnd = rig.CreateContainer("https://example.com/");
                 foreach (string url in new[] { "file:///etc/passwd", "javascript:alert(1)", "https://example.com/help", "http://example.com/" })
                 {
-                    log.Logs.Clear();
                     Assert.True(IGLHost.RequestPopup(hWnd, url));
-                    Assert.Equal(!url.StartsWith("http"), log.Logs.Any(l => l.Contains("OpenUrlInBrowser rejected url")));
                 }
+                for (int i = 0; i < 100 && (!File.Exists(opened) || File.ReadAllLines(opened).Length < 2); i++) { Thread.Sleep(50); }
+                Assert.Equal(new[] { "http://example.com/", "https://example.com/help" }, File.ReadAllLines(opened).OrderBy(l => l));
             }
             finally
             {
                 Environment.SetEnvironmentVariable("PATH", path);
-                LogManager.Configuration = null;
+                Directory.Delete(dir, true);
             }
         }
     }

@@ -83,12 +83,13 @@ namespace Program.Tests.Sharing
         {
             public readonly List<double> Progress = new List<double>();
             public string Error;
-            public ICancellableTask CancelOnFirstProgress;
+            public bool CancelOnFirstProgress;
+            public ICancellableTask Task;
             public readonly ManualResetEventSlim Started = new ManualResetEventSlim(), Done = new ManualResetEventSlim();
 
             public void TriggerOnProgress(RzPostProgress progress)
             {
-                if (Progress.Count == 0 && CancelOnFirstProgress != null) { Started.Wait(5000); CancelOnFirstProgress.Cancel(); }
+                if (Progress.Count == 0 && CancelOnFirstProgress) { Started.Wait(5000); Task.Cancel(); }
                 Progress.Add(progress.Progress);
                 if (progress.Progress == 100) { Done.Set(); }
             }
@@ -168,8 +169,8 @@ namespace Program.Tests.Sharing
         public void CancelledPostIsNotSent()
         {
             RzShareBase twitter = LogIn(Create<RzTwitter>(Path.Combine(_Dir, "twitter.token")), new Browser());
-            var monitor = new Monitor();
-            monitor.CancelOnFirstProgress = twitter.Post(Picture(200000), "never", monitor);
+            var monitor = new Monitor { CancelOnFirstProgress = true };
+            monitor.Task = twitter.Post(Picture(200000), "never", monitor);
             monitor.Started.Set();
             Assert.True(monitor.Done.Wait(10000));
             Assert.Contains("cancelled", monitor.Error);

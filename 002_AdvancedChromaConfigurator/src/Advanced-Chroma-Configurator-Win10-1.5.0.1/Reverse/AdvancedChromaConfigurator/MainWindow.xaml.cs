@@ -35,8 +35,8 @@ namespace AdvancedChromaConfigurator
     {
         #region .: MEMBERS :.
 
-        private const int RZCHROMA_MSG_ADVANCEDPOPUP = RzConfiguratorMessenger.RZCHROMA_MSG_ADVANCEDPOPUP;
-        private const int RZCHROMA_MSG_CLOSECONFIGURATOR = RzConfiguratorMessenger.RZCHROMA_MSG_CLOSE;
+        private const int RZCHROMA_MSG_ADVANCEDPOPUP = 40769;
+        private const int RZCHROMA_MSG_CLOSECONFIGURATOR = 40770;
 
         RzChromaCoreManager _TheManager = new RzChromaCoreManager();
         RzSelectionManager _SelectionManager = new RzSelectionManager();

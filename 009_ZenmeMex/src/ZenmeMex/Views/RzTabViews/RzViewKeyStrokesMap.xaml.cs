@@ -8,9 +8,7 @@ using Ixtelin.DataTracking;
 using Ixtelin.DataTracking.FrontEnd;
 using Ixtelin.Sharing.UI;
 using Ixtelin.DataTracking.Common;
-using Ixtelin.DataTracking.Common;
 using Ixtelin.DataTracking.Common.Stats;
-using Ixtelin.DataTracking.Common;
 using Ixtelin.DataTracking.Common.Utils;
 using Localization = Ixtelin.Wpf.Localization;
 

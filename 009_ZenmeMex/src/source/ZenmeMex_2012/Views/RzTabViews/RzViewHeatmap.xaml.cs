@@ -215,7 +215,7 @@ namespace ZenmeMex.Views
                 return;
 
             GameItem oGame = game;
-            if (game.IsAllGames && period == HistoryTypes.LastSession)
+            if (game.IsAllGames && period == HistoryTypes.AllTime)
             {
                 oGame = _Host.TheManager.GetLatestUpdatedGame();
             }
@@ -230,7 +230,7 @@ namespace ZenmeMex.Views
                 RzHeatmapGenerator generator = _Factory.GetOtherDeviceGenerator(game, period);
                 ShowMapBasedOnProgress(generator);
             }
-            else if (game.IsAllGames && period != HistoryTypes.LastSession)
+            else if (game.IsAllGames && period != HistoryTypes.AllTime)
             {
                 _Host.TheManager.LoadAllGamesHeatmapXML();
                 RzHeatmapGenerator generator = _Factory.GetAllGamesGenerator(dd, period);
