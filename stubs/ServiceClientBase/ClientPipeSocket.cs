@@ -120,12 +120,7 @@ namespace Ixtelin.ServiceClientBase
                     if (handlers == null)
                         continue;
                     if (packetId != 0)
-                    {
                         Dispatch(handlers, packetId, data);
-                        // a handler learns its packet id only when Send has returned: hand the reply once more
-                        // to the handlers registered then, in case the reply came first (others ignore its id)
-                        Task.Delay(100).ContinueWith(t => Dispatch(Handlers(serviceType), packetId, data));
-                    }
                     else // events run in order, off the reader, so their handlers may call the service
                         m_eventQueue = m_eventQueue.ContinueWith(t => Dispatch(handlers, packetId, data));
                 }

@@ -351,6 +351,22 @@ namespace Program.Tests.GameScannerClient
             Process process = Process.GetProcessesByName("gsslaunch").Single();
             Assert.Equal("gsslaunch\030\0", File.ReadAllText("/proc/" + process.Id + "/cmdline"));
             process.Kill();
+
+            // a Steam game's address goes to the program the shell opens addresses with (xdg-open here)
+            string dir = TempDir(), opened = Path.Combine(dir, "opened.txt"), path = Environment.GetEnvironmentVariable("PATH");
+            File.WriteAllText(Path.Combine(dir, "xdg-open"), "#!/bin/sh\necho \"$1\" > " + opened + "\n");
+            File.SetUnixFileMode(Path.Combine(dir, "xdg-open"), UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            Environment.SetEnvironmentVariable("PATH", dir);
+            try
+            {
+                Assert.True(m_client.RzGSC_LaunchGame(new GameSignature { EntryGUID = Guid.NewGuid(), DisplayName = "Portal 2", LaunchUrl = "steam://rungameid/620" }));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+            for (int i = 0; i < 100 && (!File.Exists(opened) || File.ReadAllText(opened).Length == 0); i++) { Thread.Sleep(50); }
+            Assert.Equal("steam://rungameid/620\n", File.ReadAllText(opened));
         }
 
         [Fact]

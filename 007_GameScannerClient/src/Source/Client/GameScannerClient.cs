@@ -2376,7 +2376,7 @@ namespace Ixtelin.GameScannerClient
             else if (!string.IsNullOrEmpty(gs.LaunchUrl))
             {
                 LogMessage("RzGSC_LaunchGame", string.Format("launch (url) {0} : {1}", gs.LaunchUrl, launchParam));
-                Process.Start(gs.LaunchUrl, launchParam);
+                Process.Start(new ProcessStartInfo(gs.LaunchUrl, launchParam) { UseShellExecute = true });
                 ret = true;
             }
             else if (!string.IsNullOrEmpty(gs.LaunchExe) && File.Exists(gs.LaunchExe))

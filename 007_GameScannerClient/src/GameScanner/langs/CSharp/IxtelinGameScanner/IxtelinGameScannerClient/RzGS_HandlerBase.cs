@@ -102,7 +102,11 @@ namespace Ixtelin.GameScannerClient
             try
             {
                 Console.WriteLine("Send");
-                m_packetId = m_socket.Send(m_serviceType, data);
+                // the reply may come before Send returns: take the id under the lock its check takes
+                lock (m_event)
+                {
+                    m_packetId = m_socket.Send(m_serviceType, data);
+                }
 
                 // If timed out, throw
                 if (!m_event.WaitOne(GetTimeout()))
@@ -144,8 +148,11 @@ namespace Ixtelin.GameScannerClient
             if (!ResponseFlagSet(data))
                 return;
 
-            if (packetId != m_packetId && packetId != 0)
-                return;
+            lock (m_event)
+            {
+                if (packetId != m_packetId && packetId != 0)
+                    return;
+            }
 
             m_return = Deserialize(data);
 
