@@ -74,6 +74,8 @@ namespace Program.Tests.ChromaCore
             Assert.Equal("Escape", m.LedMatrixMap[Key(0, 1)]);
             Assert.Equal(104, m.LedKeyPresetsMap["ALL"].Count);
             Assert.Equal(new[] { Key(2, 3), Key(3, 2), Key(3, 3), Key(3, 4) }, m.LedKeyPresetsMap["WASD"]);
+            // 002 shows each preset by its caption in its string table, spaces as '_'
+            Assert.All(m.LedKeyPresetsMap.Keys, k => Assert.NotNull(AdvancedChromaConfigurator.Properties.Resources.ResourceManager.GetString(k.Replace(" ", "_"))));
             Assert.Equal(new[] { "MONOCHROME", "SPECTRUM_RIPPLE", "SPECTRUM_WAVE" }, m.PresetPatterns.Select(p => p.Id));
             Assert.True(File.Exists(m.LedTemplateMap["FPS"].TemplateFile));
             Assert.Equal(new[] { "515", "521" }, m.ImportDeviceList);
@@ -93,7 +95,9 @@ namespace Program.Tests.ChromaCore
             switch (type)
             {
                 case RzLayerTypes.Static: return new RzLayerEffectStaticProperties { Color = Rgb(10, 20, 30) };
-                case RzLayerTypes.Fire: return new RzLayerEffectFireProperties { Color1 = Rgb(9, 8, 7), Color2 = Rgb(6, 5, 4) };
+                case RzLayerTypes.Fire:
+                    return new RzLayerEffectFireProperties { Color1 = Rgb(9, 8, 7), Color2 = Rgb(6, 5, 4), Duration = 6000,
+                        Start = RzTriggerTypes.Keypress, End = new EndProperty(RzEndTypes.KEYPRESS, 0) };
                 case RzLayerTypes.Reactive: return new RzLayerEffectReactiveProperties { Color1 = Rgb(1, 1, 1), Duration = 500 };
                 case RzLayerTypes.Breathing:
                     return new RzLayerEffectBreathingProperties { Color1 = Rgb(1, 2, 3), Color2 = Rgb(4, 5, 6), Duration = 6000,

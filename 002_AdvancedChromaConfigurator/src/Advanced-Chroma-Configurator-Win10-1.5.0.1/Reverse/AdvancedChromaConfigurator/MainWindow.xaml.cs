@@ -825,6 +825,7 @@ namespace AdvancedChromaConfigurator
                 btnDeleteLayer.IsEnabled = this.pnlLayersList.Count > 1;
                 UpdateAddLayerControlOperations();
                 this._SkipLayerSelectionEvent = false;
+                this.pnlLayersList.SelectFirst(true);
             }
 
             ZallaRio.WriteLine("Completed operation to import layers.");

@@ -133,12 +133,20 @@ namespace Ixtelin.ChromaCoreManager.Layers
                     Color2 = RzConverter.ToRgbItem(xcolor);
                 }
             }
+            XElement val1 = group.Descendants(XMLDefines.XMLE_DURATION).FirstOrDefault();
+            Duration = RzConverter.SafeStringToDouble(((val1 != null) ? val1.Value : ""), 14000);
+            val1 = group.Descendants(XMLDefines.XMLE_TRIGGER).FirstOrDefault();
+            Start = RzConverter.ToTriggerTypes(((val1 != null) ? val1.Value : ""));
+            End = RzConverter.ToEndProperty(group.Descendants(XMLDefines.XMLE_END).FirstOrDefault());
         }
         // Saves the color values
         public override void SaveGroupProperties(XElement xeffect)
         {
             xeffect.Add(RzConverter.ToElementValue(Color1, IsRandom.IsNullPropertyValue ? false : IsRandom.Value, "1"));
             xeffect.Add(RzConverter.ToElementValue(Color2, IsRandom.IsNullPropertyValue ? false : IsRandom.Value, "2"));
+            xeffect.Add(new XElement(XMLDefines.XMLE_DURATION, Duration.ToString()));
+            xeffect.Add(new XElement(XMLDefines.XMLE_TRIGGER, RzConverter.ToString(Start)));
+            xeffect.Add(RzConverter.ToElementValue(End));
         }
     }
 }
