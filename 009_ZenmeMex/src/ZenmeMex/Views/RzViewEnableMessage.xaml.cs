@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Ixtelin.DataTracking.Common;
+using Ixtelin.Stats.IPCManager;
 using Ixtelin.Wpf.Localization;
 
 namespace ZenmeMex.Views
@@ -64,6 +65,7 @@ namespace ZenmeMex.Views
         private void btnEnable_Click(object sender, RoutedEventArgs e)
         {
             RegistryManager.WriteAnalyticsSettings(RegistryDefinitions.ENABLEDVALUE, "1");
+            RzConfiguratorMessenger.ZenmeMexEnableTracking(true);
             _Host.EnableSettingShortcut(!AnalyticsSettings.IsAnalyticsEnabled());
             Hide();
         }

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using Ixtelin.DataTracking.Common;
 using Ixtelin.Sharing.UI;
 using Ixtelin.Sharing.UI.Wpf;
+using Ixtelin.Stats.IPCManager;
 using Ixtelin.Wpf.Localization;
 using ZenmeMex.UserControls;
 
@@ -32,6 +33,10 @@ namespace ZenmeMex.Views
             }
 
             UpdateConnections();
+            btnDataTrackingOn.IsChecked = AnalyticsSettings.IsAnalyticsEnabled();
+            btnDataTrackingOff.IsChecked = !btnDataTrackingOn.IsChecked.Value;
+            btnUnitMetric.IsChecked = _Host.TheManager.IsMetric;
+            btnUnitImperial.IsChecked = !btnUnitMetric.IsChecked.Value;
 
             _Host.SetBusy(true);
             RzViewHelper.AnimateActivateView(this);
@@ -132,6 +137,7 @@ namespace ZenmeMex.Views
         private void SetDataTracking(bool enabled)
         {
             RegistryManager.WriteAnalyticsSettings(RegistryDefinitions.ENABLEDVALUE, enabled ? "1" : "0");
+            RzConfiguratorMessenger.ZenmeMexEnableTracking(enabled);
             if (_Host != null)
             {
                 _Host.EnableSettingShortcut(!AnalyticsSettings.IsAnalyticsEnabled());
@@ -154,6 +160,7 @@ namespace ZenmeMex.Views
         private void SetMeasurementSystem(MeasurementSystemType type)
         {
             RegistryManager.WriteAnalyticsSettings(RegistryDefinitions.MEASUREMENTSYSTEM, ((int)type).ToString());
+            RzConfiguratorMessenger.ZenmeMexUpdateMeasurementSystem((int)type);
             if (_Host != null)
             {
                 _Host.TheManager.MeasurementType = type;

@@ -111,7 +111,7 @@ namespace Ixtelin.DataTracking.Common
             
             try
             {
-                using (RegistryKey rk = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(RegistryDefinitions.ANALYTICSKEY))
+                using (RegistryKey rk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).CreateSubKey(RegistryDefinitions.ANALYTICSKEY))
                 {
                     rk.SetValue(valuename, value);
                     rk.Close();

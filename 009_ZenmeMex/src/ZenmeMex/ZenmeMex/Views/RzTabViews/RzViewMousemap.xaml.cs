@@ -125,6 +125,8 @@ namespace ZenmeMex.Views {
     }
 
     public override void HandleFileChanges() {
+      _Factory.ScanForDirtyMaps();
+      Reload();
     }
 
     public override void UpdateLanguage() {

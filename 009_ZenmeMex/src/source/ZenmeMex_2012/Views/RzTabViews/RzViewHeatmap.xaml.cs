@@ -113,6 +113,15 @@ namespace ZenmeMex.Views
                     break;
 
                 case RzSharingTypes.TencentWeibo:
+                    RzViewHelper.ShareToSocialMedia(
+                        _Host,
+                        sharetype,
+                        LocalizationManager.ResourceManager.GetString("PUBLISH_TO_TENCENT_nc"),
+                        string.Format(LocalizationManager.ResourceManager.GetString("POST_UPLOADING_MOUSECLICK_text"), _GameName),
+                        string.Format(LocalizationManager.ResourceManager.GetString("POST_SUCCEEDED_MOUSECLICK_text"), _GameName),
+                        string.Format(LocalizationManager.ResourceManager.GetString("POST_FAILED_MOUSECLICK_text"), _GameName));
+                    break;
+
                 case RzSharingTypes.SinaWeibo:
                     RzViewHelper.ShareToSocialMedia(
                         _Host,
@@ -215,7 +224,7 @@ namespace ZenmeMex.Views
                 return;
 
             GameItem oGame = game;
-            if (game.IsAllGames && period == HistoryTypes.AllTime)
+            if (game.IsAllGames && period == HistoryTypes.LastSession)
             {
                 oGame = _Host.TheManager.GetLatestUpdatedGame();
             }
@@ -230,7 +239,7 @@ namespace ZenmeMex.Views
                 RzHeatmapGenerator generator = _Factory.GetOtherDeviceGenerator(game, period);
                 ShowMapBasedOnProgress(generator);
             }
-            else if (game.IsAllGames && period != HistoryTypes.AllTime)
+            else if (game.IsAllGames && period != HistoryTypes.LastSession)
             {
                 _Host.TheManager.LoadAllGamesHeatmapXML();
                 RzHeatmapGenerator generator = _Factory.GetAllGamesGenerator(dd, period);
