@@ -120,10 +120,6 @@ namespace Ixtelin.DataTracking
             uint keystrokes = 0;
             for (int i = 0; i < inputs.Count; i++)
             {
-                if (values[i] == 0)
-                {
-                    continue;
-                }
                 USAGEINPUT input = inputs[i];
                 if (input.InputType == RZINPUTTYPE.RZINPUTTYPE_MOU)
                 {

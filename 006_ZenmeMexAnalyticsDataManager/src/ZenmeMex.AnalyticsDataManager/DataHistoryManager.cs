@@ -1240,7 +1240,7 @@ namespace PririDex
             {
                 writer.updateElements(todayStats.Stats, doc, XmlDefinitions.YESTERDAY, false); //Replace yesterday
             }
-            else
+            else if (daysBetween.Days != 0)
             {
                 writer.updateElements(todayStats.Stats, doc, XmlDefinitions.YESTERDAY, true); //Delete yesterday
             }

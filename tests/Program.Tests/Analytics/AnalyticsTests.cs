@@ -161,14 +161,24 @@ namespace Program.Tests.Analytics
             try
             {
                 AnalyticsDataManager analytics = new AnalyticsDataManager();
+                analytics.GameStopped("Some Game", "{5e1ec7ed-0000-0000-0000-000000000001}"); // the host connected while the game ran: no start
                 analytics.GameStarted("Some Game", "{5e1ec7ed-0000-0000-0000-000000000001}");
                 mouse.PressButton(1);
                 mouse.PressButton(1);
+                mouse.PressKey(0x48, 2); // E0 48: Up
                 analytics.GameStopped("Some Game", "{5e1ec7ed-0000-0000-0000-000000000001}");
 
                 XElement app = XDocument.Load(Path.Combine(DataFolderManager.GetLocalFolder(), "Stats", "TestMouse", "0", "0", "Some Game.xml")).Root;
                 Assert.Equal("2", app.Element("Today").Element("ButtonList").Element("Button").Value);
                 Assert.Equal("1", app.Element("AllTime").Element("TotalGames").Value);
+                Assert.True(double.Parse(app.Element("AllTime").Element("TotalHours").Value, System.Globalization.CultureInfo.InvariantCulture) < 1);
+                Assert.Equal("1", app.Element("Today").Descendants("Key").Single(k => (string)k.Attribute("id") == "070052").Value);
+
+                analytics.GameStarted("Some Game", "{5e1ec7ed-0000-0000-0000-000000000001}");
+                mouse.PressButton(2); // right: first used in the second session of the day
+                analytics.GameStopped("Some Game", "{5e1ec7ed-0000-0000-0000-000000000001}");
+                app = XDocument.Load(Path.Combine(DataFolderManager.GetLocalFolder(), "Stats", "TestMouse", "0", "0", "Some Game.xml")).Root;
+                Assert.Equal("1", app.Element("Today").Descendants("Button").Single(b => (string)b.Attribute("id") == "0x02").Value);
             }
             finally
             {

@@ -66,10 +66,20 @@ namespace Program.Tests.FrontEnd
             grid[5, 6] = 7;
             Grid(Path.Combine("Data", "Cache", "Mousemaps", "Game A.dat"), grid);
             Grid(Path.Combine("Data", "Cache", "Mousemaps", "Game B.dat"), grid);
-            Grid(Path.Combine("Data", "Cache", "Heatmaps", "FeKeyboard", "0", "0", "Game C.dat"), grid);
+            Grid(Path.Combine("Data", "Cache", "Heatmaps", "FeMouse", "0", "0", "Game C.dat"), grid);
+            Grid(Path.Combine("Data", "Cache", "Heatmaps", "FeMouse", "0", "0", "Game B.dat"), grid);
             history.MergeMouseMove("Game A", "Game A", 1.5, Now);
             history.MergeMouseMove("Game B", "Game B", 0.5, Now.AddHours(-1));
-            history.MergeHeatMap(Path.Combine("FeKeyboard", "0", "0"), "Game C", "Game C", Now, 2);
+            history.MergeHeatMap(Path.Combine("FeMouse", "0", "0"), "Game C", "Game C", Now, 2);
+            history.MergeHeatMap(Path.Combine("FeMouse", "0", "0"), "Game B", "Game B", Now.AddHours(-1), 0.5);
+            if (Path.DirectorySeparatorChar != '\\')
+            {
+                // 001 names a device's heatmap log with Windows' separators (FileDefinitions.MAPDATAPATHFORMAT_DEVICES): 006's logs under that name here
+                foreach (string game in new[] { "Game C", "Game B" })
+                {
+                    File.Copy(Path.Combine(DataFolderManager.GetLocalFolder(), "Heatmaps", "FeMouse", "0", "0", game + ".xml"), Path.Combine(DataFolderManager.GetLocalFolder(), "Heatmaps", "FeMouse\\0\\0\\" + game + ".xml"));
+                }
+            }
         }
 
         void Session(AnalyticsDataManager start, string game, int clicks)
@@ -267,11 +277,15 @@ namespace Program.Tests.FrontEnd
             Assert.Equal(_f.Now.ToString("yyyy-MM-dd HH:mm:ss"), fem.GetLastPlayedMouseMap(AllGames).ToString("yyyy-MM-dd HH:mm:ss"));
             Assert.Equal(_f.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss"), fem.GetLastPlayedMouseMap(Game(fem, "Game B")).ToString("yyyy-MM-dd HH:mm:ss"));
 
-            // Game C has only a heatmap, logged in its device's folder
-            DeviceDescriptor keyboard = Device(fem, "FeKeyboard");
-            MapDataHeatmap heat = fem.GetHeatmap(Game(fem, "Game C"), keyboard, HistoryTypes.Today);
-            Assert.Equal(Path.Combine(local, "Heatmaps", "FeKeyboard", "0", "0", "Game C_today.dat"), OnThisSystem(heat.DataFilePath));
-            Assert.True(File.Exists(OnThisSystem(fem.GetHeatmap(Game(fem, "Game C"), keyboard, HistoryTypes.AllTime).DataFilePath)));
+            // Game C has only a heatmap, logged in its mouse's folder
+            DeviceDescriptor mouse = Device(fem, "FeMouse");
+            MapDataHeatmap heat = fem.GetHeatmap(Game(fem, "Game C"), mouse, HistoryTypes.Today);
+            Assert.Equal(Path.Combine(local, "Heatmaps", "FeMouse", "0", "0", "Game C_today.dat"), OnThisSystem(heat.DataFilePath));
+            Assert.True(File.Exists(OnThisSystem(fem.GetHeatmap(Game(fem, "Game C"), mouse, HistoryTypes.AllTime).DataFilePath)));
+            fem.LoadAllGamesHeatmapXML();
+            Assert.Equal(new[] { 2.0, 0.5, 2.5 }, new[] { Game(fem, "Game C"), Game(fem, "Game B"), AllGames }.Select(g => fem.GetHoursPlayedHeatmap(g, mouse, HistoryTypes.AllTime)));
+            Assert.Equal(_f.Now.ToString("yyyy-MM-dd HH:mm:ss"), fem.GetLastPlayedHeatmap(AllGames, mouse).ToString("yyyy-MM-dd HH:mm:ss"));
+            Assert.Equal(_f.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss"), fem.GetLastPlayedHeatmap(Game(fem, "Game B"), mouse).ToString("yyyy-MM-dd HH:mm:ss"));
             Assert.Equal(Path.Combine(_f.App, "Resources", "Heatmaps", "Cache", "alldevices_1_0_Game C_today.png"), fem.GetAllDevicesHeatmapCachePath(Game(fem, "Game C"), HistoryTypes.Today));
         }
 

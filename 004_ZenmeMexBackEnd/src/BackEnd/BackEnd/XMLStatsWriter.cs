@@ -355,7 +355,7 @@ namespace Ixtelin.DataTracking
                         keystate.m_Extended = (ushort)key.Flags;
                         //check if the key exists in keyDefinition profile
                         string tempKey = KeyCodeGenerator.getHIDInfo(keystate);
-                        if (null != tempKey)
+                        if ("" != KeyCodeGenerator.GetKeyLabel(key.Keystring))
                         {
                             XAttribute attKey = new XAttribute(XmlDefinitions.ID, key.Keystring);
                             XElement xelemKey = new XElement(XmlDefinitions.KEY, (isEmpty) ? 0 : key.Value);

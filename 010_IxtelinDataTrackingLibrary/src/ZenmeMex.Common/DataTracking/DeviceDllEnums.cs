@@ -65,7 +65,6 @@ namespace Ixtelin.DataTracking
         CustomKeyboard = 2,
         Mouse = 3,
         Keypad = 4,
-        InputDevice = 5,
-        eDTAll = 6
+        eDTAll = 5
     }
 }

@@ -479,7 +479,7 @@ namespace Ixtelin.DataTracking.FrontEnd
             // Look for matching heatmaps
             foreach (DeviceDescriptor dd in _DeviceManager.ActiveDevices)
             {
-                if (dd.DeviceType == RzDeviceType.Keyboard)
+                if (dd.DeviceType == RzDeviceType.Mouse)
                 {
                     foreach (GameMapsItem game in _AllGameMaps)
                     {
@@ -1085,9 +1085,9 @@ namespace Ixtelin.DataTracking.FrontEnd
                 if (isAllGames)
                 {
                     tempTotalhrs = gmi.GetHoursPlayedHeatmap(dd, history);
-                    if (tempTotalhrs > totalhrs)
+                    if (tempTotalhrs > 0)
                     {
-                        totalhrs = tempTotalhrs;
+                        totalhrs += tempTotalhrs;
                     }
                 }
                 else if (gmi.Game == gi)

@@ -340,7 +340,7 @@ namespace ZenmeMex.Views
             int index = 0;
             foreach(DeviceDescriptor dd in _Host.TheManager.Devices) 
             {
-                if (dd.DeviceType == RzDeviceType.InputDevice)
+                if (dd.DeviceType == RzDeviceType.Mouse)
                 {
                     ComboBoxItem cbi = new ComboBoxItem();                    
                     cbi.Content = dd.Name;
