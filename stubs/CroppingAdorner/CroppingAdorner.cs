@@ -1,7 +1,6 @@
 // Stands in for the CroppingAdorner WPF control (CodeProject, DAP.Adorners), which no package registry serves: a crop rectangle with corner thumbs over an element.
 using System;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;

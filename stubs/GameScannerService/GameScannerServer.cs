@@ -9,6 +9,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixtelin.GameScannerCommon;
+using Ixtelin.ServiceClientBase;
 using Ixtelin.ServiceCommon;
 using static Ixtelin.GameScannerCommon.Common;
 
@@ -139,7 +140,7 @@ namespace GameScannerService
         {
             try
             {
-                byte[] header = new byte[16];
+                byte[] header = new byte[ClientPipeSocket.FrameHeaderLength];
                 while (true)
                 {
                     c.Pipe.ReadExactly(header, 0, header.Length);
@@ -702,11 +703,11 @@ namespace GameScannerService
 
         private static void WriteFrame(Connection c, int serviceType, long packetId, byte[] packet)
         {
-            byte[] frame = new byte[16 + packet.Length];
+            byte[] frame = new byte[ClientPipeSocket.FrameHeaderLength + packet.Length];
             BitConverter.GetBytes(serviceType).CopyTo(frame, 0);
             BitConverter.GetBytes(packetId).CopyTo(frame, 4);
             BitConverter.GetBytes(packet.Length).CopyTo(frame, 12);
-            packet.CopyTo(frame, 16);
+            packet.CopyTo(frame, ClientPipeSocket.FrameHeaderLength);
             lock (c)
             {
                 c.Pipe.Write(frame, 0, frame.Length);

@@ -121,15 +121,6 @@ public static unsafe class IGLHost
         foreach (IGLWindow w in AllWindows()) { Receiver(w)?.OnInGameStateChange(w.Handle, w.Browser, true, GameWindow); }
     }
 
-    /// <summary>The game ends: every window is told.</summary>
-    public static void LeaveGame()
-    {
-        InGame = false;
-        OverlayInputMode = false;
-        GameWindow = TopWindow = IntPtr.Zero;
-        foreach (IGLWindow w in AllWindows()) { Receiver(w)?.OnInGameStateChange(w.Handle, w.Browser, false, IntPtr.Zero); }
-    }
-
     /// <summary>The user presses a key combination; the window that registered it is told. Answers whether one had.</summary>
     public static bool PressHotKey(uint mods, uint vk)
     {

@@ -49,12 +49,12 @@ namespace rzdevicedllLib
         public void PressButton(uint button)
         {
             Count(RZINPUTTYPE.RZINPUTTYPE_MOU, button, 0, 1);
-            RaiseMouseEvent(button, m_PressMask, 0x48000000);
+            RaiseMouseEvent(button, m_PressMask, RzInputConverter.MODIFIER_PRESSED);
         }
 
         public void ReleaseButton(uint button)
         {
-            RaiseMouseEvent(button, m_ReleaseMask, 0x90000000);
+            RaiseMouseEvent(button, m_ReleaseMask, RzInputConverter.MODIFIER_RELEASED);
         }
 
         public void PressKey(ushort makeCode, ushort flags)

@@ -7,7 +7,6 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
-using System.Web;
 
 namespace SharingNetworks
 {
@@ -116,7 +115,7 @@ namespace SharingNetworks
                 lock (Posts) { Posts.Add(new ReceivedPost { Network = "Twitter", Text = Text(parts, "status"), Picture = parts["media[]"] }); }
                 return "{\"id_str\":\"" + Posts.Count + "\",\"text\":\"" + Text(parts, "status") + "\"}";
             }
-            if (path == "/oauth/authorize" || path == "/oauth/authenticate")
+            if (path == "/oauth/authorize")
             {
                 string[] req;
                 if (!_RequestTokens.TryGetValue(r.QueryString["oauth_token"] ?? "", out req)) { status = 403; return "<html><body>Invalid request token.</body></html>"; }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using rzdevicedllLib;
-using Ixtelin.DataTracking.Common;
 using Ixtelin.DataTracking.Common.Stats;
 using Ixtelin.DataTracking.Logs;
 
@@ -36,10 +35,6 @@ namespace Ixtelin.DataTracking
         public string DisplayName { get; set; }
         public RzDeviceType DeviceType { get; set; }
         public bool HasKeymapSupport { get; set; }
-
-        public DeviceDllDevice()
-        {
-        }
 
         /// <summary>
         /// Reads ids, edition and layout from the device, its names from the device information and its type from its profile

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
@@ -39,10 +38,6 @@ namespace ZenmeMex
         public Color _OuterColor = Colors.Transparent;
 
         private List<int> _SortedValues = new List<int>();
-
-        public ColorDistribution()
-        {
-        }
 
         /// <summary>
         /// Sets the counts the colours are spread over.

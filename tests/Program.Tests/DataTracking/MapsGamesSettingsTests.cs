@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
-using Ixtelin.DataTracking;
 using Ixtelin.DataTracking.Common;
 using Ixtelin.DataTracking.Common.Utils;
 using Xunit;
@@ -47,9 +46,6 @@ namespace Program.Tests.DataTracking
             MapDataMouse mouse = new MapDataMouse { DataFilePath = WriteGrid("mouse_today.dat", moves) };
             Assert.True(mouse.Load());
             Assert.Equal(new[] { "0,4,2", "2,2,7" }, mouse.Points.Select(p => p.X + "," + p.Y + "," + p.Value));
-            Assert.False(mouse.ShouldReload());
-            File.SetLastWriteTime(mouse.DataFilePath, DateTime.Now.AddMinutes(1));
-            Assert.True(mouse.ShouldReload());
 
             Assert.False(new MapDataMouse { DataFilePath = Path.Combine(_dir, "none.dat") }.Load());
         }

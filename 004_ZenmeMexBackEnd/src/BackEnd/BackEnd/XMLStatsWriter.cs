@@ -350,11 +350,7 @@ namespace Ixtelin.DataTracking
                     XElement keylist = new XElement(XmlDefinitions.KEYLIST);
                     foreach (Key key in _stData.KeyList)
                     {
-                        sKeyState keystate = new sKeyState();
-                        keystate.m_Scancode = (ushort)key.Scancode;
-                        keystate.m_Extended = (ushort)key.Flags;
                         //check if the key exists in keyDefinition profile
-                        string tempKey = KeyCodeGenerator.getHIDInfo(keystate);
                         if ("" != KeyCodeGenerator.GetKeyLabel(key.Keystring))
                         {
                             XAttribute attKey = new XAttribute(XmlDefinitions.ID, key.Keystring);

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 
-using Ixtelin.Wpf.Localization;
 
 using ZenmeMex.UserControls;
 using System.Windows.Media;
