@@ -306,6 +306,7 @@ namespace Ixtelin.DataTracking.FrontEnd
             sig.OverlayEnabled = true;
 
             ZallaRio.WriteLine("Adding new game: " + path);
+            if (_GameScanner == null) return null;
             GameScannerErrorCode ec = _GameScanner.RzGSC_AddGame2UserGameList(sig);
             if (ec == GameScannerErrorCode.GS_SUCCESS)
             {
@@ -343,6 +344,7 @@ namespace Ixtelin.DataTracking.FrontEnd
 
             ZallaRio.WriteLine("Deleteing game: " + gi.DisplayName);
 
+            if (_GameScanner == null) return false;
             GameScannerErrorCode _ec = _GameScanner.RzGSC_RemoveGameInUserGameList(gi.Signature);
             
             //if we can't find in the user game list, it means it is in the local game list
