@@ -1149,7 +1149,7 @@ namespace AdvancedChromaConfigurator
                     if ((e.Key == Key.A))
                     {
                         CheckBox allCheckBox = _PresetCheckBoxes.Find((kp) => kp.Tag.Equals(XMLDefines.XMLV_ALL));
-                        allCheckBox.IsChecked = true;
+                        if (allCheckBox != null) allCheckBox.IsChecked = true;
                     }
                 }
             }
