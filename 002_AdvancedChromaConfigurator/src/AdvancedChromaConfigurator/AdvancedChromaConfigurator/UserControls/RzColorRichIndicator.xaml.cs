@@ -84,6 +84,7 @@ namespace AdvancedChromaConfigurator.UserControls
                 newstring = "#FF" + newstring;
 
                 Color tempcolor = (Color)ColorConverter.ConvertFromString(newstring);
+                _Brush = new SolidColorBrush(tempcolor);
                 EffectRec.Fill = _Brush;
             }
         }
@@ -91,10 +92,11 @@ namespace AdvancedChromaConfigurator.UserControls
         public void SetColor(byte r, byte g, byte b)
         {
             Color temp = new Color();
+            temp.A = 255;
             temp.R = r;
             temp.G = g;
             temp.B = b;
-            _Brush.Color = temp;
+            _Brush = new SolidColorBrush(temp);
             EffectRec.Fill = _Brush;
         }
 
