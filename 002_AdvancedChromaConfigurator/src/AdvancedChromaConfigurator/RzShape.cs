@@ -45,7 +45,7 @@ namespace AdvancedChromaConfigurator
         protected override Size ArrangeOverride(Size finalSize)
         {
             double num = this.StrokeThickness / 2.0;
-            this._Rect = new System.Windows.Rect(num, num, System.Math.Max(0.0, finalSize.Width - this.StrokeThickness) - num, System.Math.Max(0.0, finalSize.Height - this.StrokeThickness) - num);
+            this._Rect = new System.Windows.Rect(num, num, System.Math.Max(0.0, finalSize.Width - this.StrokeThickness - num), System.Math.Max(0.0, finalSize.Height - this.StrokeThickness - num));
             return base.ArrangeOverride(finalSize);
         }
 
