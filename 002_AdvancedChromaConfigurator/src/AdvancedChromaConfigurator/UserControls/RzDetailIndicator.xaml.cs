@@ -57,10 +57,15 @@ namespace AdvancedChromaConfigurator.UserControls
 
             StackPanelUnitHeight = 21;
 
-            EffectSum = Effects.Length;
+            EffectSum = 0;
 
-            if (EffectSum > 5)
-                DetailPolygon.Height += (EffectSum - 5) * StackPanelUnitHeight;
+            foreach (LayerEffect effect in Effects)
+            {
+                if (effect.LayerEffectType == "Ripple")
+                    AddEffectOnKeyPress(effect);
+                else
+                    AddEffectOnAutomatic(effect);
+            }
         }
 
         public void AddEffectOnKeyPress(LayerEffect effect)
