@@ -28,7 +28,7 @@ namespace AdvancedChromaConfigurator.UserControls
 
         static RzSpinnerControl()
         {
-            NumberFormatInfo decimalNumberFormatInfo = new NumberFormatInfo();
+            NumberFormatInfo decimalNumberFormatInfo = CultureInfo.CurrentCulture.NumberFormat;
             _DecimalSeparator = decimalNumberFormatInfo.NumberDecimalSeparator;
         }
 
