@@ -194,6 +194,9 @@ namespace AdvancedChromaConfigurator.LayerPanels {
 
 				selectorDuration.Value = dur;
 			}
+			else {
+				selectorDuration.IsNullPropertyValue = true;
+			}
 
 			if (_ActiveIndicator == null) {
 				_ActiveIndicator = this.selectorFirst;
