@@ -253,11 +253,13 @@ namespace AdvancedChromaConfigurator.LayerPanels
 					{
 						RzLayerEffectBreathingProperties consolidatedresult = RzLayerEffectBreathingProperties.GetDefaults();
 						RzLayerEffectBreathingProperties firstgroup = (RzLayerEffectBreathingProperties)groups[0];
+						consolidatedresult.IsRandom.IsNullPropertyValue = firstgroup.IsRandom.IsNullPropertyValue;
+						consolidatedresult.IsRandom.Value = firstgroup.IsRandom.Value;
 						consolidatedresult.Color1.Copy(firstgroup.Color1);
 						consolidatedresult.Color2.Copy(firstgroup.Color2);
 						consolidatedresult.Duration = firstgroup.Duration;
 						consolidatedresult.Start = firstgroup.Start;
-						consolidatedresult.End = firstgroup.End;
+						consolidatedresult.End = new EndProperty(firstgroup.End.EndType, firstgroup.End.DoubleValue);
 
 						foreach (RzLayerEffectBreathingProperties group in groups)
 						{
@@ -270,6 +272,26 @@ namespace AdvancedChromaConfigurator.LayerPanels
 								if (!consolidatedresult.Color2.Equals(group.Color2))
 								{
 									consolidatedresult.Color2.IsNullPropertyValue = true;
+								}
+								if (!consolidatedresult.IsRandom.Equals(group.IsRandom))
+								{
+									consolidatedresult.IsRandom.IsNullPropertyValue = true;
+								}
+								if (consolidatedresult.Duration != group.Duration)
+								{
+									consolidatedresult.Duration = -1;
+								}
+								if (consolidatedresult.Start != group.Start)
+								{
+									consolidatedresult.Start = RzTriggerTypes.None;
+								}
+								if (consolidatedresult.End.EndType != group.End.EndType)
+								{
+									consolidatedresult.End = new EndProperty(RzEndTypes.NONE, 0);
+								}
+								else if (consolidatedresult.End.DoubleValue != group.End.DoubleValue)
+								{
+									consolidatedresult.End.DoubleValue = 0;
 								}
 							}
 						}
@@ -405,7 +427,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
 					consolidatedresult.Color2.Copy(firstgroup.Color2);
 					consolidatedresult.Duration = firstgroup.Duration;
 					consolidatedresult.Start = firstgroup.Start;
-					consolidatedresult.End = firstgroup.End;
+					consolidatedresult.End = new EndProperty(firstgroup.End.EndType, firstgroup.End.DoubleValue);
 
 					foreach (RzLayerEffectBreathingProperties group in groups)
 					{
