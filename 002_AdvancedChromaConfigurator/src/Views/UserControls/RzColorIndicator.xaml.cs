@@ -197,6 +197,7 @@ namespace AdvancedChromaConfigurator.UserControls
         {
             if (IsEnabled)
             {
+                btnMain.Foreground = this._Brush;
                 UpdateDisplayBasedOnIsNull();
             }
             else
