@@ -112,28 +112,23 @@ namespace AdvancedChromaConfigurator.UserControls
 
         private void UpdateSliderRanges()
         {
-            double firstoffset = 1;
-            double lastoffset = 0;
             for (int i = 1; i < _Sliders.Count - 1; i++)
             {
-                if (i == 1)
-                {
-                    firstoffset = _Sliders[i].Value;
-                }
-
                 _Sliders[i].SelectionStart = _Sliders[i - 1].Value + _SliderRangeOffset;
                 _Sliders[i].SelectionEnd = _Sliders[i + 1].Value - _SliderRangeOffset;
-                lastoffset = _Sliders[i].Value;
 
             }
 
-            _Sliders[0].SelectionStart = 0;
-            _Sliders[0].SelectionEnd = 1;
+            if (_Sliders.Count > 0)
+            {
+                _Sliders[0].SelectionStart = 0;
+                _Sliders[0].SelectionEnd = 1;
+            }
 
             if (_Sliders.Count > 1)
             {
-                _Sliders[0].SelectionEnd = firstoffset - _SliderRangeOffset;
-                _Sliders[_Sliders.Count - 1].SelectionStart = lastoffset + _SliderRangeOffset;
+                _Sliders[0].SelectionEnd = _Sliders[1].Value - _SliderRangeOffset;
+                _Sliders[_Sliders.Count - 1].SelectionStart = _Sliders[_Sliders.Count - 2].Value + _SliderRangeOffset;
                 _Sliders[_Sliders.Count - 1].SelectionEnd = 1;
             }
 
