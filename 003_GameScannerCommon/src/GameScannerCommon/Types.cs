@@ -210,8 +210,8 @@ namespace Ixtelin.GameScannerCommon
             }
             catch  (InvalidOperationException)
             {
-                // recurse again
-                return SerializeObject2Bytes(objType, obj);
+                // pass the error on to the caller
+                throw;
             }
         }
 
