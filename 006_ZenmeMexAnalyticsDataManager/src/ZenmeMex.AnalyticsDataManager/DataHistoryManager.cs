@@ -628,8 +628,8 @@ namespace PririDex
             {
                 try
                 {
-                    fsIn = new FileStream(todayPath, FileMode.Open);
-                    todayMap = (uint[,])formatter.Deserialize(fsIn);
+                    using (fsIn = new FileStream(todayPath, FileMode.Open))
+                        todayMap = (uint[,])formatter.Deserialize(fsIn);
                     fsIn.Close();
                 }
                 catch (System.Runtime.Serialization.SerializationException x)
@@ -678,8 +678,8 @@ namespace PririDex
                 {
                     try
                     {
-                        fsIn = new FileStream(lastSessionPath, FileMode.Open);
-                        lastSessionMap = (uint[,])formatter.Deserialize(fsIn);
+                        using (fsIn = new FileStream(lastSessionPath, FileMode.Open))
+                            lastSessionMap = (uint[,])formatter.Deserialize(fsIn);
                         fsIn.Close();
                     }
                     catch (System.Runtime.Serialization.SerializationException x)
@@ -859,8 +859,8 @@ namespace PririDex
             {
                 try
                 {
-                    fsIn = new FileStream(todayPath, FileMode.Open);
-                    todayMap = (uint[,])formatter.Deserialize(fsIn);
+                    using (fsIn = new FileStream(todayPath, FileMode.Open))
+                        todayMap = (uint[,])formatter.Deserialize(fsIn);
                     fsIn.Close();
                 }
                 catch (System.Runtime.Serialization.SerializationException x)
