@@ -196,8 +196,8 @@ namespace Ixtelin.GameScannerClient
         // Other weise, set the GSSIsUp to true and fire off the GSSStarted event
         // 
         private static volatile bool GSSIsUp = false;
-        private static volatile ServiceControllerStatus prevGSSStatus = ServiceControllerStatus.Stopped;
-        private static System.Timers.Timer HeartBeatTimer = null;
+        private volatile ServiceControllerStatus prevGSSStatus = ServiceControllerStatus.Stopped;
+        private System.Timers.Timer HeartBeatTimer = null;
         private void HeartBeatTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             ServiceControllerStatus status = ServiceControllerStatus.Stopped;
@@ -2376,8 +2376,16 @@ namespace Ixtelin.GameScannerClient
             else if (!string.IsNullOrEmpty(gs.LaunchUrl))
             {
                 LogMessage("RzGSC_LaunchGame", string.Format("launch (url) {0} : {1}", gs.LaunchUrl, launchParam));
-                Process.Start(new ProcessStartInfo(gs.LaunchUrl, launchParam) { UseShellExecute = true });
-                ret = true;
+                try
+                {
+                    Process.Start(new ProcessStartInfo(gs.LaunchUrl, launchParam) { UseShellExecute = true });
+                    ret = true;
+                }
+                catch (Exception e)
+                {
+                    LogMessage("RzGSC_LaunchGame", string.Format("Failed to launch {0} | Reason: {1}", gs.LaunchUrl, e.ToString()));
+                    ret = false;
+                }
             }
             else if (!string.IsNullOrEmpty(gs.LaunchExe) && File.Exists(gs.LaunchExe))
             {
