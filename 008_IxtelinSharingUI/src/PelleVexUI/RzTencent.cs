@@ -101,11 +101,11 @@ namespace Ixtelin.Sharing.UI.Wpf
         // Update token state depending on web page results
         public override void OnPageNavigated(IRzShareBrowser browser, Uri url)
         {
-            string urlStr = url.ToString().ToLower();
+            string urlStr = url.ToString();
 
-            if (urlStr.Contains("access_token=") == true)
+            if (urlStr.IndexOf("access_token=", StringComparison.OrdinalIgnoreCase) >= 0)
             {
-                int index = urlStr.IndexOf("access_token");
+                int index = urlStr.IndexOf("access_token", StringComparison.OrdinalIgnoreCase);
                 urlStr = urlStr.Substring(index);
 
                 string accessToken = System.Web.HttpUtility.ParseQueryString(urlStr).Get("access_token");
