@@ -80,7 +80,7 @@ namespace Ixtelin.Sharing.UI.Wpf
             if (_State == RzSharingStates.Connected)
             {
                 if (_TokenFile == null) { _TokenFile = new TokenFile(); }
-                if (String.IsNullOrEmpty(_TokenPath) == false && _TokenFile != null && File.Exists(_TokenPath) == false)
+                if (String.IsNullOrEmpty(_TokenPath) == false && _TokenFile != null)
                 {
                     Directory.CreateDirectory( Path.GetDirectoryName( _TokenPath ) );
                     TokenFile.Save(_TokenFile, _TokenPath);
