@@ -208,7 +208,10 @@ namespace ZenmeMex
                     {
                         using (var stream = httpresponse.GetResponseStream())
                         {
-                            var image = System.Drawing.Image.FromStream(stream);
+                            var memstream = new MemoryStream();
+                            stream.CopyTo(memstream);
+                            memstream.Position = 0;
+                            var image = System.Drawing.Image.FromStream(memstream);
                             if (image != null)
                             {
                                 if (image.Width > 0 && image.Height > 0)
