@@ -61,6 +61,9 @@ namespace ZenmeMex
         {
             RzHeatmapGenerator result = null;
             RzMultipleFileHeatmapGenerator group = null;
+
+            DeactivateAllGenerators();
+
             if (_OtherDevicesGenerators.ContainsKey(gi))
             {
                 group = _OtherDevicesGenerators[gi];
@@ -102,6 +105,9 @@ namespace ZenmeMex
         {
             RzHeatmapGenerator result = null;
             RzMultipleFileHeatmapGenerator group = null;
+
+            DeactivateAllGenerators();
+
             if (_AllDevicesGenerators.ContainsKey(gi))
             {
                 group = _AllDevicesGenerators[gi];
@@ -172,6 +178,16 @@ namespace ZenmeMex
         private void DeactivateAllGenerators()
         {
             foreach (RzMultipleFileHeatmapGenerator g in _AllGamesGenerators.Values)
+            {
+                g.Deactivate();
+            }
+
+            foreach (RzMultipleFileHeatmapGenerator g in _AllDevicesGenerators.Values)
+            {
+                g.Deactivate();
+            }
+
+            foreach (RzMultipleFileHeatmapGenerator g in _OtherDevicesGenerators.Values)
             {
                 g.Deactivate();
             }
