@@ -437,6 +437,9 @@ namespace ZenmeMex.UserControls
             return false;
         }
 
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         Image _kbImage = null;
         Image _kbImageChild = null;
         private bool LoadDefaultBitmap()
@@ -451,7 +454,16 @@ namespace ZenmeMex.UserControls
                 {
                     System.Drawing.Bitmap bmp = null;
                     bmp = new System.Drawing.Bitmap((string)_dd.ImagePath.imgPath);
-                    BitmapSource img = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bmp.GetHbitmap(), IntPtr.Zero, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromWidthAndHeight(bmp.Width, bmp.Height));
+                    IntPtr hBitmap = bmp.GetHbitmap();
+                    BitmapSource img;
+                    try
+                    {
+                        img = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromWidthAndHeight(bmp.Width, bmp.Height));
+                    }
+                    finally
+                    {
+                        DeleteObject(hBitmap);
+                    }
 
                     _kbImage = new Image();
                     _kbImage.Source = img;
