@@ -371,7 +371,7 @@ namespace ZenmeMex
             // 3. Synapse Integration may not have completed in time, causing items in Stats list to be incompletely updated
 
 
-            if (_Worker.IsBusy) { return; }
+            if (_Worker.IsBusy || ((_WorkerReload != null) && _WorkerReload.IsBusy)) { return; }
 
             Mouse.OverrideCursor = Cursors.Wait;
             SetBusy(true, true);
@@ -413,7 +413,7 @@ namespace ZenmeMex
 
             try
             {
-                if ((_WorkerReload == null) || !(_WorkerReload.IsBusy))
+                if (((_WorkerReload == null) || !(_WorkerReload.IsBusy)) && !(_Worker.IsBusy))
                 {
                     _WorkerReload = new System.ComponentModel.BackgroundWorker();
                     _WorkerReload.DoWork += new System.ComponentModel.DoWorkEventHandler(worker_ReloadData);
