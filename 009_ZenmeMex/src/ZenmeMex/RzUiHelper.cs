@@ -581,6 +581,9 @@ namespace ZenmeMex
             return rtnVal;
         }
 
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         public static BitmapSource LoadImageFromHBitmap(string filepath)
         {
             BitmapSource rtnVal = null;
@@ -589,9 +592,19 @@ namespace ZenmeMex
             {
                 System.Drawing.Bitmap bitmap = null;
                 
-                bitmap = new System.Drawing.Bitmap(filepath);
-                BitmapSource bs = Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(), IntPtr.Zero, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromWidthAndHeight(bitmap.Width, bitmap.Height));
-                rtnVal = bs;
+                using (bitmap = new System.Drawing.Bitmap(filepath))
+                {
+                    IntPtr hBitmap = bitmap.GetHbitmap();
+                    try
+                    {
+                        BitmapSource bs = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromWidthAndHeight(bitmap.Width, bitmap.Height));
+                        rtnVal = bs;
+                    }
+                    finally
+                    {
+                        DeleteObject(hBitmap);
+                    }
+                }
             }
 
 
