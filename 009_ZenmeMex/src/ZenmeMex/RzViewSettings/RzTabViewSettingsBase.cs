@@ -163,7 +163,7 @@ namespace ZenmeMex.Views
                 _image.EndInit();
 
                 _imgBackground.Source = _image;
-                _Cropper.imageFull.Source = _image;
+                _Cropper.imageFull.Source = RzViewHelper.ConvertBitmapTo96DPI(_image);
                 _IsDirtyBg = true;
                 _IsDirtyReset = false;
             }
