@@ -237,8 +237,10 @@ namespace ZenmeMex.Views {
       else {
         if (_ActiveMap != null) {
           RzMouseMapGenerator generator = _Factory.GetGenerator(_ActiveMap, game);
-          generator.ReloadMap();
-          ShowMapBasedOnProgress(generator);
+          if (generator != null) {
+            generator.ReloadMap();
+            ShowMapBasedOnProgress(generator);
+          }
         }
       }
     }
