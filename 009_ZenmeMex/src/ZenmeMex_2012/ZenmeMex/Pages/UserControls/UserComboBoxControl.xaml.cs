@@ -35,6 +35,12 @@ namespace ZenmeMex
 
             this._AvatarUrlPath = value;
 
+            this._AvatarImage.DownloadCompleted -= new EventHandler(avatarImage_DownloadCompleted);
+            this._AvatarImage.DownloadFailed -= new EventHandler<System.Windows.Media.ExceptionEventArgs>(avatarImage_DownloadFailed);
+            this._AvatarImage = new BitmapImage();
+            this._AvatarImage.DownloadCompleted += new EventHandler(avatarImage_DownloadCompleted);
+            this._AvatarImage.DownloadFailed += new EventHandler<System.Windows.Media.ExceptionEventArgs>(avatarImage_DownloadFailed);
+
             this._AvatarImage.BeginInit();
             this._AvatarImage.UriSource = new Uri(this._AvatarUrlPath);
             this._AvatarImage.EndInit();
