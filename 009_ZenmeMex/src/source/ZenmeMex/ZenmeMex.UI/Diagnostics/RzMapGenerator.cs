@@ -368,6 +368,7 @@ namespace ZenmeMex
 					if (hottest > 0)
 					{
 						RenderTargetBitmap outputmap = GenerateMapImage(0, starttime, heatpoints, hottest);
+						canceltoken.ThrowIfCancellationRequested();
 						SaveMapBitmapToFile(outputmap.Clone(), _OutputPath, hmap.DataTimeStamp);
 						outputmap = null;
 					}
@@ -412,6 +413,7 @@ namespace ZenmeMex
 				int lastprogress = 0;
 				foreach (MapDataHeatmap hmap in maps)
 				{
+					canceltoken.ThrowIfCancellationRequested();
 					double currentpoint = 0;
 					int progress = 0;
 					double totalprogresspercent = 100 / (double)maps.Count / (double)100;
@@ -468,6 +470,7 @@ namespace ZenmeMex
 					lastprogress += (int)(totalprogresspercent * 100);
 				}
 
+				canceltoken.ThrowIfCancellationRequested();
 				SaveMapBitmapToFile(outputmap.Clone(), cachepath, DateTime.MinValue);
 				gradientbrush = null;
 				outputmap = null;
@@ -554,6 +557,7 @@ namespace ZenmeMex
 				if(hottest > 0)
 				{
 					RenderTargetBitmap outputmap = GenerateMapImage(progress, starttime, toprocess, hottest);
+					canceltoken.ThrowIfCancellationRequested();
 					SaveMapBitmapToFile(outputmap.Clone(), _OutputPath, _LastGenerated);
 					outputmap = null;
 				}
@@ -612,6 +616,7 @@ namespace ZenmeMex
 				if(hottest > 0)
 				{
 					RenderTargetBitmap outputmap = GenerateMapImage(progress, starttime, heatpoints, hottest);
+					canceltoken.ThrowIfCancellationRequested();
 					SaveMapBitmapToFile(outputmap.Clone(), _OutputPath, _LastGenerated);
 					outputmap = null;
 				}
