@@ -346,7 +346,7 @@ namespace Ixtelin.DataTracking.Common
 		public static DeviceStats operator +(DeviceStats s1, DeviceStats s2)
 		{
 			DeviceStats answer = new DeviceStats();
-			if (s1.Stats == null)
+			if (s1 == null)
 			{
 				answer.AddStats(s2);
 			}
