@@ -92,8 +92,8 @@ namespace Ixtelin.DataTracking
                     XElement element = _xDoc.Descendants("KeyDist").First();
                     if (element != null)
                     {
-                        _keyDistanceData.KeyTravel = (double)element.Attribute("KTravel");
-                        _keyDistanceData.PeakForce = (double)element.Attribute("PF");
+                        _keyDistanceData.KeyTravel = (double?)element.Attribute("KTravel") ?? _keyDistanceData.KeyTravel;
+                        _keyDistanceData.PeakForce = (double?)element.Attribute("PF") ?? _keyDistanceData.PeakForce;
                     }
                 }
                 // Store Scroll Wheel
@@ -102,8 +102,8 @@ namespace Ixtelin.DataTracking
                     XElement element = _xDoc.Descendants("ScrWhl").First();
                     if (element != null)
                     {
-                        _scrollWheelData.diameter = (double)element.Attribute("Dia");
-                        _scrollWheelData.clicksPerRevolution = (int)element.Attribute("CPR");
+                        _scrollWheelData.diameter = (double?)element.Attribute("Dia") ?? _scrollWheelData.diameter;
+                        _scrollWheelData.clicksPerRevolution = (int?)element.Attribute("CPR") ?? _scrollWheelData.clicksPerRevolution;
                     }
                 }
                 
