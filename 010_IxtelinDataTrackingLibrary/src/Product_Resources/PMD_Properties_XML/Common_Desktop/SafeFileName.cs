@@ -73,6 +73,11 @@ namespace Ixtelin.DataTracking.Common.Utils
                 return filenameweithoutext.Remove(filenameweithoutext.LastIndexOf(FileDefinitions.LASTSESSIONSUFFIX), FileDefinitions.LASTSESSIONSUFFIX.Length);
             }
 
+            if (filenameweithoutext.EndsWith(FileDefinitions.ALLTIMESUFFIX))
+            {
+                return filenameweithoutext.Remove(filenameweithoutext.LastIndexOf(FileDefinitions.ALLTIMESUFFIX), FileDefinitions.ALLTIMESUFFIX.Length);
+            }
+
             return filenameweithoutext;
         }
 
