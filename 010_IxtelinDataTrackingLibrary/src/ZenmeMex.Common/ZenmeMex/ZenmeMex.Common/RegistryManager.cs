@@ -115,6 +115,7 @@ namespace Ixtelin.DataTracking.Common
                 {
                     rk.SetValue(valuename, value);
                     rk.Close();
+                    return true;
                 }
             }
             catch(Exception e)
