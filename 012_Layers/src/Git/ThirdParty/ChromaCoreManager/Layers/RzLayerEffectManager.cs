@@ -596,7 +596,7 @@ namespace Ixtelin.ChromaCoreManager.Layers
             // Prepare list of file paths.
             foreach (string name in zip.EntryFileNames)
             {
-              packagefiles.Add(Path.Combine(tempFolder, name));
+              packagefiles.Add(Path.Combine(tempFolder, Path.GetFileName(name)));
             }
 
           }
