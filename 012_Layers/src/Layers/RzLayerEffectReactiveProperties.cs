@@ -71,7 +71,7 @@ namespace Ixtelin.ChromaCoreManager.Layers
                 }
             }
             //duration
-            val1 = group.Descendants(XMLDefines.XMLE_DURATION).First();
+            val1 = group.Descendants(XMLDefines.XMLE_DURATION).FirstOrDefault();
             this.Duration = RzConverter.SafeStringToDouble(((val1 != null) ? val1.Value : ""), 10.0f); 
         }
 
