@@ -107,10 +107,10 @@ namespace Ixtelin.ChromaCoreManager.Layers
             val1 = group.Descendants(XMLDefines.XMLE_PATTERN).First();
             this.PatternId = val1.ShallowValue().Trim();
             //duration
-            val1 = group.Descendants(XMLDefines.XMLE_DURATION).First();
+            val1 = group.Descendants(XMLDefines.XMLE_DURATION).FirstOrDefault();
             this.Duration = RzConverter.SafeStringToDouble(((val1 != null) ? val1.Value : ""), 10.0f); 
             //mode
-            val1 = group.Descendants(XMLDefines.XMLE_MODE).First();
+            val1 = group.Descendants(XMLDefines.XMLE_MODE).FirstOrDefault();
             this.mode = RzConverter.SafeStringToDouble(((val1 != null) ? val1.Value : ""), 0.0f); 
         }
 
