@@ -209,19 +209,19 @@ namespace Ixtelin.ChromaCoreManager.Layers
             val1 = group.Descendants(XMLDefines.XMLE_PATTERN).First();
             this.PatternId = val1.ShallowValue().Trim();
             //width
-            val1 = group.Descendants(XMLDefines.XMLE_WIDTH).First();
+            val1 = group.Descendants(XMLDefines.XMLE_WIDTH).FirstOrDefault();
             this.Width = RzConverter.SafeStringToDouble(((val1 != null) ? val1.Value : ""), 100.0f); 
             //speed
-            val1 = group.Descendants(XMLDefines.XMLE_SPEED).First();
+            val1 = group.Descendants(XMLDefines.XMLE_SPEED).FirstOrDefault();
             this.Speed = RzConverter.SafeStringToDouble(((val1 != null) ? val1.Value : ""), 10.0f); 
             //pause
-            val1 = group.Descendants(XMLDefines.XMLE_PAUSE).First();
+            val1 = group.Descendants(XMLDefines.XMLE_PAUSE).FirstOrDefault();
             this.Pause = RzConverter.SafeStringToDouble(((val1 != null) ? val1.Value : ""), 1000.0f); 
             //start
-            val1 = group.Descendants(XMLDefines.XMLE_TRIGGER).First();
+            val1 = group.Descendants(XMLDefines.XMLE_TRIGGER).FirstOrDefault();
             this.Start = RzConverter.ToTriggerTypes(((val1 != null) ? val1.Value : "")); 
             //end
-            val1 = group.Descendants(XMLDefines.XMLE_END).First();
+            val1 = group.Descendants(XMLDefines.XMLE_END).FirstOrDefault();
             this.End = RzConverter.ToEndProperty(val1);
         }
 
