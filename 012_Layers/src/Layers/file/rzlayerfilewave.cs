@@ -205,22 +205,22 @@ namespace Ixtelin.ChromaCoreManager.Layers
             el = group.Descendants(XMLDefines.XMLE_PATTERN).First();
             PatternId = el.ShallowValue().Trim();
 
-            el = group.Descendants(XMLDefines.XMLE_WIDTH).First();
+            el = group.Descendants(XMLDefines.XMLE_WIDTH).FirstOrDefault();
             Width = RzConverter.SafeStringToDouble((el != null) ? el.Value : "", 100);
 
-            el = group.Descendants(XMLDefines.XMLE_SPEED).First();
+            el = group.Descendants(XMLDefines.XMLE_SPEED).FirstOrDefault();
             Speed = RzConverter.SafeStringToDouble((el != null) ? el.Value : "", 10);
 
-            el = group.Descendants(XMLDefines.XMLE_PAUSE).First();
+            el = group.Descendants(XMLDefines.XMLE_PAUSE).FirstOrDefault();
             Pause = RzConverter.SafeStringToDouble((el != null) ? el.Value : "", 1000);
 
-            el = group.Descendants(XMLDefines.XMLE_ANGLE).First();
+            el = group.Descendants(XMLDefines.XMLE_ANGLE).FirstOrDefault();
             Angle = RzConverter.SafeStringToDouble((el != null) ? el.Value : "", 0);
 
-            el = group.Descendants(XMLDefines.XMLE_SPLIT).First();
+            el = group.Descendants(XMLDefines.XMLE_SPLIT).FirstOrDefault();
             Split = new RzNullableBool(RzConverter.ToBool((el != null) ? el.Value : ""));
 
-            el = group.Descendants(XMLDefines.XMLE_TRIGGER).First();
+            el = group.Descendants(XMLDefines.XMLE_TRIGGER).FirstOrDefault();
             Start = RzConverter.ToTriggerTypes((el != null) ? el.Value : "");
 
             el = group.Descendants(XMLDefines.XMLE_END).First();
