@@ -60,7 +60,7 @@ namespace ObvaNo
 			}
 		}
 
-		private bool m_monitorDpiAware;
+		private static bool m_monitorDpiAware;
 
 		private static NLog.Logger logger = NLog.LogManager.GetLogger("Cef");
 
