@@ -7,7 +7,7 @@ using System.Threading;
 namespace CrtImplementationDetails
 {
     [Serializable]
-    internal class OpenMPWithMultipleAppdomainsException : Exception
+    internal class OpenMPWithMultipleAppdomainsException : System.Exception
     {
         protected OpenMPWithMultipleAppdomainsException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
             : base(info, context)
