@@ -437,9 +437,6 @@ namespace ZenmeMex.UserControls
             return false;
         }
 
-        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
-        private static extern bool DeleteObject(IntPtr hObject);
-
         Image _kbImage = null;
         Image _kbImageChild = null;
         private bool LoadDefaultBitmap()
@@ -462,7 +459,7 @@ namespace ZenmeMex.UserControls
                     }
                     finally
                     {
-                        DeleteObject(hBitmap);
+                        RzUiHelper.DeleteObject(hBitmap);
                     }
 
                     _kbImage = new Image();

@@ -582,7 +582,7 @@ namespace ZenmeMex
         }
 
         [System.Runtime.InteropServices.DllImport("gdi32.dll")]
-        private static extern bool DeleteObject(IntPtr hObject);
+        internal static extern bool DeleteObject(IntPtr hObject);
 
         public static BitmapSource LoadImageFromHBitmap(string filepath)
         {
