@@ -190,8 +190,8 @@ namespace ZenmeMex.Views
             string ImageFile = RzUiHelper.GetOriginalFileName(_View.BackgroundImagePath);
             if (!File.Exists(ImageFile))
             { 
-                RzUiHelper.SaveAsImage(_View.imgBackground, ImageFile);
-                Cropper.imageFull.Source = RzViewHelper.ConvertBitmapTo96DPI(_View.imgBackground.Source as BitmapImage);
+                RzUiHelper.SaveAsImage(imgBackground, ImageFile);
+                Cropper.imageFull.Source = RzViewHelper.ConvertBitmapTo96DPI(imgBackground.Source as BitmapImage);
             }
             else
             {
