@@ -333,7 +333,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
                         prop.Speed = referenceGroup.Speed;
                         prop.Pause = referenceGroup.Pause;
                         prop.Start = referenceGroup.Start;
-                        prop.End = referenceGroup.End;
+                        prop.End = new EndProperty(referenceGroup.End.EndType, referenceGroup.End.DoubleValue);
 
 
                         foreach (RzLayerEffectRippleProperties group in groups)

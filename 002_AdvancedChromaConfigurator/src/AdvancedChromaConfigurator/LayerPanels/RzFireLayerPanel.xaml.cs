@@ -354,11 +354,13 @@ namespace AdvancedChromaConfigurator.LayerPanels
                     {
                         RzLayerEffectFireProperties aggregateFieldValues = RzLayerEffectFireProperties.GetDefaults();
                         RzLayerEffectFireProperties firstItem = (RzLayerEffectFireProperties)groups[0];
+                        aggregateFieldValues.IsRandom.IsNullPropertyValue = firstItem.IsRandom.IsNullPropertyValue;
+                        aggregateFieldValues.IsRandom.Value = firstItem.IsRandom.Value;
                         aggregateFieldValues.Color1.Copy(firstItem.Color1);
                         aggregateFieldValues.Color2.Copy(firstItem.Color2);
                         aggregateFieldValues.Duration = firstItem.Duration;
                         aggregateFieldValues.Start = firstItem.Start;
-                        aggregateFieldValues.End = firstItem.End;
+                        aggregateFieldValues.End = new EndProperty(firstItem.End.EndType, firstItem.End.DoubleValue);
 
                         foreach (RzLayerEffectFireProperties effect in groups)
                         {
@@ -371,6 +373,26 @@ namespace AdvancedChromaConfigurator.LayerPanels
                             if (!aggregateFieldValues.Color2.Equals(effect.Color2))
                             {
                                 aggregateFieldValues.Color2.IsNullPropertyValue = true;
+                            }
+                            if (!aggregateFieldValues.IsRandom.Equals(effect.IsRandom))
+                            {
+                                aggregateFieldValues.IsRandom.IsNullPropertyValue = true;
+                            }
+                            if (aggregateFieldValues.Duration != effect.Duration)
+                            {
+                                aggregateFieldValues.Duration = -1;
+                            }
+                            if (aggregateFieldValues.Start != effect.Start)
+                            {
+                                aggregateFieldValues.Start = RzTriggerTypes.None;
+                            }
+                            if (aggregateFieldValues.End.EndType != effect.End.EndType)
+                            {
+                                aggregateFieldValues.End = new EndProperty(RzEndTypes.NONE, 0);
+                            }
+                            else if (aggregateFieldValues.End.DoubleValue != effect.End.DoubleValue)
+                            {
+                                aggregateFieldValues.End.DoubleValue = 0;
                             }
                         }
                         UpdateUiDisplay(aggregateFieldValues);
@@ -543,7 +565,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
                     activegroup.Color2.Copy(first.Color2);
                     activegroup.Duration = first.Duration;
                     activegroup.Start = first.Start;
-                    activegroup.End = first.End;
+                    activegroup.End = new EndProperty(first.End.EndType, first.End.DoubleValue);
 
                     foreach (RzLayerEffectFireProperties group in groups)
                     {

@@ -380,7 +380,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
                     finalSettings.Split = tempSettings.Split;
                     finalSettings.Angle = tempSettings.Angle;
                     finalSettings.Start = tempSettings.Start;
-                    finalSettings.End = tempSettings.End;
+                    finalSettings.End = new EndProperty(tempSettings.End.EndType, tempSettings.End.DoubleValue);
 
                     foreach (RzLayerEffectWaveProperties setting in groups)
                     {

@@ -253,7 +253,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
                     combinedproperty.Speed = basegroup.Speed;
                     combinedproperty.Pause = basegroup.Pause;
                     combinedproperty.Start = basegroup.Start;
-                    combinedproperty.End = basegroup.End;
+                    combinedproperty.End = new EndProperty(basegroup.End.EndType, basegroup.End.DoubleValue);
                     combinedproperty.Duration = basegroup.Duration;
                     combinedproperty.mode = basegroup.mode;
 
