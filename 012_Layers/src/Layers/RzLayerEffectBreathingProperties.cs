@@ -90,10 +90,10 @@ namespace Ixtelin.ChromaCoreManager.Layers
             }
 
             //duration
-            val1 = group.Descendants(XMLDefines.XMLE_DURATION).First();
+            val1 = group.Descendants(XMLDefines.XMLE_DURATION).FirstOrDefault();
             this.Duration = RzConverter.SafeStringToDouble(((val1 != null) ? val1.Value : ""), 10.0f); 
             //start
-            val1 = group.Descendants(XMLDefines.XMLE_TRIGGER).First();
+            val1 = group.Descendants(XMLDefines.XMLE_TRIGGER).FirstOrDefault();
             this.Start = RzConverter.ToTriggerTypes(((val1 != null) ? val1.Value : "")); 
             //end
             val1 = group.Descendants(XMLDefines.XMLE_END).First();
