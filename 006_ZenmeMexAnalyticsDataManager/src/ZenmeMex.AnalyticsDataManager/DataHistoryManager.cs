@@ -593,8 +593,8 @@ namespace PririDex
 
             try
             {
-                fsIn = new FileStream(cachePath, FileMode.Open);
-                cacheMap = (uint[,])formatter.Deserialize(fsIn);
+                using (fsIn = new FileStream(cachePath, FileMode.Open))
+                    cacheMap = (uint[,])formatter.Deserialize(fsIn);
                 fsIn.Close();
             }
             catch (System.Runtime.Serialization.SerializationException x)
@@ -607,8 +607,8 @@ namespace PririDex
             {
                 try
                 {
-                    fsIn = new FileStream(allTimePath, FileMode.Open);
-                    allTimeMap = (uint[,])formatter.Deserialize(fsIn);
+                    using (fsIn = new FileStream(allTimePath, FileMode.Open))
+                        allTimeMap = (uint[,])formatter.Deserialize(fsIn);
                     fsIn.Close();
                 }
                 catch (System.Runtime.Serialization.SerializationException x)
@@ -648,8 +648,8 @@ namespace PririDex
             {
                 try
                 {
-                    fsIn = new FileStream(weekPath, FileMode.Open);
-                    weekMap = (uint[,])formatter.Deserialize(fsIn);
+                    using (fsIn = new FileStream(weekPath, FileMode.Open))
+                        weekMap = (uint[,])formatter.Deserialize(fsIn);
                     fsIn.Close();
                 }
                 catch (System.Runtime.Serialization.SerializationException x)
@@ -825,8 +825,8 @@ namespace PririDex
 
             try
             {
-                fsIn = new FileStream(cachePath, FileMode.Open);
-                cacheMap = (uint[,])formatter.Deserialize(fsIn);
+                using (fsIn = new FileStream(cachePath, FileMode.Open))
+                    cacheMap = (uint[,])formatter.Deserialize(fsIn);
                 fsIn.Close();
             }
             catch (System.Runtime.Serialization.SerializationException x)
@@ -839,8 +839,8 @@ namespace PririDex
             {
                 try
                 {
-                    fsIn = new FileStream(allTimePath, FileMode.Open);
-                    allTimeMap = (uint[,])formatter.Deserialize(fsIn);
+                    using (fsIn = new FileStream(allTimePath, FileMode.Open))
+                        allTimeMap = (uint[,])formatter.Deserialize(fsIn);
                     fsIn.Close();
                 }
                 catch (System.Runtime.Serialization.SerializationException x)
@@ -879,8 +879,8 @@ namespace PririDex
             {
                 try
                 {
-                    fsIn = new FileStream(weekPath, FileMode.Open);
-                    weekMap = (uint[,])formatter.Deserialize(fsIn);
+                    using (fsIn = new FileStream(weekPath, FileMode.Open))
+                        weekMap = (uint[,])formatter.Deserialize(fsIn);
                     fsIn.Close();
                 }
                 catch (System.Runtime.Serialization.SerializationException x)
@@ -910,8 +910,8 @@ namespace PririDex
                 {
                     try
                     {
-                        fsIn = new FileStream(lastSessionPath, FileMode.Open);
-                        lastSessionMap = (uint[,])formatter.Deserialize(fsIn);
+                        using (fsIn = new FileStream(lastSessionPath, FileMode.Open))
+                            lastSessionMap = (uint[,])formatter.Deserialize(fsIn);
                         fsIn.Close();
                     }
                     catch
