@@ -56,7 +56,7 @@ namespace SharingNetworks
             return new[] { t, s };
         }
 
-        private string NewToken() { lock (this) { return Convert.ToHexString(RandomNumberGenerator.GetBytes(8)).ToLowerInvariant() + (++_Counter); } }
+        private string NewToken() { lock (this) { return Convert.ToHexString(RandomNumberGenerator.GetBytes(8)) + (++_Counter); } }
 
         private void Serve()
         {

@@ -152,6 +152,15 @@ namespace Program.Tests.ChromaCore
             {
                 Assert.Equal(new[] { 0.0, 1.0 }, ((RzLayerFileWave)back).CustomPattern.Stops.Select(s => s.Stop));
             }
+
+            // a group saved without the elements that have defaults (an older file) still loads
+            string[] optional = { XMLDefines.XMLE_DURATION, XMLDefines.XMLE_WIDTH, XMLDefines.XMLE_SPEED, XMLDefines.XMLE_PAUSE,
+                XMLDefines.XMLE_ANGLE, XMLDefines.XMLE_SPLIT, XMLDefines.XMLE_TRIGGER, XMLDefines.XMLE_MODE };
+            doc.Root.Descendants().Where(e => optional.Contains(e.Name.LocalName)).Remove();
+            back = manager.GenerateNewLayer(type);
+            back.Load(doc);
+            groups = ((System.Collections.IEnumerable)back.GetType().GetProperty("Groups").GetValue(back)).Cast<RzLayerEffectProperties>().ToList();
+            Assert.Equal(Key(2, 3), groups.Single().Keys.Single().Matrix);
         }
 
         [Fact]
@@ -271,6 +280,18 @@ namespace Program.Tests.ChromaCore
             m.ImportDeviceList.Remove("515");
             Assert.Null(lm.ImportLayerFiles(package));
             Assert.Equal(4, lm.Items.Count);
+
+            // a package whose files stand in a folder
+            m.ImportDeviceList.Add("515");
+            string foldered = Path.Combine(_data, "foldered.razerchroma");
+            using (ZipArchive from = ZipFile.OpenRead(package), to = ZipFile.Open(foldered, ZipArchiveMode.Create))
+            {
+                foreach (ZipArchiveEntry entry in from.Entries)
+                {
+                    using (Stream source = entry.Open(), target = to.CreateEntry("layers/" + entry.Name).Open()) { source.CopyTo(target); }
+                }
+            }
+            Assert.Equal(2, lm.ImportLayerFiles(foldered).Count);
         }
 
         [Fact]

@@ -91,6 +91,12 @@ namespace Program.Tests.DataTracking
             Assert.Equal(45, prop.GetKeyDistanceData().PeakForce);
             Assert.False(new PropParser().Load(_dev, "517"));
 
+            // a key distance or scroll wheel without one of its attributes still lets the key list load
+            new XDocument(new XElement("Device", new XElement("KeyDist", new XAttribute("KTravel", "2")), new XElement("ScrWhl"),
+                new XElement("KEYLIST", new XElement("KEY", new XAttribute("name", "B"), new XAttribute("id", "070005"))))).Save(Path.Combine(xmlDir, "518_prop.xml"));
+            Assert.True(prop.Load(_dev, "518"));
+            Assert.Equal("B", prop.GetSupported_DKM_as_KEY("070005").name);
+
             StatsData stats = new StatsData { DeviceName = _dev, PID = 516 };      // the setters load the properties
             Assert.Equal(30, stats.ScrollWheelData.diameter);
             Assert.Equal(3.5, stats.KeyDistanceData.KeyTravel);

@@ -113,6 +113,11 @@ namespace Program.Tests.GameScannerClient
             Assert.Equal(GameScannerErrorCode.GS_SUCCESS, m_client.RzGSC_ConfigSetUniqueUserID(AppName.Emily, "other-user"));
             Assert.Contains(m_client.RzGSC_GetUserGameList(), s => s.EntryGUID == sig.EntryGUID);
             Assert.Equal(GameScannerErrorCode.GS_SUCCESS, m_client.RzGSC_ConfigSetUniqueUserID(AppName.Emily, "tester"));
+
+            // the second client of the process checks the service each second too
+            ManualResetEventSlim beat = new ManualResetEventSlim();
+            other.RGSSC_HeartBeat += (s, e) => beat.Set();
+            Assert.True(beat.Wait(5000));
         }
 
         [Fact]
@@ -360,6 +365,8 @@ namespace Program.Tests.GameScannerClient
             try
             {
                 Assert.True(m_client.RzGSC_LaunchGame(new GameSignature { EntryGUID = Guid.NewGuid(), DisplayName = "Portal 2", LaunchUrl = "steam://rungameid/620" }));
+                Environment.SetEnvironmentVariable("PATH", TempDir()); // nothing opens the address
+                Assert.False(m_client.RzGSC_LaunchGame(new GameSignature { EntryGUID = Guid.NewGuid(), DisplayName = "Portal 2", LaunchUrl = "steam://rungameid/620" }));
             }
             finally
             {
