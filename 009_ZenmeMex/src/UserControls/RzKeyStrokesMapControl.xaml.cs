@@ -563,7 +563,7 @@ namespace ZenmeMex.UserControls
 
             string valueText, unitText;
 
-            RzUiHelper.cmToWhateverIsNecessary(keyDist_meter.ToString(), out valueText, out unitText, _isMetric);
+            RzUiHelper.ConvertCmToDisplayUnit(keyDist_meter.ToString(), out valueText, out unitText, _isMetric);
             if (double.TryParse(valueText, out keyDist_meter))
             {
                 return System.Math.Round(keyDist_meter, 2).ToString() + unitText;

@@ -43,7 +43,7 @@ namespace ZenmeMex.UserControls
                 if (DesignerProperties.GetIsInDesignMode(this) == false)
                 {
                     string stringValue, unit;
-                    RzUiHelper.cmToWhateverIsNecessary(value, out stringValue, out unit, _isMetric);
+                    RzUiHelper.ConvertCmToDisplayUnit(value, out stringValue, out unit, _isMetric);
 
                     switch (_Mode)
                     {

@@ -387,8 +387,8 @@ namespace ZenmeMex
             ddAll.Name = LocalizationManager.ResourceManager.GetString("OTHERS");
 
             // Create game descriptor for game all-game selector
-            GameItem ggii = GameItem.GetGameItemForAllGames();
-            ggii.DisplayName = LocalizationManager.ResourceManager.GetString("ALL_GAMES");
+            GameItem allGamesItem = GameItem.GetGameItemForAllGames();
+            allGamesItem.DisplayName = LocalizationManager.ResourceManager.GetString("ALL_GAMES");
 
             try
             {
@@ -1136,10 +1136,10 @@ namespace ZenmeMex
             LocalizationManager.UICulture = new CultureInfo(rm.GetSynapseLanguageValue());
             
             // Update "All Games", which is a hardcoded string
-            GameItem ggii = GameItem.GetGameItemForAllGames();
-            if (ggii != null) 
+            GameItem allGamesItem = GameItem.GetGameItemForAllGames();
+            if (allGamesItem != null) 
             {
-                ggii.DisplayName = LocalizationManager.ResourceManager.GetString("ALL_GAMES");
+                allGamesItem.DisplayName = LocalizationManager.ResourceManager.GetString("ALL_GAMES");
 
                 if (_GameSelectorItems.Count() > 0)
                 {
@@ -1149,8 +1149,8 @@ namespace ZenmeMex
                     {
                         if (allgames.IsAllGames)
                         {
-                            allgames.GameId.Name = ggii.DisplayName;
-                            allgames.Title = ggii.DisplayName;
+                            allgames.GameId.Name = allGamesItem.DisplayName;
+                            allgames.Title = allGamesItem.DisplayName;
                         }
                     }
                 }

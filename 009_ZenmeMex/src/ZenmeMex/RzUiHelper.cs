@@ -653,7 +653,7 @@ namespace ZenmeMex
             }
         }
 
-        public static void cmToWhateverIsNecessary(string cmAsString, out string convertedValueAsString, out string unit, bool isMetric)
+        public static void ConvertCmToDisplayUnit(string cmAsString, out string convertedValueAsString, out string unit, bool isMetric)
         {
             unit = "";
             convertedValueAsString = "0";

@@ -170,7 +170,7 @@ namespace ZenmeMex.UserControls
             {
                 string dist;
                 string unit;
-                RzUiHelper.cmToWhateverIsNecessary(value, out dist, out unit, _isMetric);
+                RzUiHelper.ConvertCmToDisplayUnit(value, out dist, out unit, _isMetric);
 
                 zenmeMexDistance.RzStatValue = dist;
                 zenmeMexDistance.RzStatName = txtLabelDistance.Text + unit;
@@ -188,7 +188,7 @@ namespace ZenmeMex.UserControls
             {
                 string dist;
                 string unit;
-                RzUiHelper.cmToWhateverIsNecessary(value, out dist, out unit, _isMetric);
+                RzUiHelper.ConvertCmToDisplayUnit(value, out dist, out unit, _isMetric);
 
                 zenmeMexKeystrokeDistance.RzStatValue = dist;
                 zenmeMexKeystrokeDistance.RzStatName = txtLabelKeystrokeDistance.Text + unit;
@@ -216,7 +216,7 @@ namespace ZenmeMex.UserControls
             {
                 string dist;
                 string unit;
-                RzUiHelper.cmToWhateverIsNecessary(value, out dist, out unit, _isMetric);
+                RzUiHelper.ConvertCmToDisplayUnit(value, out dist, out unit, _isMetric);
 
                 zenmeMexMousewheel.RzStatValue = dist;
                 zenmeMexMousewheel.RzStatName = txtLabelMouseWheel.Text + unit;

@@ -69,15 +69,15 @@ namespace ZenmeMex
             try
             {
                 //Check the validity of the parameters
-                var availatar = !string.IsNullOrEmpty(avatarpath);
-                var avbackground = !string.IsNullOrEmpty(backgroundpath);
+                var needsAvatar = !string.IsNullOrEmpty(avatarpath);
+                var needsBackground = !string.IsNullOrEmpty(backgroundpath);
 
                 //Check for qhether the file exist or not
-                availatar = availatar && !File.Exists(avatarpath);
-                avbackground = avbackground && !File.Exists(backgroundpath);
+                needsAvatar = needsAvatar && !File.Exists(avatarpath);
+                needsBackground = needsBackground && !File.Exists(backgroundpath);
 
                 //Download
-                if (availatar || avbackground)
+                if (needsAvatar || needsBackground)
                 {
                     //Fetch the xml first
                     var xmlurl = string.Format("{0}/{1}/{2}", _ServerUrl, guid, _GameInfoXml);
@@ -88,7 +88,7 @@ namespace ZenmeMex
                     {
                         //Update the avatar
                         System.Drawing.Image avimg = null;
-                        if (availatar)
+                        if (needsAvatar)
                         {
                             avimg = GetImageFromUrl(serverItem.cover_art);
                             if (avimg != null)
@@ -105,7 +105,7 @@ namespace ZenmeMex
 
                         //Udpate the background
                         System.Drawing.Image bgimg = null;
-                        if (avbackground)
+                        if (needsBackground)
                         {
                             bgimg = GetImageFromUrl(serverItem.screen_shot);
                             if (bgimg != null)
