@@ -59,26 +59,26 @@ namespace AdvancedChromaConfigurator
 
         private void stepShow_MouseEnter(object sender, MouseEventArgs e)
         {
-            Ellipse eclipse = (Ellipse)sender;
+            Ellipse ellipse = (Ellipse)sender;
             int index = getIndex(sender);
 
             if (index == pageNum)
             {
-                eclipse.Fill = new SolidColorBrush(Colors.Lime);
+                ellipse.Fill = new SolidColorBrush(Colors.Lime);
             }
             else
             {
-                eclipse.Fill = new SolidColorBrush(Colors.White);
+                ellipse.Fill = new SolidColorBrush(Colors.White);
             }
         }
         private void stepShow_MouseLeave(object sender, MouseEventArgs e)
         {
-            Ellipse eclipse = (Ellipse)sender;
+            Ellipse ellipse = (Ellipse)sender;
             int index = getIndex(sender);
 
             if (index != pageNum)
             {
-                eclipse.Fill = (SolidColorBrush)this.FindResource("solidWindowBorder");
+                ellipse.Fill = (SolidColorBrush)this.FindResource("solidWindowBorder");
             }
 
         }
@@ -86,8 +86,8 @@ namespace AdvancedChromaConfigurator
         private void stepShow_MouseDown(object sender, MouseButtonEventArgs e)
         {
             resetAll();
-            Ellipse eclipse = (Ellipse)sender;
-            int num = (int)Char.GetNumericValue(eclipse.Name.Last());
+            Ellipse ellipse = (Ellipse)sender;
+            int num = (int)Char.GetNumericValue(ellipse.Name.Last());
             showPage(num);
             pageNum = num;
         }
@@ -154,8 +154,8 @@ namespace AdvancedChromaConfigurator
         }
         private int getIndex(Object sender)
         {
-            Ellipse eclipse =  (Ellipse)sender;
-            int index = (int)Char.GetNumericValue(eclipse.Name.Last());
+            Ellipse ellipse =  (Ellipse)sender;
+            int index = (int)Char.GetNumericValue(ellipse.Name.Last());
             return index;
         }
     }

@@ -33,7 +33,7 @@ namespace AdvancedChromaConfigurator.UserControls
 
             this.Background = Brushes.Transparent;
 
-            TestHere.ColorValue = Colors.Red;
+            sampleIndicator.ColorValue = Colors.Red;
 
             StackPanelUnitHeight = 21;
 
@@ -41,11 +41,11 @@ namespace AdvancedChromaConfigurator.UserControls
 
             var blueRipple = GetRippleLayerEffect("#FF2300FD", "#FF7A0000");
 
-            var whatever = GetSpectrumCyclingEffect();
+            var spectrumCycling = GetSpectrumCyclingEffect();
 
             AddEffectOnKeyPress(blueRipple);
 
-            AddEffectOnAutomatic(whatever);
+            AddEffectOnAutomatic(spectrumCycling);
             
         }
 
