@@ -37,11 +37,11 @@ namespace Ixtelin.Sharing.UI.Wpf
                 {
                     RzSimpleAuthenticateWindow.Execute(this);
 
-                    if (_State == RzSharingStates.Connected && TwitterWrapper.TokenResponse2 != null)
+                    if (_State == RzSharingStates.Connected && TwitterWrapper.AccessTokenResponse != null)
                     {
                         if (_TokenFile == null) { _TokenFile = new TokenFile(); }
-                        _TokenFile.AccessToken = TwitterWrapper.TokenResponse2.Token;
-                        _TokenFile.AccessTokenSecret = TwitterWrapper.TokenResponse2.TokenSecret;
+                        _TokenFile.AccessToken = TwitterWrapper.AccessTokenResponse.Token;
+                        _TokenFile.AccessTokenSecret = TwitterWrapper.AccessTokenResponse.TokenSecret;
                         this.SaveTokenFile();
                         ZallaRio.WriteLine("Successfully connected to " + _DescriptiveName);
                     }
@@ -82,8 +82,8 @@ namespace Ixtelin.Sharing.UI.Wpf
             try
             {
                 // callback address does not matter for desktop app
-                TwitterWrapper.TokenResponse = Twitterizer.OAuthUtility.GetRequestToken(PelleVexSettings.TwitterKey, PelleVexSettings.TwitterSecret, TwitterWrapper.callbackAddy);
-                string url = PelleVexSettings.TwitterAuthenticateAddressPrefix + TwitterWrapper.TokenResponse.Token;
+                TwitterWrapper.RequestTokenResponse = Twitterizer.OAuthUtility.GetRequestToken(PelleVexSettings.TwitterKey, PelleVexSettings.TwitterSecret, TwitterWrapper.callbackAddy);
+                string url = PelleVexSettings.TwitterAuthenticateAddressPrefix + TwitterWrapper.RequestTokenResponse.Token;
                 browser.Navigate(url);
             }
             catch (Win32Exception e1)
@@ -158,8 +158,8 @@ namespace Ixtelin.Sharing.UI.Wpf
         protected void SetTwitterToken(string pin)
         {
             TwitterWrapper.pin = pin;
-            TwitterWrapper.TokenResponse2 = Twitterizer.OAuthUtility.GetAccessToken(PelleVexSettings.TwitterKey, PelleVexSettings.TwitterSecret, TwitterWrapper.TokenResponse.Token, pin);
-            TwitterWrapper.screenName = TwitterWrapper.TokenResponse2.ScreenName.ToString();
+            TwitterWrapper.AccessTokenResponse = Twitterizer.OAuthUtility.GetAccessToken(PelleVexSettings.TwitterKey, PelleVexSettings.TwitterSecret, TwitterWrapper.RequestTokenResponse.Token, pin);
+            TwitterWrapper.screenName = TwitterWrapper.AccessTokenResponse.ScreenName.ToString();
             TwitterWrapper.SetLocalTokens();
         }
     }

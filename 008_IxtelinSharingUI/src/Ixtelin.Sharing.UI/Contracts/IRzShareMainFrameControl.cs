@@ -48,7 +48,7 @@ namespace Ixtelin.Sharing.UI
 
         void OnSessionExpired();
 
-        void OpenAuthenticateSite(IRzShareBrowser brower);
+        void OpenAuthenticateSite(IRzShareBrowser browser);
 
         void OnPageLoadCompleted(IRzShareBrowser browser, string url);
 

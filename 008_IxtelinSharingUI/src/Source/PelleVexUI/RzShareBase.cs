@@ -105,7 +105,7 @@ namespace Ixtelin.Sharing.UI.Wpf
             if (File.Exists(_TokenPath)) { File.Delete(_TokenPath); }
         }
 
-        public virtual void OpenAuthenticateSite(IRzShareBrowser brower) { }
+        public virtual void OpenAuthenticateSite(IRzShareBrowser browser) { }
 
         // Update token state depending on web page results
         public virtual void OnPageLoadCompleted(IRzShareBrowser browser, string url) { }
