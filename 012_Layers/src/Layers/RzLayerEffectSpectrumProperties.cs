@@ -20,7 +20,7 @@ namespace Ixtelin.ChromaCoreManager.Layers
             return defaults;
         }
 
-        public static RzLayerEffectSpectrumProperties GetNulledValuePrdoperties()
+        public static RzLayerEffectSpectrumProperties GetNulledValueProperties()
         {
             RzLayerEffectSpectrumProperties NewItem = new RzLayerEffectSpectrumProperties();
             return NewItem;

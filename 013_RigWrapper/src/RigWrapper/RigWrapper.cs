@@ -25,7 +25,7 @@ namespace ObvaNo
         private IntPtr m_iconHandle = IntPtr.Zero;
         private string m_url;
         private bool m_containerRegistered = false;
-        private bool m_flashWinow = false;
+        private bool m_flashWindow = false;
         private bool m_focus = false;
         private UInt32 m_dpi = 0u;
         private string m_iconPath;
@@ -437,7 +437,7 @@ namespace ObvaNo
         {
             logger.Debug("RigWrapper[{0}]:OnSetFocus", _id);
             m_focus = true;
-            if (m_flashWinow)
+            if (m_flashWindow)
             {
                 FlashWindow(false);
             }

@@ -74,7 +74,7 @@ namespace ObvaNo
         public virtual void FlashWindow(bool flash)
         {
             logger.Debug("RigWrapper[{0}]:FlashWindow flash={1}", _id, flash);
-            m_flashWinow = flash;
+            m_flashWindow = flash;
 
             FLASHWINFO info = new FLASHWINFO();
             info.cbSize = (uint)sizeof(FLASHWINFO);

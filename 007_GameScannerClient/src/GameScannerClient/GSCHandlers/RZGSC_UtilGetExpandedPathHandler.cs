@@ -35,13 +35,13 @@ namespace Ixtelin.GameScannerClient
             {
                 using (BinaryWriter bw = new BinaryWriter(ms))
                 {
-                    byte[] orinalPathBytes = Encoding.Unicode.GetBytes(originalPath);
-                    UInt32 orinalPathLen = (UInt32)orinalPathBytes.Length;                    
+                    byte[] originalPathBytes = Encoding.Unicode.GetBytes(originalPath);
+                    UInt32 originalPathLen = (UInt32)originalPathBytes.Length;                    
                     
                     bw.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);                            // Write Request Type
                     bw.Write((UInt16)RzGSPacketCmdID.GS_UTIL_GETEXPANDEDPATH);             // Write Commnad Id
-                    bw.Write(orinalPathLen);                                           // Write length
-                    bw.Write(orinalPathBytes);                                         // Write file path
+                    bw.Write(originalPathLen);                                           // Write length
+                    bw.Write(originalPathBytes);                                         // Write file path
                 }
                 sendBytes = ms.ToArray();
             }

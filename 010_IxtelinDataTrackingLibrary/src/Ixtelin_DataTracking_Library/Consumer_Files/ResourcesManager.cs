@@ -28,11 +28,11 @@ namespace Ixtelin.DataTracking.Common
         /// All devices information file path
         /// Actually Available devices
         /// </summary>
-        static string _AvailableDevicsInfoFile = "";
+        static string _AvailableDevicesInfoFile = "";
         /// <summary>
         /// Local Xml file which lists out all connected devices,  additionally drivers should write there events here
         /// </summary>
-        static string _LocalDevicsInfoFile = "";
+        static string _LocalDevicesInfoFile = "";
         /// <summary>
         /// Descriptor XML fiule to access device speicifc driver written extra information: Like name of the supplementary file
         /// </summary>
@@ -50,8 +50,8 @@ namespace Ixtelin.DataTracking.Common
             _ResourcesFolder = "";
             _ResourcesDevicesFolder = "";
             _SynapseDevicesFolder = "";
-            _AvailableDevicsInfoFile = "";
-            _LocalDevicsInfoFile = "";
+            _AvailableDevicesInfoFile = "";
+            _LocalDevicesInfoFile = "";
             _DeviceInfoSupplementaryFile = "";
             _SupplementaryFolder = "";
 
@@ -70,7 +70,7 @@ namespace Ixtelin.DataTracking.Common
             // This is within Devices folder
             _DeviceInfoSupplementaryFile = Path.Combine(_ResourcesDevicesFolder, FileDefinitions.DEVICEINFOSUPPLEMENTARYXML);
             // This is within Devices folder
-            _LocalDevicsInfoFile = Path.Combine(_ResourcesDevicesFolder, FileDefinitions.DEVICEINFOXML);
+            _LocalDevicesInfoFile = Path.Combine(_ResourcesDevicesFolder, FileDefinitions.DEVICEINFOXML);
             // This is within Devices folder
             _SupplementaryFolder = Path.Combine(_ResourcesDevicesFolder, FileDefinitions.SUPPLEMENTARYFOLDERNAME);
 
@@ -80,11 +80,11 @@ namespace Ixtelin.DataTracking.Common
             // Check if this exists
             if (File.Exists(synapseDeviceInfoFile))
             {
-                _AvailableDevicsInfoFile = synapseDeviceInfoFile;
+                _AvailableDevicesInfoFile = synapseDeviceInfoFile;
             }
             else
             {
-                _AvailableDevicsInfoFile = _LocalDevicsInfoFile;
+                _AvailableDevicesInfoFile = _LocalDevicesInfoFile;
 
             }
         }
@@ -119,7 +119,7 @@ namespace Ixtelin.DataTracking.Common
         /// <returns></returns>
         public static string GetAvailableDeviceInfoFile()
         {
-            return _AvailableDevicsInfoFile;
+            return _AvailableDevicesInfoFile;
         }
         /// <summary>
         /// Get the file which has supplementary information for devices
@@ -135,7 +135,7 @@ namespace Ixtelin.DataTracking.Common
         /// <returns></returns>
         public static string GetLocalDeviceInfoFilePath()
         {
-            return _LocalDevicsInfoFile;
+            return _LocalDevicesInfoFile;
         }
         /// <summary>
         /// Get Supplementary folder

@@ -29,24 +29,24 @@ namespace Ixtelin.DataTracking.Common.Utils
 
         static public HistoryTypes GetFileHistoryType(String filepath)
         {
-            String filenameweithoutext = Path.GetFileNameWithoutExtension(filepath);
+            String fileNameWithoutExtension = Path.GetFileNameWithoutExtension(filepath);
 
-            if (filenameweithoutext.EndsWith(FileDefinitions.TODAYSUFFIX))
+            if (fileNameWithoutExtension.EndsWith(FileDefinitions.TODAYSUFFIX))
             {
                 return HistoryTypes.Today;
             }
 
-            if (filenameweithoutext.EndsWith(FileDefinitions.THISWEEKSUFFIX))
+            if (fileNameWithoutExtension.EndsWith(FileDefinitions.THISWEEKSUFFIX))
             {
                 return HistoryTypes.ThisWeek;
             }
 
-            if (filenameweithoutext.EndsWith(FileDefinitions.LASTSESSIONSUFFIX))
+            if (fileNameWithoutExtension.EndsWith(FileDefinitions.LASTSESSIONSUFFIX))
             {
                 return HistoryTypes.LastSession;
             }
 
-            if (filenameweithoutext.EndsWith(FileDefinitions.ALLTIMESUFFIX))
+            if (fileNameWithoutExtension.EndsWith(FileDefinitions.ALLTIMESUFFIX))
             {
                 return HistoryTypes.AllTime;
             }
@@ -56,29 +56,29 @@ namespace Ixtelin.DataTracking.Common.Utils
 
         static public String GetFileNameWithoutHistory(String filepath)
         {
-            String filenameweithoutext = Path.GetFileNameWithoutExtension(filepath);
+            String fileNameWithoutExtension = Path.GetFileNameWithoutExtension(filepath);
 
-            if (filenameweithoutext.EndsWith(FileDefinitions.TODAYSUFFIX))
+            if (fileNameWithoutExtension.EndsWith(FileDefinitions.TODAYSUFFIX))
             {
-                return filenameweithoutext.Remove(filenameweithoutext.LastIndexOf(FileDefinitions.TODAYSUFFIX), FileDefinitions.TODAYSUFFIX.Length);
+                return fileNameWithoutExtension.Remove(fileNameWithoutExtension.LastIndexOf(FileDefinitions.TODAYSUFFIX), FileDefinitions.TODAYSUFFIX.Length);
             }
 
-            if (filenameweithoutext.EndsWith(FileDefinitions.THISWEEKSUFFIX))
+            if (fileNameWithoutExtension.EndsWith(FileDefinitions.THISWEEKSUFFIX))
             {
-                return filenameweithoutext.Remove(filenameweithoutext.LastIndexOf(FileDefinitions.THISWEEKSUFFIX), FileDefinitions.THISWEEKSUFFIX.Length);
+                return fileNameWithoutExtension.Remove(fileNameWithoutExtension.LastIndexOf(FileDefinitions.THISWEEKSUFFIX), FileDefinitions.THISWEEKSUFFIX.Length);
             }
 
-            if (filenameweithoutext.EndsWith(FileDefinitions.LASTSESSIONSUFFIX))
+            if (fileNameWithoutExtension.EndsWith(FileDefinitions.LASTSESSIONSUFFIX))
             {
-                return filenameweithoutext.Remove(filenameweithoutext.LastIndexOf(FileDefinitions.LASTSESSIONSUFFIX), FileDefinitions.LASTSESSIONSUFFIX.Length);
+                return fileNameWithoutExtension.Remove(fileNameWithoutExtension.LastIndexOf(FileDefinitions.LASTSESSIONSUFFIX), FileDefinitions.LASTSESSIONSUFFIX.Length);
             }
 
-            if (filenameweithoutext.EndsWith(FileDefinitions.ALLTIMESUFFIX))
+            if (fileNameWithoutExtension.EndsWith(FileDefinitions.ALLTIMESUFFIX))
             {
-                return filenameweithoutext.Remove(filenameweithoutext.LastIndexOf(FileDefinitions.ALLTIMESUFFIX), FileDefinitions.ALLTIMESUFFIX.Length);
+                return fileNameWithoutExtension.Remove(fileNameWithoutExtension.LastIndexOf(FileDefinitions.ALLTIMESUFFIX), FileDefinitions.ALLTIMESUFFIX.Length);
             }
 
-            return filenameweithoutext;
+            return fileNameWithoutExtension;
         }
 
         /// <summary>
