@@ -29,7 +29,7 @@ namespace Ixtelin.GameScannerClient
 
                     writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
                     writer.Write((UInt16)RzGSPacketCmdID.GS_GET_USERTOTALPLAYEDTIME);
-                    writer.Write((UInt32)nDataLengthInBytes);
+                    writer.Write(nDataLengthInBytes);
                     writer.Write(data0);                    
                 }
 
@@ -41,11 +41,11 @@ namespace Ixtelin.GameScannerClient
 
         protected override int Deserialize(byte[] data)
         {
-            byte serviceType = data[0];
-            UInt16 packetCmdId = BitConverter.ToUInt16(data, 1);
-            uint nbytes = BitConverter.ToUInt32(data, 3);
+            byte serviceType = data[PKT_TYPE_LOC];
+            UInt16 packetCmdId = BitConverter.ToUInt16(data, PKT_CMDID_LOC);
+            uint nbytes = BitConverter.ToUInt32(data, PKT_LENGTH_LOC);
             
-            int resultPacket = BitConverter.ToInt32(data, 7);
+            int resultPacket = BitConverter.ToInt32(data, PKT_DATA_LOC);
 
             return resultPacket;
         }

@@ -30,7 +30,7 @@ namespace Ixtelin.GameScannerClient
 
                     writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
                     writer.Write((UInt16)RzGSPacketCmdID.GS_GET_WORKINGDIRECTORY);
-                    writer.Write((UInt32)nDataLengthInBytes);
+                    writer.Write(nDataLengthInBytes);
                     writer.Write(data0);                    
                 }
 
@@ -42,15 +42,15 @@ namespace Ixtelin.GameScannerClient
 
         protected override string Deserialize(byte[] data)
         {
-            byte serviceType = data[0];
-            UInt16 packetCmdId = BitConverter.ToUInt16(data, 1);
-            uint nbytes = BitConverter.ToUInt32(data, 3);
+            byte serviceType = data[PKT_TYPE_LOC];
+            UInt16 packetCmdId = BitConverter.ToUInt16(data, PKT_CMDID_LOC);
+            uint nbytes = BitConverter.ToUInt32(data, PKT_LENGTH_LOC);
             
             string resultPacket = "";
             if (nbytes > 0)
             {
                 byte[] result = new byte[nbytes];
-                System.Array.Copy(data, 7, result, 0, nbytes);
+                System.Array.Copy(data, PKT_DATA_LOC, result, 0, nbytes);
                 resultPacket = System.Text.Encoding.Unicode.GetString(result);
             }
 

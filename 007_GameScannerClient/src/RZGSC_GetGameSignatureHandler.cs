@@ -31,7 +31,7 @@ namespace Ixtelin.GameScannerClient
 
                     writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
                     writer.Write((UInt16)RzGSPacketCmdID.GS_GETGAMESIGNATURE);
-                    writer.Write((UInt32)nDataLengthInBytes);
+                    writer.Write(nDataLengthInBytes);
                     writer.Write(data0);                    
                 }
 
@@ -54,7 +54,7 @@ namespace Ixtelin.GameScannerClient
 
                     writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
                     writer.Write((UInt16)RzGSPacketCmdID.GS_GETGAMESIGNATURE);
-                    writer.Write((UInt32)nDataLengthInBytes);
+                    writer.Write(nDataLengthInBytes);
                     writer.Write(data0);
                 }
 
@@ -66,15 +66,15 @@ namespace Ixtelin.GameScannerClient
 
         protected override GameSignature Deserialize(byte[] data)
         {
-            byte serviceType = data[0];
-            UInt16 packetCmdId = BitConverter.ToUInt16(data, 1);
-            uint nbytes = BitConverter.ToUInt32(data, 3);
+            byte serviceType = data[PKT_TYPE_LOC];
+            UInt16 packetCmdId = BitConverter.ToUInt16(data, PKT_CMDID_LOC);
+            uint nbytes = BitConverter.ToUInt32(data, PKT_LENGTH_LOC);
 
             GameSignature resultPacket = new GameSignature();
             if (nbytes > 0)
             {
                 byte[] result = new byte[nbytes];
-                System.Array.Copy(data, 7, result, 0, nbytes);
+                System.Array.Copy(data, PKT_DATA_LOC, result, 0, nbytes);
 
                 List<GameSignature> gameSignatureList = (List<GameSignature>)Ixtelin.GameScannerCommon.Common.DeserializeBytes2Object(typeof(List<GameSignature>), result);
 

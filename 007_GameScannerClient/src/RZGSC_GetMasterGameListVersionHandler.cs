@@ -29,7 +29,7 @@ namespace Ixtelin.GameScannerClient
 
                     writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
                     writer.Write((UInt16)RzGSPacketCmdID.GS_GETMASTERGAMELISTVERSION);
-                    writer.Write((UInt32)nDataLengthInBytes);
+                    writer.Write(nDataLengthInBytes);
                 }
 
                 bytes = ms.ToArray();
@@ -40,11 +40,11 @@ namespace Ixtelin.GameScannerClient
 
         protected override string Deserialize(byte[] data)
         {
-            byte serviceType = data[0];
-            UInt16 packetCmdId = BitConverter.ToUInt16(data, 1);            
-            int resultLength = BitConverter.ToInt32(data, 3);
+            byte serviceType = data[PKT_TYPE_LOC];
+            UInt16 packetCmdId = BitConverter.ToUInt16(data, PKT_CMDID_LOC);            
+            int resultLength = BitConverter.ToInt32(data, PKT_LENGTH_LOC);
 
-            string resultPacket = System.Text.Encoding.Unicode.GetString(data, 7, resultLength);
+            string resultPacket = System.Text.Encoding.Unicode.GetString(data, PKT_DATA_LOC, resultLength);
 
             return resultPacket;
         }

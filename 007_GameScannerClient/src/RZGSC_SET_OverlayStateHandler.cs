@@ -33,9 +33,9 @@ namespace Ixtelin.GameScannerClient
 
                     writer.Write((byte)RzGSPacketType.GS_TYPE_REQUEST);
                     writer.Write((UInt16)RzGSPacketCmdID.GS_SET_OVERLAY_STATE);
-                    writer.Write((UInt32)nDataLengthInBytes);
+                    writer.Write(nDataLengthInBytes);
                     writer.Write(data0);
-                    writer.Write((UInt32)nData1LengthInBytes);
+                    writer.Write(nData1LengthInBytes);
                     writer.Write(data1);                    
                 }
 
@@ -47,11 +47,11 @@ namespace Ixtelin.GameScannerClient
 
         protected override GameScannerErrorCode Deserialize(byte[] data)
         {
-            byte serviceType = data[0];
-            UInt16 packetCmdId = BitConverter.ToUInt16(data, 1);
-            uint nbytes = BitConverter.ToUInt32(data, 3);
+            byte serviceType = data[PKT_TYPE_LOC];
+            UInt16 packetCmdId = BitConverter.ToUInt16(data, PKT_CMDID_LOC);
+            uint nbytes = BitConverter.ToUInt32(data, PKT_LENGTH_LOC);
             
-            int resultPacket = BitConverter.ToInt32(data, 7);
+            int resultPacket = BitConverter.ToInt32(data, PKT_DATA_LOC);
 
             return (GameScannerErrorCode)resultPacket;
         }

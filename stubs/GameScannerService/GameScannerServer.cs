@@ -149,7 +149,7 @@ namespace GameScannerService
                     byte[] request = new byte[BitConverter.ToInt32(header, 12)];
                     c.Pipe.ReadExactly(request, 0, request.Length);
 
-                    RzGSPacketCmdID cmd = (RzGSPacketCmdID)BitConverter.ToUInt16(request, 1);
+                    RzGSPacketCmdID cmd = (RzGSPacketCmdID)BitConverter.ToUInt16(request, PKT_CMDID_LOC);
                     byte[] payload;
                     lock (m_lock)
                     {

@@ -33,10 +33,10 @@ namespace Ixtelin.GameScannerClient
 
         protected override GameScannerErrorCode Deserialize(byte[] data)
         {
-            byte packetType = data[0];
-            ushort cmdID = System.BitConverter.ToUInt16(data, 1);
-            uint valueLen = System.BitConverter.ToUInt32(data, 3);
-            int resultValue = System.BitConverter.ToInt32(data, 7);
+            byte packetType = data[PKT_TYPE_LOC];
+            ushort cmdID = System.BitConverter.ToUInt16(data, PKT_CMDID_LOC);
+            uint valueLen = System.BitConverter.ToUInt32(data, PKT_LENGTH_LOC);
+            int resultValue = System.BitConverter.ToInt32(data, PKT_DATA_LOC);
             return (GameScannerErrorCode)resultValue;
         }
 

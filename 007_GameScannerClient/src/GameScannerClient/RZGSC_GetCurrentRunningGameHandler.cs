@@ -35,14 +35,14 @@ namespace Ixtelin.GameScannerClient
 
         protected override List<GameSignature> Deserialize(byte[] data)
         {
-            byte packetType = data[0];
-            ushort cmdID = System.BitConverter.ToUInt16(data, 1);
-            uint valueLen = System.BitConverter.ToUInt32(data, 3);
+            byte packetType = data[PKT_TYPE_LOC];
+            ushort cmdID = System.BitConverter.ToUInt16(data, PKT_CMDID_LOC);
+            uint valueLen = System.BitConverter.ToUInt32(data, PKT_LENGTH_LOC);
             List<GameSignature> resultData = new List<GameSignature>();
             if (valueLen > 0)
             {
                 byte[] value = new byte[valueLen];
-                System.Array.Copy(data, 7, value, 0, valueLen);
+                System.Array.Copy(data, PKT_DATA_LOC, value, 0, valueLen);
                 resultData = (List<GameSignature>) Common.DeserializeBytes2Object(typeof(List<GameSignature>), value);
             }
 

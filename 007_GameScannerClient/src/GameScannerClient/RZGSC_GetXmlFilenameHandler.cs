@@ -46,11 +46,10 @@ namespace Ixtelin.GameScannerClient
 
         protected override string Deserialize(byte[] data)
         {
-            byte packetType = data[0];
-            ushort cmdID = System.BitConverter.ToUInt16(data, 1);
-            int valueLen = System.BitConverter.ToInt32(data, 3);
-            string path = Encoding.Unicode.GetString(data, 7, valueLen); 
-            return path;
+            byte packetType = data[PKT_TYPE_LOC];
+            ushort cmdID = System.BitConverter.ToUInt16(data, PKT_CMDID_LOC);
+            int valueLen = System.BitConverter.ToInt32(data, PKT_LENGTH_LOC);
+            return Encoding.Unicode.GetString(data, PKT_DATA_LOC, valueLen);
         }
 
         

@@ -56,14 +56,14 @@ namespace Ixtelin.GameScannerClient
         /// <returns>Game settings.</returns>
         protected override GameSettings Deserialize(byte[] data)
         {
-            RzGSPacketType pkType = (RzGSPacketType)data[0];
-            RzGSPacketCmdID cmdID = (RzGSPacketCmdID)BitConverter.ToUInt16(data, 1);
-            UInt32 dataLen = BitConverter.ToUInt32(data, 3);
+            RzGSPacketType pkType = (RzGSPacketType)data[PKT_TYPE_LOC];
+            RzGSPacketCmdID cmdID = (RzGSPacketCmdID)BitConverter.ToUInt16(data, PKT_CMDID_LOC);
+            UInt32 dataLen = BitConverter.ToUInt32(data, PKT_LENGTH_LOC);
             GameSettings settings = null;
             if (dataLen > 0)
             {
                 byte[] serializedGameSettings = new byte[dataLen];
-                Array.Copy(data, 7, serializedGameSettings, 0, dataLen);
+                Array.Copy(data, PKT_DATA_LOC, serializedGameSettings, 0, dataLen);
                 settings = (GameSettings)Common.DeserializeBytes2Object(typeof(GameSettings), serializedGameSettings);
             }
             return settings;

@@ -77,10 +77,10 @@ namespace Ixtelin.GameScannerClient
         /// <returns>Error code.</returns>
         protected override GameScannerErrorCode Deserialize(byte[] data)
         {
-            RzGSPacketType pkType = (RzGSPacketType)data[0];
-            RzGSPacketCmdID cmdID = (RzGSPacketCmdID)BitConverter.ToUInt16(data, 1);
-            UInt32 dataLen = BitConverter.ToUInt32(data, 3);
-            int errCode = BitConverter.ToInt32(data, 7);
+            RzGSPacketType pkType = (RzGSPacketType)data[PKT_TYPE_LOC];
+            RzGSPacketCmdID cmdID = (RzGSPacketCmdID)BitConverter.ToUInt16(data, PKT_CMDID_LOC);
+            UInt32 dataLen = BitConverter.ToUInt32(data, PKT_LENGTH_LOC);
+            int errCode = BitConverter.ToInt32(data, PKT_DATA_LOC);
             return (GameScannerErrorCode)errCode;
         }
     }

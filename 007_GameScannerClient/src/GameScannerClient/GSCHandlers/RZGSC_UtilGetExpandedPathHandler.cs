@@ -55,11 +55,10 @@ namespace Ixtelin.GameScannerClient
         /// <returns>Expanded path.</returns>
         protected override string Deserialize(byte[] data)
         {
-            RzGSPacketType pkType = (RzGSPacketType)data[0];
-            RzGSPacketCmdID cmdID = (RzGSPacketCmdID)BitConverter.ToUInt16(data, 1);
-            int dataLen = BitConverter.ToInt32(data, 3);
-            string filePath = Encoding.Unicode.GetString(data, 7, dataLen);
-            return filePath;
+            RzGSPacketType pkType = (RzGSPacketType)data[PKT_TYPE_LOC];
+            RzGSPacketCmdID cmdID = (RzGSPacketCmdID)BitConverter.ToUInt16(data, PKT_CMDID_LOC);
+            int dataLen = BitConverter.ToInt32(data, PKT_LENGTH_LOC);
+            return Encoding.Unicode.GetString(data, PKT_DATA_LOC, dataLen);
         }
     }
 }

@@ -51,11 +51,10 @@ namespace Ixtelin.GameScannerClient
         /// <returns>Service version.</returns>
         protected override string Deserialize(byte[] data)
         {
-            RzGSPacketType pkType = (RzGSPacketType)data[0];
-            RzGSPacketCmdID cmdID = (RzGSPacketCmdID)BitConverter.ToUInt16(data, 1);
-            int dataLen = BitConverter.ToInt32(data, 3);
-            string version = Encoding.Unicode.GetString(data, 7, dataLen);
-            return version;
+            RzGSPacketType pkType = (RzGSPacketType)data[PKT_TYPE_LOC];
+            RzGSPacketCmdID cmdID = (RzGSPacketCmdID)BitConverter.ToUInt16(data, PKT_CMDID_LOC);
+            int dataLen = BitConverter.ToInt32(data, PKT_LENGTH_LOC);
+            return Encoding.Unicode.GetString(data, PKT_DATA_LOC, dataLen);
         }
     }
 }

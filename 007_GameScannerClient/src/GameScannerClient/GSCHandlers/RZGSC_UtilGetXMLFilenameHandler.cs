@@ -65,11 +65,10 @@ namespace Ixtelin.GameScannerClient
         /// <returns>XML filename.</returns>
         protected override string Deserialize(byte[] data)
         {
-            RzGSPacketType pkType = (RzGSPacketType)data[0];
-            RzGSPacketCmdID cmdID = (RzGSPacketCmdID)BitConverter.ToUInt16(data, 1);
-            int dataLen = BitConverter.ToInt32(data, 3);
-            string xmlFilename = Encoding.Unicode.GetString(data, 7, dataLen);
-            return xmlFilename;
+            RzGSPacketType pkType = (RzGSPacketType)data[PKT_TYPE_LOC];
+            RzGSPacketCmdID cmdID = (RzGSPacketCmdID)BitConverter.ToUInt16(data, PKT_CMDID_LOC);
+            int dataLen = BitConverter.ToInt32(data, PKT_LENGTH_LOC);
+            return Encoding.Unicode.GetString(data, PKT_DATA_LOC, dataLen);
         }
 
     }

@@ -2496,9 +2496,9 @@ namespace Ixtelin.GameScannerClient
         protected override void OnReceive(ClientPipeSocket socket, long packetId, byte[] data)
         {
             // parse and handle packet
-            RzGSPacketType     type     = (RzGSPacketType)data[0];
-            RzGSPacketCmdID    cmdID    = (RzGSPacketCmdID)(BitConverter.ToUInt16(data, 1));
-            UInt32             length   = BitConverter.ToUInt32(data, 3);
+            RzGSPacketType     type     = (RzGSPacketType)data[PKT_TYPE_LOC];
+            RzGSPacketCmdID    cmdID    = (RzGSPacketCmdID)(BitConverter.ToUInt16(data, PKT_CMDID_LOC));
+            UInt32             length   = BitConverter.ToUInt32(data, PKT_LENGTH_LOC);
             byte[]             realData = new byte[0];
 
             LogMessage("IxtelinGameScannerServiceClient", "OnReceive (global)");
@@ -2510,7 +2510,7 @@ namespace Ixtelin.GameScannerClient
                 if (length > 0)
                 {
                     realData = new byte[length];
-                    System.Array.Copy(data, 7, realData, 0, length);
+                    System.Array.Copy(data, PKT_DATA_LOC, realData, 0, length);
                 }
                 // handle
                 HandleEvent(socket, cmdID, length, realData);

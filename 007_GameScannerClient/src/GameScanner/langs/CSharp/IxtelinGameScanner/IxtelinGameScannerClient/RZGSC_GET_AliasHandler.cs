@@ -41,7 +41,7 @@ namespace Ixtelin.GameScannerClient
                     // Write to memory buffer
                     writer.Write((byte)(RzGSPacketType.GS_TYPE_REQUEST));
                     writer.Write((ushort)(RzGSPacketCmdID.GS_GET_ALIAS));
-                    writer.Write((uint)length);
+                    writer.Write(length);
                     writer.Write(guidRaw);
                 }
                 // Send data request
@@ -55,16 +55,16 @@ namespace Ixtelin.GameScannerClient
 
         protected override String Deserialize(byte[] data)
         {
-            var recvPktType = data[0];
-            var cmdID = BitConverter.ToUInt16(data, 1);
-            var length = BitConverter.ToUInt32(data, 3);
+            var recvPktType = data[PKT_TYPE_LOC];
+            var cmdID = BitConverter.ToUInt16(data, PKT_CMDID_LOC);
+            var length = BitConverter.ToUInt32(data, PKT_LENGTH_LOC);
 
             var retValue = "";
             if (length > 0)
             {
                 // Take out name (Unicode)
                 byte[] rawData = new byte[length];
-                Array.Copy(data, 7, rawData, 0, length);
+                Array.Copy(data, PKT_DATA_LOC, rawData, 0, length);
                 retValue = System.Text.Encoding.Unicode.GetString(rawData);
             }
             return retValue;

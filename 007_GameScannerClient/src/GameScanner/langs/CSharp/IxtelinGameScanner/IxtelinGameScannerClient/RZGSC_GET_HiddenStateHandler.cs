@@ -39,7 +39,7 @@ namespace Ixtelin.GameScannerClient
                     // Write to memory buffer
                     writer.Write((byte)(RzGSPacketType.GS_TYPE_REQUEST));
                     writer.Write((ushort)(RzGSPacketCmdID.GS_GET_HIDDEN_STATE));
-                    writer.Write((uint)length);
+                    writer.Write(length);
                     writer.Write(guidRaw);
                 }
                 // Send data request
@@ -53,9 +53,9 @@ namespace Ixtelin.GameScannerClient
 
         protected override GameAttributeState Deserialize(byte[] data)
         {
-            var recvPktType = data[0];
-            var cmdID = BitConverter.ToUInt16(data, 1);
-            var length = BitConverter.ToUInt32(data, 3);
+            var recvPktType = data[PKT_TYPE_LOC];
+            var cmdID = BitConverter.ToUInt16(data, PKT_CMDID_LOC);
+            var length = BitConverter.ToUInt32(data, PKT_LENGTH_LOC);
 
             var returnVal = GameAttributeState.NOT_FOUND;
 
@@ -63,8 +63,8 @@ namespace Ixtelin.GameScannerClient
             {
                 // Take out state value
                 byte[] rawData = new byte[length];
-                Array.Copy(data, 7, rawData, 0, length);
-                returnVal =(GameAttributeState)(UInt32)System.BitConverter.ToUInt32(rawData, 0);
+                Array.Copy(data, PKT_DATA_LOC, rawData, 0, length);
+                returnVal =(GameAttributeState)System.BitConverter.ToUInt32(rawData, 0);
             }
             return returnVal;
         }

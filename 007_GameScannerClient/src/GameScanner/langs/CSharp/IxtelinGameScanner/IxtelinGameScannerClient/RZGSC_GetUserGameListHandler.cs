@@ -38,7 +38,7 @@ namespace Ixtelin.GameScannerClient
                     // Write to memory buffer
                     writer.Write((byte)(RzGSPacketType.GS_TYPE_REQUEST));
                     writer.Write((ushort)(RzGSPacketCmdID.GS_GET_UGL));
-                    writer.Write((uint)length);
+                    writer.Write(length);
                 }
                 // Send data request
                 data = stream.ToArray();
@@ -51,16 +51,16 @@ namespace Ixtelin.GameScannerClient
 
         protected override List<GameSignature> Deserialize(byte[] data)
         {
-            var recvPktType = data[0];
-            var cmdID = BitConverter.ToUInt16(data, 1);
-            var length = BitConverter.ToUInt32(data, 3);
+            var recvPktType = data[PKT_TYPE_LOC];
+            var cmdID = BitConverter.ToUInt16(data, PKT_CMDID_LOC);
+            var length = BitConverter.ToUInt32(data, PKT_LENGTH_LOC);
 
             var gameUIDRecBuf = new List<GameSignature>();
             if (length > 0)
             {
                 // Take out payload
                 byte[] rawData = new byte[length];
-                Array.Copy(data, 7, rawData, 0, length);
+                Array.Copy(data, PKT_DATA_LOC, rawData, 0, length);
                 gameUIDRecBuf = (List<GameSignature>)Common.DeserializeBytes2Object(typeof(List<GameSignature>), rawData);
             }
             return gameUIDRecBuf;

@@ -32,9 +32,9 @@ namespace Ixtelin.GameScannerClient
                     // Write to memory buffer
                     writer.Write((byte)(RzGSPacketType.GS_TYPE_REQUEST));
                     writer.Write((ushort)(RzGSPacketCmdID.GS_MERGE_UGL));
-                    writer.Write((uint)(nameLength));
+                    writer.Write(nameLength);
                     writer.Write(mgl);
-                    writer.Write((uint)(deleteLength));
+                    writer.Write(deleteLength);
                     writer.Write(deleteAfter);
                 }
 
@@ -49,11 +49,11 @@ namespace Ixtelin.GameScannerClient
 
         protected override GameScannerErrorCode Deserialize(byte[] data)
         {
-            var recvPktType = data[0];
-            var cmdID = BitConverter.ToUInt16(data, 1);
-            var length = BitConverter.ToUInt32(data, 3);
+            var recvPktType = data[PKT_TYPE_LOC];
+            var cmdID = BitConverter.ToUInt16(data, PKT_CMDID_LOC);
+            var length = BitConverter.ToUInt32(data, PKT_LENGTH_LOC);
 
-            var fsKey = BitConverter.ToInt32(data, 7);
+            var fsKey = BitConverter.ToInt32(data, PKT_DATA_LOC);
             return (GameScannerErrorCode)fsKey;
         }
     }

@@ -172,7 +172,7 @@ namespace Ixtelin.GameScannerClient
 
         private bool ResponseFlagSet(byte[] data)
         {
-            return (data[0] == 1);
+            return (data[PKT_TYPE_LOC] == 1);
         }
     }
 }
