@@ -15,16 +15,14 @@ namespace ObvaNo
 		{
 			int count = m_count;
 			m_count++;
-			RigWrapper wrapper = new RigWrapper(count);
-			return wrapper;
+			return new RigWrapper(count);
 		}
 
 		public RigWrapper GetRig2()
 		{
 			int count = m_count;
 			m_count++;
-			RigWrapper2 wrapper = new RigWrapper2(count, m_monitorDpiAware);
-			return wrapper;
+			return new RigWrapper2(count, m_monitorDpiAware);
 		}
 
 		private void OnFinalize()
@@ -108,8 +106,7 @@ namespace ObvaNo
 
 		public unsafe IntPtr GetInGameWindow()
 		{
-			IntPtr hWnd = new IntPtr((void*)NativeMethods.IGL_GetInGameWindow());
-			return hWnd;
+			return new IntPtr((void*)NativeMethods.IGL_GetInGameWindow());
 		}
 	}
 }

@@ -101,8 +101,7 @@ public static unsafe class NativeMethods
     public static bool IGL_RegisterHotKey(IntPtr hWnd, int id, uint mods, uint vk)
     {
         IGLWindow w = IGLHost.Find(hWnd);
-        int taken;
-        if (w == null || w.HotKeys.ContainsKey(id) || IGLHost.FindHotKey(mods, vk, out taken) != null) { return false; }
+        if (w == null || w.HotKeys.ContainsKey(id) || IGLHost.FindHotKey(mods, vk, out _) != null) { return false; }
         w.HotKeys[id] = new[] { mods, vk };
         return true;
     }

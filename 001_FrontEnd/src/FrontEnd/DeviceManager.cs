@@ -305,12 +305,12 @@ namespace Ixtelin.DataTracking.FrontEnd
 
         public static XDocument Serialize<T>(T source)
         {
-            XDocument opStatend2 = new XDocument();
+            XDocument document = new XDocument();
             XmlSerializer xser = new XmlSerializer(typeof(T));
-            XmlWriter xw = opStatend2.CreateWriter();
+            XmlWriter xw = document.CreateWriter();
             xser.Serialize(xw, source);
             xw.Close();
-            return opStatend2;
+            return document;
         }
 
         void GenerateDeviceInfoSupplementaryToFile()

@@ -132,7 +132,7 @@ namespace Ixtelin.DataTracking.FrontEnd
                 string sid = AnalyticsSettings.GetSID();
 
                 ZallaRio.WriteLine("GSS Start detected. Setting GSS id to: " + sid);
-                GameScannerErrorCode ec = _GameScanner.RzGSC_ConfigSetUniqueUserID(default(AppName), sid);
+                _GameScanner.RzGSC_ConfigSetUniqueUserID(default(AppName), sid);
 
             }
             catch (Exception ex)

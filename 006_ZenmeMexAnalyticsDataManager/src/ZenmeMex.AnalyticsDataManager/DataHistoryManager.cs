@@ -600,7 +600,7 @@ namespace PririDex
             catch (System.Runtime.Serialization.SerializationException x)
             {
                 ZallaRio.WriteLine("Serialization Exception: " + cachePath);
-                cacheMap = new uint[1920, 1080];
+                cacheMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
             }
 
             if (File.Exists(allTimePath))
@@ -614,12 +614,12 @@ namespace PririDex
                 catch (System.Runtime.Serialization.SerializationException x)
                 {
                     ZallaRio.WriteLine("Serialization Exception: " + allTimePath);
-                    allTimeMap = new uint[1920, 1080];
+                    allTimeMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
                 }
             }
             else
             {
-                allTimeMap = new uint[1920, 1080];
+                allTimeMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
             }
 
             File.Delete(allTimePath);
@@ -635,12 +635,12 @@ namespace PririDex
                 catch (System.Runtime.Serialization.SerializationException x)
                 {
                     ZallaRio.WriteLine("Serialization Exception: " + todayPath);
-                    todayMap = new uint[1920, 1080];
+                    todayMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
                 }
             }
             else
             {
-                todayMap = new uint[1920, 1080];
+                todayMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
             }
             File.Delete(todayPath);
 
@@ -655,12 +655,12 @@ namespace PririDex
                 catch (System.Runtime.Serialization.SerializationException x)
                 {
                     ZallaRio.WriteLine("Serialization Exception: " + weekPath);
-                    weekMap = new uint[1920, 1080];
+                    weekMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
                 }
             }
             else
             {
-                weekMap = new uint[1920, 1080];
+                weekMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
             }
             File.Delete(weekPath);
 
@@ -685,19 +685,19 @@ namespace PririDex
                     catch (System.Runtime.Serialization.SerializationException x)
                     {
                         ZallaRio.WriteLine("Serialization Exception: " + lastSessionPath);
-                        lastSessionMap = new uint[1920, 1080];
+                        lastSessionMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
                     }
                 }
                 else
                 {
-                    lastSessionMap = new uint[1920, 1080];
+                    lastSessionMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
                 }
                 File.Delete(lastSessionPath);
             }
 
-            for (int i = 0; i < 1920; i++)
+            for (int i = 0; i < LimitDefinitions.MAPPIXELWIDTH; i++)
             {
-                for (int j = 0; j < 1080; j++)
+                for (int j = 0; j < LimitDefinitions.MAPPIXELHEIGHT; j++)
                 {
                     if (cacheMap[i, j] >= 1)
                     {
@@ -832,7 +832,7 @@ namespace PririDex
             catch (System.Runtime.Serialization.SerializationException x)
             {
                 ZallaRio.WriteLine("Serialization Exception: " + cachePath);
-                cacheMap = new uint[1920, 1080];
+                cacheMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
             }
 
             if (File.Exists(allTimePath))
@@ -846,12 +846,12 @@ namespace PririDex
                 catch (System.Runtime.Serialization.SerializationException x)
                 {
                     ZallaRio.WriteLine("Serialization Exception: " + allTimePath);
-                    allTimeMap = new uint[1920, 1080];
+                    allTimeMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
                 }
             }
             else
             {
-                allTimeMap = new uint[1920, 1080];
+                allTimeMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
             }
             File.Delete(allTimePath);
 
@@ -866,12 +866,12 @@ namespace PririDex
                 catch (System.Runtime.Serialization.SerializationException x)
                 {
                     ZallaRio.WriteLine("Serialization Exception: " + todayPath);
-                    todayMap = new uint[1920, 1080];
+                    todayMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
                 }
             }
             else
             {
-                todayMap = new uint[1920, 1080];
+                todayMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
             }
             File.Delete(todayPath);
 
@@ -886,12 +886,12 @@ namespace PririDex
                 catch (System.Runtime.Serialization.SerializationException x)
                 {
                     ZallaRio.WriteLine("Serialization Exception: " + weekPath);
-                    weekMap = new uint[1920, 1080];
+                    weekMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
                 }
             }
             else
             {
-                weekMap = new uint[1920, 1080];
+                weekMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
             }
             File.Delete(weekPath);
 
@@ -917,12 +917,12 @@ namespace PririDex
                     catch
                     {
                         ZallaRio.WriteLine("Serialization Exception: " + lastSessionPath);
-                        lastSessionMap = new uint[1920, 1080];
+                        lastSessionMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
                     }
                 }
                 else
                 {
-                    lastSessionMap = new uint[1920, 1080];
+                    lastSessionMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
                 }
 
                 File.Delete(lastSessionPath);
@@ -932,9 +932,9 @@ namespace PririDex
 
             //Get new local sessions to parse into the history analytics
             ZallaRio.WriteLine("HeatMap Merge: End of Merge Loop");
-            for (int i = 0; i < 1920; i++)
+            for (int i = 0; i < LimitDefinitions.MAPPIXELWIDTH; i++)
             {
-                for (int j = 0; j < 1080; j++)
+                for (int j = 0; j < LimitDefinitions.MAPPIXELHEIGHT; j++)
                 {
 
                     if (cacheMap[i, j] > 0)
@@ -1168,7 +1168,7 @@ namespace PririDex
 
             if (isToday == false)
             {
-                newTodayMap = new uint[1920, 1080];
+                newTodayMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
                 //Delete Today.
                 if (File.Exists(todayPath))
                 {
@@ -1181,7 +1181,7 @@ namespace PririDex
 
             if (isCurrentWeek == false)
             {
-                newWeekMap = new uint[1920, 1080];
+                newWeekMap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
                 //Delete Week.
                 if (File.Exists(weekPath))
                 {

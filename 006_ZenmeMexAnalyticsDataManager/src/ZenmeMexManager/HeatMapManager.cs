@@ -10,6 +10,7 @@ namespace PririDex
 
 	using Ixtelin.DataTracking.RigWrapper;
 	using Ixtelin.DataTracking.Common;
+	using Ixtelin.DataTracking.Common.Utils;
 	using Ixtelin.DataTracking.DeviceEvents;
 	using Ixtelin.DataTracking.Logs;
 
@@ -42,7 +43,7 @@ namespace PririDex
 		}
 		public HeatMapManager(string path)
 		{
-			_heatPoints = new int[1920, 1080];
+			_heatPoints = new int[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
 			_sPath = path;
 
 			//for multi device collection

@@ -1,3 +1,5 @@
+using Ixtelin.DataTracking.Common.Utils;
+
 namespace Ixtelin.DataTracking.RigWrapper
 {
 	/// <summary>
@@ -13,7 +15,7 @@ namespace Ixtelin.DataTracking.RigWrapper
 		{
 			this.deviceName = deviceName;
 			Edition = edition;
-			heatmap = new uint[1920, 1080];
+			heatmap = new uint[LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT];
 		}
 	}
 }

@@ -198,7 +198,7 @@ namespace ZenmeMex.UserControls
                 return;
             }
 
-            // Solvinix#2075 - adjust apha to reduce prominence in key values of less than 20%
+            // adjust alpha to reduce prominence in key values of less than 20%
             double adjustIfBelow = 0.2;
             double colorOpacity = 0.5;
             double extra = sc.colorFrequency - _frequency;
@@ -445,12 +445,11 @@ namespace ZenmeMex.UserControls
             _kbImageChild = null;
             try
             {
-                //Solvinix#2104 To refresh the image in MHM top 3 panel
+                // To refresh the image in the MHM top 3 panel
                 DisplayImageFailedToLoad(_dd.ImagePath);
                 if (_dd.ImagePath.imgPath != null && _dd.ImagePath.imgPath.Length > 0)
                 {
-                    System.Drawing.Bitmap bmp = null;
-                    bmp = new System.Drawing.Bitmap((string)_dd.ImagePath.imgPath);
+                    System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(_dd.ImagePath.imgPath);
                     IntPtr hBitmap = bmp.GetHbitmap();
                     BitmapSource img;
                     try

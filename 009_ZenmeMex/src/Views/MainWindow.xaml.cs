@@ -1034,7 +1034,6 @@ namespace ZenmeMex
 
         private void btnSettings_Click(object sender, RoutedEventArgs e)
         {
-            Point mainviewpos = gridMainContents.TranslatePoint(new Point(0, 0), GetWindow());
             rzViewSettings.Show();
         }
 

@@ -590,15 +590,12 @@ namespace ZenmeMex
 
             if (!String.IsNullOrEmpty(filepath) && File.Exists(filepath))
             {
-                System.Drawing.Bitmap bitmap = null;
-                
-                using (bitmap = new System.Drawing.Bitmap(filepath))
+                using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(filepath))
                 {
                     IntPtr hBitmap = bitmap.GetHbitmap();
                     try
                     {
-                        BitmapSource bs = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromWidthAndHeight(bitmap.Width, bitmap.Height));
-                        rtnVal = bs;
+                        rtnVal = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromWidthAndHeight(bitmap.Width, bitmap.Height));
                     }
                     finally
                     {

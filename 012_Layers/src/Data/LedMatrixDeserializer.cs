@@ -24,7 +24,6 @@ namespace Ixtelin.ChromaCoreManager.Parser
 
                 //Iterate through the LedKeyMatrix component
                 LEDMATRIX leDMATRIX, derivedLED;
-                string kbDefId;
                 IEnumerable<XElement> keyboardElements = xDoc.Descendants(XMLDefines.XMLE_LEDKEYMATRIX).First().Elements();
                 
                 foreach (XElement xe in keyboardElements)

@@ -28,7 +28,6 @@ namespace Ixtelin.ChromaCoreManager.Layers
 
         public override Boolean Equals(RzLayerEffectProperties value)
         {
-            RzLayerEffectSpectrumProperties Item = value as RzLayerEffectSpectrumProperties;
             return false;
         }
 

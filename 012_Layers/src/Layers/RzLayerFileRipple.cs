@@ -83,7 +83,7 @@ namespace Ixtelin.ChromaCoreManager.Layers
 
         public override RzLayerEffectProperties GetGroup(RzLayerEffectProperties source)
         {
-            RzLayerEffectRippleProperties destin = RzLayerFile.GetGroup(this as RzLayerFile, _Groups, source) as RzLayerEffectRippleProperties;
+            RzLayerEffectRippleProperties destin = RzLayerFile.GetGroup(this, _Groups, source) as RzLayerEffectRippleProperties;
             destin.Host = this;
             return destin;
         }

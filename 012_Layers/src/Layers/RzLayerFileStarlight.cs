@@ -83,7 +83,7 @@ namespace Ixtelin.ChromaCoreManager.Layers
 
         public override RzLayerEffectProperties GetGroup(RzLayerEffectProperties source)
         {
-            RzLayerEffectStarlightProperties destin = RzLayerFile.GetGroup(this as RzLayerFile, _Groups, source) as RzLayerEffectStarlightProperties;
+            RzLayerEffectStarlightProperties destin = RzLayerFile.GetGroup(this, _Groups, source) as RzLayerEffectStarlightProperties;
             destin.Host = this;
             return destin;
         }

@@ -66,8 +66,6 @@ namespace Ixtelin.ChromaCoreManager.Parser
                 {
                     XDocument xDoc = XDocument.Load(templateInfo.TemplateFile);
 
-                    String layerName = System.IO.Path.GetFileNameWithoutExtension(templateInfo.TemplateFile);
-
                     layer.Load(xDoc, overridesMatrix);
                     
                     //Make sure this new layer is set these properties

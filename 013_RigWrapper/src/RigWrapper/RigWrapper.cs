@@ -199,7 +199,7 @@ namespace ObvaNo
             m_height = cy;
             m_xpos = x;
             m_ypos = y;
-            NativeMethods.SetWindowPos(m_hWnd, (IntPtr)0, x, y, cx, cy, flags);
+            NativeMethods.SetWindowPos(m_hWnd, IntPtr.Zero, x, y, cx, cy, flags);
         }
         public virtual void SetWindowLogicalPos(int x, int y, int cx, int cy, uint flags, bool center)
         {
@@ -333,7 +333,7 @@ namespace ObvaNo
 
         public virtual void OnDpiChanged(int width, int height, UInt32 dpi)
         {
-            UpdateWindowIcon((UInt32)dpi);
+            UpdateWindowIcon(dpi);
         }
 
         public virtual void OnLeftButtonDown(System.Int32 x, System.Int32 y)

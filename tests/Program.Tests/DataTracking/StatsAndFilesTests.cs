@@ -131,9 +131,9 @@ namespace Program.Tests.DataTracking
             Assert.Equal(Path.Combine("maps", "Doom.png"), SafeFileName.GenerateTargetFilename("maps", "Doom", FileDefinitions.IMAGESUFFIX, HistoryTypes.None));
             Assert.Equal(Path.Combine("maps", "Doom_allTime.dat"), SafeFileName.GenerateHistoryFilename(Path.Combine("maps", "Doom.xml"), HistoryTypes.AllTime));
             Assert.Equal(HistoryTypes.LastSession, SafeFileName.GetFileHistoryType("Doom_lastsession.dat"));
-            Assert.Equal(HistoryTypes.None, SafeFileName.GetFileHistoryType("game.dat"));    // was ThisWeek
+            Assert.Equal(HistoryTypes.None, SafeFileName.GetFileHistoryType("game.dat"));
             Assert.Equal("Doom", SafeFileName.GetFileNameWithoutHistory("Doom_today.dat"));
-            Assert.Equal("abcde", SafeFileName.GetFileNameWithoutHistory("abcde.dat"));       // threw before
+            Assert.Equal("abcde", SafeFileName.GetFileNameWithoutHistory("abcde.dat"));
         }
     }
 }

@@ -119,8 +119,7 @@ namespace Ixtelin.DataTracking.Common
         /// <returns></returns>
         public static string GetCurrentUser()
         {
-            string currentUser= instance.rm.GetSettings(RegistryDefinitions.CURRENTUSERVALUE);
-            return currentUser;
+            return instance.rm.GetSettings(RegistryDefinitions.CURRENTUSERVALUE);
         }
 
         /// <summary>
@@ -129,8 +128,7 @@ namespace Ixtelin.DataTracking.Common
         /// <returns></returns>
         public static string GetCurrentUserUrl()
         {
-            string currentUserUrl = instance.rm.GetSettings(RegistryDefinitions.CURRENTUSERURLVALUE);
-            return currentUserUrl;
+            return instance.rm.GetSettings(RegistryDefinitions.CURRENTUSERURLVALUE);
         }
 
         /// <summary>
@@ -139,8 +137,7 @@ namespace Ixtelin.DataTracking.Common
         /// <returns></returns>
         public static string GetCurrentUserCode()
         {
-            string currentUserCode = instance.rm.GetSettings(RegistryDefinitions.CURRENTUSERCODE);
-            return currentUserCode;
+            return instance.rm.GetSettings(RegistryDefinitions.CURRENTUSERCODE);
         }
 
         /// <summary>
@@ -149,8 +146,7 @@ namespace Ixtelin.DataTracking.Common
         /// <returns></returns>
         public static string GetCurrentUserNickName()
         {
-            string currentUserNickName = instance.rm.GetSettings(RegistryDefinitions.NICKNAME);
-            return currentUserNickName;
+            return instance.rm.GetSettings(RegistryDefinitions.NICKNAME);
         }
         /// <summary>
         /// User's SID for current user
@@ -158,8 +154,7 @@ namespace Ixtelin.DataTracking.Common
         /// <returns></returns>
         public static string GetSID()
         {
-            string SID = instance.rm.GetSettings(RegistryDefinitions.SID);
-            return SID;
+            return instance.rm.GetSettings(RegistryDefinitions.SID);
         }
         /// <summary>
         /// Gets Measurement System user has opted

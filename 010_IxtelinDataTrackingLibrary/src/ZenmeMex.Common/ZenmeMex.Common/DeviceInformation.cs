@@ -52,58 +52,56 @@ namespace Ixtelin.DataTracking
 
                 using (BinaryReader binReader = new BinaryReader(File.Open(filepath, FileMode.Open)))
                 {
-                    long length = binReader.BaseStream.Length;
-
                     int numKeys = binReader.ReadInt32();
                     int i;
                     for (i = numKeys; i > 0; i--)
                     {
                         int KeyLabelLen = binReader.ReadInt32();
 
-                        sKbdData keydata2 = new sKbdData();
+                        sKbdData keyData = new sKbdData();
                         byte[] arr = new byte[KeyLabelLen];
                         arr = binReader.ReadBytes(KeyLabelLen);
                         var u = new System.Text.UnicodeEncoding();
-                        keydata2.KeyLabel = u.GetString(arr);
+                        keyData.KeyLabel = u.GetString(arr);
 
-                        keydata2.HIDUsagePage = binReader.ReadUInt16();
-                        keydata2.HIDUsageID = binReader.ReadUInt16();
+                        keyData.HIDUsagePage = binReader.ReadUInt16();
+                        keyData.HIDUsageID = binReader.ReadUInt16();
 
                         HIDInfo hidinfo = new HIDInfo();
-                        hidinfo.HIDUsagePage = keydata2.HIDUsagePage;
-                        hidinfo.HIDUsageID = keydata2.HIDUsageID;
+                        hidinfo.HIDUsagePage = keyData.HIDUsagePage;
+                        hidinfo.HIDUsageID = keyData.HIDUsageID;
 
-                        for (int j = 0; j < keydata2.PS2Set1MakeStates.Length; j++)
+                        for (int j = 0; j < keyData.PS2Set1MakeStates.Length; j++)
                         {
-                            keydata2.PS2Set1MakeStates[j] = new sKeyState();
-                            keydata2.PS2Set1MakeStates[j].m_Scancode = binReader.ReadUInt16();
-                            keydata2.PS2Set1MakeStates[j].m_Extended = binReader.ReadUInt16();
+                            keyData.PS2Set1MakeStates[j] = new sKeyState();
+                            keyData.PS2Set1MakeStates[j].m_Scancode = binReader.ReadUInt16();
+                            keyData.PS2Set1MakeStates[j].m_Extended = binReader.ReadUInt16();
                         }
 
-                        MakeKeyState(ref keydata2);
+                        MakeKeyState(ref keyData);
                         
-                        if (!_HIDTable.ContainsKey(keydata2.KeyState))
+                        if (!_HIDTable.ContainsKey(keyData.KeyState))
                         {
                             string usage = string.Format("{0, 0:X2}{1, 0:X4}", hidinfo.HIDUsagePage, hidinfo.HIDUsageID);
-                            _HIDTable.Add(keydata2.KeyState, new KeyCodeInfo(usage, keydata2.KeyLabel));
+                            _HIDTable.Add(keyData.KeyState, new KeyCodeInfo(usage, keyData.KeyLabel));
                         }
-                        for (int j = 0; j < keydata2.PS2Set1BreakStates.Length; j++)
+                        for (int j = 0; j < keyData.PS2Set1BreakStates.Length; j++)
                         {
-                            keydata2.PS2Set1BreakStates[j] = new sKeyState();
-                            keydata2.PS2Set1BreakStates[j].m_Scancode = binReader.ReadUInt16();
-                            keydata2.PS2Set1BreakStates[j].m_Extended = binReader.ReadUInt16();
+                            keyData.PS2Set1BreakStates[j] = new sKeyState();
+                            keyData.PS2Set1BreakStates[j].m_Scancode = binReader.ReadUInt16();
+                            keyData.PS2Set1BreakStates[j].m_Extended = binReader.ReadUInt16();
                         }
-                        for (int j = 0; j < keydata2.PS2Set2MakeStates.Length; j++)
+                        for (int j = 0; j < keyData.PS2Set2MakeStates.Length; j++)
                         {
-                            keydata2.PS2Set2MakeStates[j] = new sKeyState();
-                            keydata2.PS2Set2MakeStates[j].m_Scancode = binReader.ReadUInt16();
-                            keydata2.PS2Set2MakeStates[j].m_Extended = binReader.ReadUInt16();
+                            keyData.PS2Set2MakeStates[j] = new sKeyState();
+                            keyData.PS2Set2MakeStates[j].m_Scancode = binReader.ReadUInt16();
+                            keyData.PS2Set2MakeStates[j].m_Extended = binReader.ReadUInt16();
                         }
-                        for (int j = 0; j < keydata2.PS2Set2BreakStates.Length; j++)
+                        for (int j = 0; j < keyData.PS2Set2BreakStates.Length; j++)
                         {
-                            keydata2.PS2Set2BreakStates[j] = new sKeyState();
-                            keydata2.PS2Set2BreakStates[j].m_Scancode = binReader.ReadUInt16();
-                            keydata2.PS2Set2BreakStates[j].m_Extended = binReader.ReadUInt16();
+                            keyData.PS2Set2BreakStates[j] = new sKeyState();
+                            keyData.PS2Set2BreakStates[j].m_Scancode = binReader.ReadUInt16();
+                            keyData.PS2Set2BreakStates[j].m_Extended = binReader.ReadUInt16();
                         }
                     }
                 }
@@ -116,18 +114,18 @@ namespace Ixtelin.DataTracking
 
         }
 
-        private void MakeKeyState(ref sKbdData keydata2)
+        private void MakeKeyState(ref sKbdData keyData)
         {
-            keydata2.KeyState.m_Scancode = keydata2.PS2Set1MakeStates[0].m_Scancode;
-            keydata2.KeyState.m_Extended = keydata2.PS2Set1MakeStates[0].m_Extended;
+            keyData.KeyState.m_Scancode = keyData.PS2Set1MakeStates[0].m_Scancode;
+            keyData.KeyState.m_Extended = keyData.PS2Set1MakeStates[0].m_Extended;
 
-            if ("Pause" == keydata2.KeyLabel)
+            if ("Pause" == keyData.KeyLabel)
             {
-                for (int j = 0; j < keydata2.PS2Set1MakeStates.Length; j++)
+                for (int j = 0; j < keyData.PS2Set1MakeStates.Length; j++)
                 {
-                    if (keydata2.PS2Set1MakeStates[j].m_Scancode == 0 || keydata2.PS2Set1MakeStates[j].m_Extended > 0)
+                    if (keyData.PS2Set1MakeStates[j].m_Scancode == 0 || keyData.PS2Set1MakeStates[j].m_Extended > 0)
                     {
-                        keydata2.KeyState.m_Scancode = keydata2.PS2Set1MakeStates[1].m_Scancode;
+                        keyData.KeyState.m_Scancode = keyData.PS2Set1MakeStates[1].m_Scancode;
                         break;
                     }
                 }
@@ -192,7 +190,7 @@ namespace Ixtelin.DataTracking
 
             public int GetHashCode(DevicePIDEdition x)
             {
-                return (Int32)x.PID ^ (Int32)x.EditionID;
+                return x.PID ^ x.EditionID;
             }
         }
     }
@@ -286,7 +284,7 @@ namespace Ixtelin.DataTracking
 
             public int GetHashCode(DevicePIDSKU x)
             {
-                return (Int32)x.PID ^ (Int32)x.SKU.GetHashCode();
+                return x.PID ^ x.SKU.GetHashCode();
             }
         }
     }

@@ -698,24 +698,21 @@ namespace Ixtelin.DataTracking.FrontEnd
             }
 
             string cachefile = String.Format("{0}_{1}", FileDefinitions.ALLGAMESFILENAME, devicename);
-            string cachepath = SafeFileName.GenerateTargetFilename(_HeatmapCacheFolderPath, cachefile, ".png", history);
-            return cachepath;
+            return SafeFileName.GenerateTargetFilename(_HeatmapCacheFolderPath, cachefile, ".png", history);
         }
 
         //-----------------------------------------------------------------
         public String GetOtherDevicesHeatmapCachePath(GameItem game, HistoryTypes history)
         {
             string cachefile = String.Format("{0}_{1}_{2}_{3}", FileDefinitions.OTHERDEVICES, (int)RzDeviceType.Keyboard, 0, game.GeneratedStatsFileName);
-            string cachepath = SafeFileName.GenerateTargetFilename(_HeatmapCacheFolderPath, cachefile, ".png", history);
-            return cachepath;
+            return SafeFileName.GenerateTargetFilename(_HeatmapCacheFolderPath, cachefile, ".png", history);
         }
 
         //-----------------------------------------------------------------
         public String GetAllDevicesHeatmapCachePath(GameItem game, HistoryTypes history)
         {
             string cachefile = String.Format("{0}_{1}_{2}_{3}", FileDefinitions.ALLDEVICES, (int)RzDeviceType.Keyboard, 0, game.GeneratedStatsFileName);
-            string cachepath = SafeFileName.GenerateTargetFilename(_HeatmapCacheFolderPath, cachefile, ".png", history);
-            return cachepath;
+            return SafeFileName.GenerateTargetFilename(_HeatmapCacheFolderPath, cachefile, ".png", history);
         }
         //-----------------------------------------------------------------
         public UserItem User

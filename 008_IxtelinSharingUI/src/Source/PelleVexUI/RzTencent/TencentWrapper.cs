@@ -38,7 +38,7 @@ namespace Ixtelin.Sharing.UI
                 PostWithMediaTask(filePath, message, cancelToken.Client.Token, monitor, host)
             );
 
-            return (cancelToken as ICancellableTask);
+            return cancelToken;
         }
 
         private static void PostWithMediaTask(string filePath, string message, CancellationToken canceltoken, IRzShareProgressMonitor monitor, IRzShareHost host)

@@ -201,16 +201,11 @@ namespace ZenmeMex
 
         private static void GenerateHoverImage(List<MapPoint> hoverpoints, string imagepath)
         {
-            System.Drawing.Pen myPen = new System.Drawing.Pen(System.Drawing.Brushes.DarkGray);
             System.Windows.Media.Imaging.WriteableBitmap b = new System.Windows.Media.Imaging.WriteableBitmap(LimitDefinitions.MAPPIXELWIDTH, LimitDefinitions.MAPPIXELHEIGHT, 96, 96, System.Windows.Media.PixelFormats.Pbgra32, null);
             b.Lock();
 
             System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(b.PixelWidth, b.PixelHeight, b.BackBufferStride, System.Drawing.Imaging.PixelFormat.Format32bppArgb, b.BackBuffer);
             System.Drawing.Graphics desktop = System.Drawing.Graphics.FromImage(bitmap);
-
-            System.Drawing.Brush gray = System.Drawing.Brushes.Black;
-
-            System.Drawing.Pen graypen = new System.Drawing.Pen(gray);
 
             DrawHoverPoints(hoverpoints, desktop);
             //Scale and save image

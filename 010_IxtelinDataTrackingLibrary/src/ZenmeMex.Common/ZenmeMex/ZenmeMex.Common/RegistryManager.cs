@@ -57,8 +57,8 @@ namespace Ixtelin.DataTracking.Common
                                         break;
                                     
                                     case RegistryValueKind.DWord:
-                                        int value1 = (int)analyticsKey.GetValue(name);
-                                        value = value1.ToString();
+                                        int dwordValue = (int)analyticsKey.GetValue(name);
+                                        value = dwordValue.ToString();
                                         break;
                                                                   
                                     case RegistryValueKind.String:

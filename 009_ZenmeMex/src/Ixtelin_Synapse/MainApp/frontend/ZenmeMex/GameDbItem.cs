@@ -240,7 +240,7 @@ namespace ZenmeMex
             bitmap.SetResolution(image.HorizontalResolution,
                     image.VerticalResolution);
             //create a new graphic from the Bitmap
-            using (System.Drawing.Graphics graphic = System.Drawing.Graphics.FromImage((System.Drawing.Image)bitmap))
+            using (System.Drawing.Graphics graphic = System.Drawing.Graphics.FromImage(bitmap))
             {
                 graphic.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
                 graphic.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;

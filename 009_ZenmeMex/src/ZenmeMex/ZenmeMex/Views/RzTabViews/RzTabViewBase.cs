@@ -145,8 +145,6 @@ namespace ZenmeMex.Views
 
             HistoryTypes history = rzheader.RzSelectedHistory;
             
-            int periodindex = rzheader.RzSelectedPeriodIndex;
-
             if (usemaphistory)
             {
                 RzUiHelper.AddHeatmapHistoryToBar(rzheader, game.IsAllGames);

@@ -145,7 +145,7 @@ namespace Ixtelin.ChromaCoreManager.Layers
             RzLayerEffectProperties group;
             foreach (EffectPropertiesType group_e in groups)
             {
-                group = (RzLayerEffectProperties)group_e;
+                group = group_e;
 
                 // keys are moved into the group that matches their group id
                 removal.Clear();
@@ -172,7 +172,7 @@ namespace Ixtelin.ChromaCoreManager.Layers
             RzLayerEffectProperties layergroup;
             foreach (EffectPropertiesType layergroup_e in groups)
             {
-                layergroup = (RzLayerEffectProperties)layergroup_e;
+                layergroup = layergroup_e;
                 if (layergroup.KeyInfoItems.Contains(keyinfo))
                 {
                     return layergroup;
@@ -208,7 +208,7 @@ namespace Ixtelin.ChromaCoreManager.Layers
                     layerfile.IsDirty = true;       // we found a chained group; so that needs to be fixed.
                 }
 
-                return (RzLayerEffectProperties)matchgroup;
+                return matchgroup;
             }
 
             return null;
