@@ -36,7 +36,6 @@ namespace AdvancedChromaConfigurator.LayerPanels
 			RzBreathingLayerPanel panel = new RzBreathingLayerPanel(layerfile);
 			panel._DataFile = layerfile as RzLayerFileBreathing;
 			panel.RzWindowHost = host;
-			RzLayerEffectBreathingProperties defaultprops = RzLayerEffectBreathingProperties.GetDefaults();
 			panel.selectorDuration.DefaultValue = RzDuration.Medium;
 			panel.selectorTimes.DefaultValue = 1;
 
@@ -326,15 +325,15 @@ namespace AdvancedChromaConfigurator.LayerPanels
 			{
 				if (selectorDuration.Value == RzDuration.Short)
 				{
-					activegroup.Duration = 6000;
+					activegroup.Duration = RzDurationValues.Breathing_Short;
 				}
 				else if (selectorDuration.Value == RzDuration.Long)
 				{
-					activegroup.Duration = 28000;
+					activegroup.Duration = RzDurationValues.Breathing_Long;
 				}
 				else
 				{
-					activegroup.Duration = 14000;
+					activegroup.Duration = RzDurationValues.Breathing_Medium;
 				}
 			}
 
@@ -526,11 +525,11 @@ namespace AdvancedChromaConfigurator.LayerPanels
 			if (prop.Duration >= 0)
 			{
 				RzDuration duration = RzDuration.Medium;
-				if (prop.Duration == 6000)
+				if (prop.Duration == RzDurationValues.Breathing_Short)
 				{
 					duration = RzDuration.Short;
 				}
-				else if (prop.Duration == 28000)
+				else if (prop.Duration == RzDurationValues.Breathing_Long)
 				{
 					duration = RzDuration.Long;
 				}

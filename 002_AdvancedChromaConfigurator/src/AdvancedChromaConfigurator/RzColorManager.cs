@@ -19,7 +19,7 @@ namespace AdvancedChromaConfigurator
         public void ApplyColorToSelectedKeyItems(Color clr) {
             foreach (Shape selectedKeyItem in _selectionManager.SelectedKeyItems)
             {
-                selectedKeyItem.Fill = (Brush)new SolidColorBrush(Color.FromArgb((byte)80, clr.R, clr.G, clr.B));
+                selectedKeyItem.Fill = new SolidColorBrush(Color.FromArgb((byte)80, clr.R, clr.G, clr.B));
             }
         }
     }

@@ -13,23 +13,21 @@ namespace AdvancedChromaConfigurator
         private static string GetRegistryValue(RegistryHive basekey, string subkey, string name, string callerid) {
             string str = "";
             try {
-                using(RegistryKey registryKey1 = RegistryKey.OpenBaseKey(basekey, RegistryView.Registry32)) {
-                    if(registryKey1 != null) {
-                        using(RegistryKey registryKey2 = registryKey1.OpenSubKey(subkey)) {
-                            if(registryKey2 != null && ((IEnumerable<string>)registryKey2.GetValueNames()).Contains<string>(name)) {
-                                switch(registryKey2.GetValueKind(name)) {
+                using(RegistryKey baseKey = RegistryKey.OpenBaseKey(basekey, RegistryView.Registry32)) {
+                    if(baseKey != null) {
+                        using(RegistryKey subKey = baseKey.OpenSubKey(subkey)) {
+                            if(subKey != null && subKey.GetValueNames().Contains(name)) {
+                                switch(subKey.GetValueKind(name)) {
                                 case RegistryValueKind.String:
-                                    str = (string)registryKey2.GetValue(name);
+                                    str = (string)subKey.GetValue(name);
                                     break;
                                 case RegistryValueKind.DWord:
-                                    int num = (int)registryKey2.GetValue(name);
-                                    str = num.ToString();
+                                    int dwordValue = (int)subKey.GetValue(name);
+                                    str = dwordValue.ToString();
                                     break;
                                 case RegistryValueKind.MultiString:
-                                    string[] strArray = (string[])registryKey2.GetValue(name);
                                     break;
                                 case RegistryValueKind.Binary:
-                                    byte[] numArray = (byte[])registryKey2.GetValue(name);
                                     break;
                                             
                                 }                        

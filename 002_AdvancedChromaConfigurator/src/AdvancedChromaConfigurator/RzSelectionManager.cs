@@ -50,7 +50,7 @@ namespace AdvancedChromaConfigurator
                 this._SelectedKeyItems.Add(keyItem);
                 if(skipevents || this.OnSelectionChanged == null)
                     return;
-                this.OnSelectionChanged((object)this, new EventArgs());
+                this.OnSelectionChanged(this, new EventArgs());
             }            
         }
 
@@ -59,14 +59,14 @@ namespace AdvancedChromaConfigurator
                 this._SelectedKeyItems.Remove(keyItem);
                 if(skipevents || this.OnSelectionChanged == null)
                     return;
-                this.OnSelectionChanged((object)this, new EventArgs());
+                this.OnSelectionChanged(this, new EventArgs());
             }            
         }
         
         public void TriggerSelectionChanged() {
             if(this.OnSelectionChanged == null)
                 return;
-            this.OnSelectionChanged((object)this, new EventArgs());
+            this.OnSelectionChanged(this, new EventArgs());
         }
         #endregion
 

@@ -18,7 +18,7 @@ namespace AdvancedChromaConfigurator
         private Point _TranslatedLocation;
         private PointCollection _Points = new PointCollection();
         private bool _IsShowingIndicator = true;
-        private static Pen _SelectedPen = new Pen((Brush)Brushes.Lime, Properties.Settings.Default.IndicatorStrokeThickness);
+        private static Pen _SelectedPen = new Pen(Brushes.Lime, Properties.Settings.Default.IndicatorStrokeThickness);
         private static SolidColorBrush _IndicatorTriangleBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(Properties.Settings.Default.IndicatorTriangleFill));
         private bool _bAllowSelect = true;
         #endregion 
@@ -26,7 +26,7 @@ namespace AdvancedChromaConfigurator
         #region Constructor
         public RzShape()
         {
-            this.KeyInfo = (RzKeyInfo)null;
+            this.KeyInfo = null;
             this.StrokeThickness = 1.0;
             this.IsEffectEnabled = true;
         }
@@ -37,15 +37,15 @@ namespace AdvancedChromaConfigurator
         protected override System.Windows.Media.Geometry DefiningGeometry {
             get {
                 if (this._Geometry != null)
-                    return (System.Windows.Media.Geometry)this._Geometry;
-                return (System.Windows.Media.Geometry)new RectangleGeometry(this._Rect);
+                    return this._Geometry;
+                return new RectangleGeometry(this._Rect);
             }
         }
 
         protected override Size ArrangeOverride(Size finalSize)
         {
-            double num = this.StrokeThickness / 2.0;
-            this._Rect = new System.Windows.Rect(num, num, System.Math.Max(0.0, finalSize.Width - this.StrokeThickness - num), System.Math.Max(0.0, finalSize.Height - this.StrokeThickness - num));
+            double halfStroke = this.StrokeThickness / 2.0;
+            this._Rect = new System.Windows.Rect(halfStroke, halfStroke, System.Math.Max(0.0, finalSize.Width - this.StrokeThickness - halfStroke), System.Math.Max(0.0, finalSize.Height - this.StrokeThickness - halfStroke));
             return base.ArrangeOverride(finalSize);
         }
 
@@ -75,7 +75,7 @@ namespace AdvancedChromaConfigurator
             {
                 if (value == null || value.Count < 3)
                 {
-                    this._Geometry = (StreamGeometry)null;
+                    this._Geometry = null;
                 }
                 else
                 {
@@ -117,7 +117,7 @@ namespace AdvancedChromaConfigurator
         {
             SolidColorBrush solidColorBrush = new SolidColorBrush();
             solidColorBrush.Color = Color.FromArgb((byte)100, (byte)0, (byte)255, (byte)0);
-            this.Fill = (Brush)solidColorBrush;
+            this.Fill = solidColorBrush;
         }
 
         public bool IsEffectEnabled { get; set; }
@@ -127,37 +127,37 @@ namespace AdvancedChromaConfigurator
         {
             System.Windows.Media.Geometry definingGeometry = null;
             if (this._Geometry != null)
-                definingGeometry = (System.Windows.Media.Geometry)this._Geometry;
+                definingGeometry = this._Geometry;
             else {
                 RectangleGeometry result = new RectangleGeometry(new System.Windows.Rect(0.0, 0.0, this._Rect.Width + this.StrokeThickness, this._Rect.Height + this.StrokeThickness), 1.668, 1.668);
                 result.Freeze();
                 definingGeometry = result;
             }
-            drawingContext.DrawGeometry((Brush)Brushes.Transparent, (Pen)null, (System.Windows.Media.Geometry)definingGeometry);
+            drawingContext.DrawGeometry(Brushes.Transparent, (Pen)null, definingGeometry);
 
             if (this.IsEffectEnabled) {
                 if (IsShowingIndicator)
                 {
                     SolidColorBrush brush = new SolidColorBrush();
                     brush.Color = _IndicatorFill;
-                    drawingContext.DrawGeometry(brush, (Pen)null, (System.Windows.Media.Geometry)definingGeometry);
+                    drawingContext.DrawGeometry(brush, (Pen)null, definingGeometry);
 
                     Point point = new Point(this._Rect.Width + StrokeThickness, this._Rect.Height - trianglesegementlength);
                     LineSegment[] lineSegmentArray = new LineSegment[] {
                          new LineSegment(new Point(this._Rect.Width + this.StrokeThickness, this._Rect.Height + this.StrokeThickness), false),
                          new LineSegment(new Point(this._Rect.Width - RzShape.trianglesegementlength, this._Rect.Height + this.StrokeThickness), false)};
 
-                    PathFigure pathFigure = new PathFigure(point, (IEnumerable<System.Windows.Media.PathSegment>)lineSegmentArray, true);
-                    PathGeometry pathGeometry = new PathGeometry((IEnumerable<PathFigure>)new PathFigure[1]
+                    PathFigure pathFigure = new PathFigure(point, lineSegmentArray, true);
+                    PathGeometry pathGeometry = new PathGeometry(new PathFigure[1]
                     {
                         pathFigure
                     });
                     pathGeometry.Freeze();
-                    drawingContext.DrawGeometry((Brush)_IndicatorTriangleBrush, (Pen)null, (System.Windows.Media.Geometry)pathGeometry);
+                    drawingContext.DrawGeometry(_IndicatorTriangleBrush, (Pen)null, pathGeometry);
                 }
                 else
                 {
-                    drawingContext.DrawGeometry(this.Fill, (Pen)null, (System.Windows.Media.Geometry)definingGeometry);
+                    drawingContext.DrawGeometry(this.Fill, (Pen)null, definingGeometry);
                 }
             }
 
@@ -172,7 +172,7 @@ namespace AdvancedChromaConfigurator
                         definingGeometry = System.Windows.Media.Geometry.Parse("M4.707,66.612L15.606,66.612 15.606,0.5 4.707,0.5");
                         break;
                 }
-                drawingContext.DrawGeometry((Brush)null, RzShape._SelectedPen, (System.Windows.Media.Geometry)definingGeometry);
+                drawingContext.DrawGeometry((Brush)null, RzShape._SelectedPen, definingGeometry);
             }
         }
         #endregion

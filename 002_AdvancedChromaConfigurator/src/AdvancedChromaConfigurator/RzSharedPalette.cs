@@ -8,7 +8,7 @@ namespace AdvancedChromaConfigurator
     public static class RZSHAREDPALETTE
     {
         public static List<Color> COLORS = new List<Color>();
-        public static SolidColorBrush NullPatternValue = (SolidColorBrush)new BrushConverter().ConvertFrom((object)"#FF2D2D2D");
+        public static SolidColorBrush NullPatternValue = (SolidColorBrush)new BrushConverter().ConvertFrom("#FF2D2D2D");
         public static Color NullColorValue = (Color)ColorConverter.ConvertFromString("#FF2D2D2D");
         private static EventHandler _valueChanged = null;
         private static System.Windows.Media.LinearGradientBrush _CustomGradientBrush = null;
@@ -33,7 +33,7 @@ namespace AdvancedChromaConfigurator
 
             if(RZSHAREDPALETTE._valueChanged == null)
                 return;
-            RZSHAREDPALETTE._valueChanged((object)null, new EventArgs());
+            RZSHAREDPALETTE._valueChanged(null, new EventArgs());
         }
 
         public static void ReplaceLast(Color value) {
@@ -41,28 +41,28 @@ namespace AdvancedChromaConfigurator
             RZSHAREDPALETTE.COLORS.Add(value);
             if (RZSHAREDPALETTE._valueChanged == null)
                 return;
-            RZSHAREDPALETTE._valueChanged((object)null, new EventArgs());
+            RZSHAREDPALETTE._valueChanged(null, new EventArgs());
         }
 
         public static event EventHandler OnValueChanged
         {
             add {
-                EventHandler eventHandler1 = RZSHAREDPALETTE._valueChanged;
-                EventHandler eventHandler2;
+                EventHandler current = RZSHAREDPALETTE._valueChanged;
+                EventHandler expected;
                 do {
-                    eventHandler2 = eventHandler1;
-                    EventHandler eventHandler3 = (EventHandler)System.Delegate.Combine((System.Delegate)eventHandler2, (System.Delegate)value);
-                    eventHandler1 = System.Threading.Interlocked.CompareExchange<EventHandler>(ref RZSHAREDPALETTE._valueChanged, eventHandler3, eventHandler2);
-                } while (eventHandler1 != eventHandler2);
+                    expected = current;
+                    EventHandler updated = (EventHandler)System.Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref RZSHAREDPALETTE._valueChanged, updated, expected);
+                } while (current != expected);
             }
             remove {
-                EventHandler eventHandler1 = RZSHAREDPALETTE._valueChanged;
-                EventHandler eventHandler2;
+                EventHandler current = RZSHAREDPALETTE._valueChanged;
+                EventHandler expected;
                 do {
-                    eventHandler2 = eventHandler1;
-                    EventHandler eventHandler3 = (EventHandler)System.Delegate.Remove((System.Delegate)eventHandler2, (System.Delegate)value);
-                    eventHandler1 = System.Threading.Interlocked.CompareExchange<EventHandler>(ref RZSHAREDPALETTE._valueChanged, eventHandler3, eventHandler2);
-                } while (eventHandler1 != eventHandler2);
+                    expected = current;
+                    EventHandler updated = (EventHandler)System.Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref RZSHAREDPALETTE._valueChanged, updated, expected);
+                } while (current != expected);
             }
         }
         

@@ -30,7 +30,7 @@ namespace AdvancedChromaConfigurator
 
             foreach (var keyset in groups)
             {
-                Ixtelin.ChromaCoreManager.Layers.RzLayerEffectProperties key = (Ixtelin.ChromaCoreManager.Layers.RzLayerEffectProperties)keyset;
+                Ixtelin.ChromaCoreManager.Layers.RzLayerEffectProperties key = keyset;
 
                 //Formulate a set of keys that are not in any Key groups
                 if (key.KeyInfoItems.Count == 0)

@@ -76,7 +76,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
             if (_DataFile != null)
             {
                 if (selectorPattern.IsCustomPattern)
-                    _DataFile.CustomPattern = RzUiHelper.ToPatternItem(selectorPattern.ActiveGradient as LinearGradientBrush);
+                    _DataFile.CustomPattern = RzUiHelper.ToPatternItem(selectorPattern.ActiveGradient);
 
                 if (_SkipPropertyChangeEvents)
                     return;
@@ -212,11 +212,11 @@ namespace AdvancedChromaConfigurator.LayerPanels
             {
                 _DataFile.IsDirty = true;
 
-                foreach (RzShape rzb in this._SelectedItems)
+                foreach (RzShape shape in this._SelectedItems)
                 {
                     prop = null;
 
-                    RzLayerEffectRippleProperties active = rzb.KeyInfo.ActiveGroup as RzLayerEffectRippleProperties;
+                    RzLayerEffectRippleProperties active = shape.KeyInfo.ActiveGroup as RzLayerEffectRippleProperties;
 
                     if (active == null)
                     {
@@ -238,9 +238,9 @@ namespace AdvancedChromaConfigurator.LayerPanels
                     // Associate it with this item
                     if (newGroup != null)
                     {
-                        newGroup.ConsumeKey(rzb.KeyInfo);
+                        newGroup.ConsumeKey(shape.KeyInfo);
 
-                        rzb.IsShowingIndicator = true;
+                        shape.IsShowingIndicator = true;
                     }
 
 
@@ -266,7 +266,7 @@ namespace AdvancedChromaConfigurator.LayerPanels
                 activegroup.PatternId = RzUiHelper.ToPatternId(this.selectorPattern.SelectedIndex);
 
                 if (this.selectorPattern.IsCustomPattern)
-                    _DataFile.CustomPattern = RzUiHelper.ToPatternItem(this.selectorPattern.ActiveGradient as LinearGradientBrush);
+                    _DataFile.CustomPattern = RzUiHelper.ToPatternItem(this.selectorPattern.ActiveGradient);
             }
 
             if (!this.selectorWidth.IsNullPropertyValue)
@@ -514,11 +514,11 @@ namespace AdvancedChromaConfigurator.LayerPanels
             RzLayerEffectRippleProperties prop = RzLayerEffectRippleProperties.GetDefaults();
             RzLayerEffectRippleProperties newGroup = _DataFile.GetGroup(prop) as RzLayerEffectRippleProperties;
 
-            foreach (RzShape rzb in this._SelectedItems)
+            foreach (RzShape shape in this._SelectedItems)
             {
-                newGroup.ConsumeKey(rzb.KeyInfo);
+                newGroup.ConsumeKey(shape.KeyInfo);
 
-                rzb.IsShowingIndicator = true;
+                shape.IsShowingIndicator = true;
             }
 
             _DataFile.OrganizeGroupings();

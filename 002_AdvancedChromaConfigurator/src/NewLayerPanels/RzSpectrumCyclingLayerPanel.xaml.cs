@@ -92,10 +92,10 @@ namespace AdvancedChromaConfigurator.LayerPanels
             if (this._RzWindowHost.SelectionManager.SelectedKeyItems.Count == 0)
                 return;
 
-            foreach (RzShape rzb in this._SelectedItems)
+            foreach (RzShape shape in this._SelectedItems)
             {
-                _DataFile.ActiveGroup.ConsumeKey(rzb.KeyInfo);
-                rzb.IsShowingIndicator = true;
+                _DataFile.ActiveGroup.ConsumeKey(shape.KeyInfo);
+                shape.IsShowingIndicator = true;
             }
 
             _DataFile.IsDirty = true;

@@ -177,7 +177,7 @@ namespace AdvancedChromaConfigurator.UserControls
         {
             if (index >= 0 && index < this.cmbPatternSelector.Items.Count)
             {
-                var item = (ComboBoxItem)null;
+                ComboBoxItem item = null;
                 var itemIndex = -1;
                 foreach (var itemObj in this.cmbPatternSelector.Items)
                 {

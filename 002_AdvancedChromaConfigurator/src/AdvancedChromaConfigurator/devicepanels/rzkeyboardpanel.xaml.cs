@@ -28,13 +28,13 @@ namespace AdvancedChromaConfigurator.DevicePanels
 
         public static RzKeyboardPanel GeneratePanel(IRzWindowHost host)
         {
-            RzKeyboardPanel thepanel = new RzKeyboardPanel();
-            thepanel._RzWindowHost = host;
+            RzKeyboardPanel panel = new RzKeyboardPanel();
+            panel._RzWindowHost = host;
             
             //
             // Initialize Detail Indicator
             RzDetailIndicatorPopupControl.RzWindowHost = host;
-            return thepanel;
+            return panel;
         }
         public RzKeyboardPanel()
         {
@@ -469,8 +469,8 @@ namespace AdvancedChromaConfigurator.DevicePanels
                     Boolean IsPolyTypeAllWithin = true;
                     foreach (Point pt in shape.Points)                 
                     {
-                        Point TAC1 = shape.TranslatePoint(pt, this);
-                        if (dragSelectionBounds.Contains(TAC1))
+                        Point panelPoint = shape.TranslatePoint(pt, this);
+                        if (dragSelectionBounds.Contains(panelPoint))
                         {                           
                             IsPolyTypeAllWithin = true;                          
                         }

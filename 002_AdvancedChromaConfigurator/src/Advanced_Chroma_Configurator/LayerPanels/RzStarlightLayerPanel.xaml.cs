@@ -30,22 +30,22 @@ namespace AdvancedChromaConfigurator.LayerPanels
 
         public static RzStarlightLayerPanel GeneratePanel(IRzWindowHost host, RzLayerFile layerfile)
         {
-            RzStarlightLayerPanel lrcp = new RzStarlightLayerPanel(layerfile);
+            RzStarlightLayerPanel panel = new RzStarlightLayerPanel(layerfile);
 
-            lrcp._DataFile = layerfile as RzLayerFileStarlight;
-            lrcp.RzWindowHost = host;
-            lrcp.Margin = new Thickness(0, 0, 0, 0);
-            lrcp.Width = double.NaN;
-            lrcp.Height = double.NaN;
+            panel._DataFile = layerfile as RzLayerFileStarlight;
+            panel.RzWindowHost = host;
+            panel.Margin = new Thickness(0, 0, 0, 0);
+            panel.Width = double.NaN;
+            panel.Height = double.NaN;
 
             RzLayerEffectStarlightProperties stgroup = RzLayerEffectStarlightProperties.GetDefaults();
 
-            lrcp.selectorRandom.IsChecked = (stgroup.mode == 1.0) ? true : false;
+            panel.selectorRandom.IsChecked = (stgroup.mode == 1.0) ? true : false;
 
-            lrcp.selectorPattern.ShowItem(RzUiHelper.ToPatternIndex(RzChromaDefaults.PATTERNID_WAVE), false);
-            lrcp.selectorPattern.ShowItem(RzUiHelper.ToPatternIndex(RzChromaDefaults.PATTERNID_RIPPLE), true);
+            panel.selectorPattern.ShowItem(RzUiHelper.ToPatternIndex(RzChromaDefaults.PATTERNID_WAVE), false);
+            panel.selectorPattern.ShowItem(RzUiHelper.ToPatternIndex(RzChromaDefaults.PATTERNID_RIPPLE), true);
 
-            return lrcp;
+            return panel;
         }
 
         private void generic_MouseDown(object sender, MouseButtonEventArgs e)

@@ -31,12 +31,12 @@ namespace AdvancedChromaConfigurator.LayerPanels
 
         public static RzStaticLayerPanel GeneratePanel(IRzWindowHost host, RzLayerFile layerfile)
         {
-            RzStaticLayerPanel lrcp = new RzStaticLayerPanel(layerfile);
+            RzStaticLayerPanel panel = new RzStaticLayerPanel(layerfile);
 
-            lrcp._DataFile = layerfile as RzLayerFileStatic;
-            lrcp.RzWindowHost = host;
+            panel._DataFile = layerfile as RzLayerFileStatic;
+            panel.RzWindowHost = host;
 
-            return lrcp;
+            return panel;
         }
 
         private void selectorColorPicker_OnColorValueChanged(object sender, EventArgs e)

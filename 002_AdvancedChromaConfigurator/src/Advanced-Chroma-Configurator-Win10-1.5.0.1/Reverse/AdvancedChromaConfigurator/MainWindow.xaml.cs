@@ -194,7 +194,6 @@ namespace AdvancedChromaConfigurator
         private void LaunchMiniTutorial()
         {
             TutorialWindow tutorial = new TutorialWindow();
-            double width = this.KeyboardPanel.ActualWidth;
             double topY = splitterMain.TranslatePoint(new Point(0, 0), this).Y;
             double xR = this.Width - btnPreview.TranslatePoint(new Point(btnPreview.ActualWidth, 0), this).X;
             tutorial.SetUp(this, topY, xR);

@@ -5,6 +5,7 @@ using System.Windows.Media;
 
 using AdvancedChromaConfigurator.UserControls;
 
+using Ixtelin.ChromaCoreManager.Common;
 using Ixtelin.ChromaCoreManager.Layers;
 
 namespace AdvancedChromaConfigurator.LayerPanels {
@@ -182,10 +183,10 @@ namespace AdvancedChromaConfigurator.LayerPanels {
 			if (prop.Duration > 0) {
 				RzDuration dur = RzDuration.Medium;
 				double duration = prop.Duration;
-				if (duration == 500) {
+				if (duration == RzDurationValues.Reactive_Short) {
 					dur = RzDuration.Short;
 				}
-				else if (duration == 2000) {
+				else if (duration == RzDurationValues.Reactive_Long) {
 					dur = RzDuration.Long;
 				}
 				else {
@@ -270,15 +271,15 @@ namespace AdvancedChromaConfigurator.LayerPanels {
 			if (this.selectorDuration.IsNullPropertyValue == false) {
 				switch (selectorDuration.Value) {
 					case RzDuration.Short: {
-							activegroup.Duration = 500;
+							activegroup.Duration = RzDurationValues.Reactive_Short;
 							break;
 						}
 					case RzDuration.Long: {
-							activegroup.Duration = 2000;
+							activegroup.Duration = RzDurationValues.Reactive_Long;
 							break;
 						}
 					default: {
-							activegroup.Duration = 1500;
+							activegroup.Duration = RzDurationValues.Reactive_Medium;
 							break;
 						}
 				}
