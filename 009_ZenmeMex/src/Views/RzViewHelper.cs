@@ -275,13 +275,18 @@ namespace ZenmeMex.Views
         public static System.Windows.Media.Imaging.BitmapSource ImageToBitmapSource(System.Drawing.Bitmap b)
         {
             IntPtr hBitmap = b.GetHbitmap();
-            System.Windows.Media.Imaging.BitmapSource ret = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
+            try
+            {
+                return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
                             hBitmap,
                             IntPtr.Zero,
                             System.Windows.Int32Rect.Empty,
                             System.Windows.Media.Imaging.BitmapSizeOptions.FromWidthAndHeight(b.Width, b.Height));
-            RzUiHelper.DeleteObject(hBitmap);
-            return ret;
+            }
+            finally
+            {
+                RzUiHelper.DeleteObject(hBitmap);
+            }
         }
     }
 }
