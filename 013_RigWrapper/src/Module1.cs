@@ -2542,7 +2542,7 @@ internal partial class Module1 {
 
               end = (delegate*<void>*)((sbyte*)newBlock.ToPointer() - (sbyte*)begin + (sbyte*)end);
               begin = (delegate*<void>*)newBlock.ToPointer();
-              *(int*)__pexit_list_size = *(int*)__pexit_list_size + 4;
+              *(int*)__pexit_list_size = *(int*)__pexit_list_size + 2;
             }
           }
 
