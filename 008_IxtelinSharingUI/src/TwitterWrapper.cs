@@ -57,7 +57,7 @@ namespace Ixtelin.Sharing.UI
 
         private static string GenerateTimestamp()
         {
-            return (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds.ToString();
+            return ((long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds).ToString(CultureInfo.InvariantCulture);
         }
 
         // Create HMACSHA1 Signatureall

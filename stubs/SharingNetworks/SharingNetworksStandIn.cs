@@ -20,7 +20,7 @@ namespace SharingNetworks
 
     /// <summary>
     /// A plain stand-in for the two networks: it signs one user in, keeps the tokens it issued,
-    /// checks each request against them (OAuth 1.0a HMAC-SHA1 signatures for Twitter) and keeps the posts it accepted.
+    /// checks each request against them (OAuth 1.0a whole-second timestamps and HMAC-SHA1 signatures for Twitter) and keeps the posts it accepted.
     /// </summary>
     public class SharingNetworksStandIn : IDisposable
     {
@@ -92,7 +92,8 @@ namespace SharingNetworks
                 string token = oauth.ContainsKey("oauth_token") ? oauth["oauth_token"] : null;
                 string tokenSecret = "";
                 if (path.StartsWith("/1.1/")) { if (token == null || !_AccessTokens.TryGetValue(token, out tokenSecret)) { status = 401; return "{\"errors\":[{\"code\":89,\"message\":\"Invalid or expired token\"}]}"; } }
-                if (oauth.GetValueOrDefault("oauth_consumer_key") != _Key || !SignatureValid(oauth, "POST", r.Url.GetLeftPart(UriPartial.Path), tokenSecret))
+                long seconds;
+                if (oauth.GetValueOrDefault("oauth_consumer_key") != _Key || !long.TryParse(oauth.GetValueOrDefault("oauth_timestamp"), System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out seconds) || !SignatureValid(oauth, "POST", r.Url.GetLeftPart(UriPartial.Path), tokenSecret))
                 {
                     status = 401; return "{\"errors\":[{\"code\":32,\"message\":\"Could not authenticate you.\"}]}";
                 }
