@@ -56,18 +56,18 @@ namespace ZenmeMex.Views
             {
                 view.BeginAnimation(UserControl.OpacityProperty, null);
                 _LastAnimation = new DoubleAnimation(0f, TimeSpan.FromMilliseconds(150));
-                _LastAnimation.Completed += AnimateDeactivateViewCompleted;
+                _LastAnimation.Completed += delegate(object sender, EventArgs args) { AnimateDeactivateViewCompleted(view); };
                 _LastAnimatedUserControl = view;                
                 view.BeginAnimation(UserControl.OpacityProperty, _LastAnimation);
             }
         }
 
-        private static void AnimateDeactivateViewCompleted(object sender, EventArgs args)        
+        private static void AnimateDeactivateViewCompleted(UserControl view)        
         {
-            _LastAnimation = null;            
-            if (_LastAnimatedUserControl != null)
+            view.HideSelfWithParent();
+            if (_LastAnimatedUserControl == view)
             {                
-                _LastAnimatedUserControl.HideSelfWithParent();
+                _LastAnimation = null;            
                 _LastAnimatedUserControl = null;
             }
         }
@@ -243,7 +243,10 @@ namespace ZenmeMex.Views
 
         public static BitmapSource CropTheImage(System.Windows.Media.ImageSource img, System.Drawing.Rectangle selection)
         {
-            return ImageToBitmapSource(RzViewHelper.CropTheImage(ImageWpfToGDI(img), selection));
+            using (System.Drawing.Bitmap bmpCrop = RzViewHelper.CropTheImage(ImageWpfToGDI(img), selection))
+            {
+                return ImageToBitmapSource(bmpCrop);
+            }
         }
 
         public static System.Drawing.Bitmap CropTheImage(System.Drawing.Image image, System.Drawing.Rectangle selection)
