@@ -37,7 +37,7 @@ namespace AdvancedChromaConfigurator.UserControls
 
             StackPanelUnitHeight = 21;
 
-            EffectSum = 3;
+            EffectSum = 0;
 
             var blueRipple = GetRippleLayerEffect("#FF2300FD", "#FF7A0000");
 
